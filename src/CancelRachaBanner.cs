@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class CancelRachaBanner : BannerBase
+{
+
+	void Start()
+	{
+		
+	}
+	void Update()
+	{
+		
+	}
+}

@@ -1,0 +1,15 @@
+using System;
+using UnityEngine;
+using Fenberio;
+
+/// <summary>
+/// Settings for one enemy type: id, attack duration and prefab name.
+/// </summary>
+[System.Serializable]
+public class EnemieData {
+	public int id;
+	public float attackDuration;
+	public string prefab_name;
+	public EnemieData () {
+	}
+}

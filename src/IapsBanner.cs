@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine.UI;
+using DG.Tweening;
+
+public class IapsBanner : BannerBase
+{
+    void Start () {
+    }
+    void Update () {
+    }
+}

@@ -1,0 +1,76 @@
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// Lightning strike like GreenFighterComponent, with a shorter 0.4 s pause before idle.
+/// </summary>
+public class PikaComponent : ControlledHabilitie
+{
+    public override void ResetPower()
+    {
+        player.isBreaking = false;
+        player.canswipe = true;
+
+        StopAllCoroutines();
+
+        base.ResetPower();
+    }
+
+    public IEnumerator ExecuteKame()
+    {
+        player.canswipe = false;
+        player.isBreaking = true;
+
+        lastTargetBlock = player.currentBlockInfo;
+
+        if (VariablesGenerales.gameType == GameType.OnlineChallenge)
+        {
+            OnlineManager.instance.SendStartPowerBySocket(lastTargetBlock);
+        }
+
+        yield return StartCoroutine("CommonRoutine");
+
+        OnFinishedPower();
+
+        ResetPower();
+    }
+
+    public override void ReceiveExecutePower()
+    {
+        StartCoroutine("CommonRoutine");
+        base.ReceiveExecutePower();
+    }
+
+    public IEnumerator CommonRoutine()
+    {
+        // Moves the hero back to the stored block, so local use and remote replay break the same
+        // block.
+        player.currentBlockInfo = lastTargetBlock;
+
+        GetComponent<Animation>().Play("attack");
+
+        yield return new WaitForSeconds(0.1f);
+
+        AudioManager.instance.PlayClip("Effects", "rayo");
+
+        yield return new WaitForSeconds(0.8f);
+
+        var piE = PoolManager.Spawn("electricEffect");
+        piE.trans.position = transform.position;
+
+        yield return new WaitForSeconds(0.1f);
+
+        float posibleDestroyValue = 0.75f;
+
+        AudioManager.instance.PlayClip("Effects", "electricExplode1");
+
+        if (lastTargetBlock.mBlock != null)
+        {
+            player.currentBlockInfo.mBlock.BreakBlock(PlayersManager.instance.player == player, BREAK_TYPE.CHARACTER, BREAK_SIZE.MEDIUM, BREAK_FORCE.ALL_OBSTACLES_AND_ALL_ENEMIES, 1.5f, true);
+        }
+
+        yield return new WaitForSeconds(0.4f);
+
+        GetComponent<Animation>().Play("idle");
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using DG.Tweening;
+using UnityEngine.UI;
+
+/// <summary>
+/// Uses BannerBase behaviour as it stands.
+/// </summary>
+public class PlayWithFriendBanner : BannerBase {
+}
