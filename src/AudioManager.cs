@@ -1,4 +1,3 @@
-using System.Runtime.Remoting.Messaging;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -175,7 +174,7 @@ public class AudioManager : MonoBehaviour
 		}
 	}
 
-	public void Play(AudioClip clip, float volume)
+	public void Play(AudioClip clip, float volume = 1f)
 	{
 		if (mute) {
 			return;

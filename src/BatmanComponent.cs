@@ -2,8 +2,6 @@ using DG.Tweening;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using SelleLio.Crossy3D;
-using BayatGames.SaveGameFree;
 /// <summary>
 /// Power that lifts the player 2 units, flies to the target tile at a raised base height, then
 /// lands at y 0.5.

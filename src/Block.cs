@@ -274,7 +274,7 @@ public class Block : MonoBehaviour
 		}
 	}
 
-	public void ShowBlock(bool t)
+	public void ShowBlock(bool t = true)
 	{
 		// Toggles child renderers too, so obstacles and details vanish with the floor; the
 		// collider goes off so shots and players pass through.

@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using SelleLio.Crossy3D;
-using BayatGames.SaveGameFree;
 
 /// <summary>
 /// Power that jumps to the tile ahead and then breaks everything on it, obstacles and enemies
@@ -89,6 +87,6 @@ public class ChocoboComponent : ControlledHabilitie
 
         // Breaks only after landing. The first argument is true only when this is the local
         // player, so a remote replay is set apart from it.
-        lastTargetBlock.mBlock.BreakBlock(PlayersManager.instance.player == player, BREAK_TYPE.CHARACTER, BREAK_SIZE.MEDIUM, BREAK_FORCE.ALL_OBSTACLES_AND_ALL_ENEMIES, breakForceRatio: 1.5f, breakChildrens: true);
+        lastTargetBlock.mBlock.BreakBlock(PlayersManager.instance.player == player, BREAK_TYPE.CHARACTER, BREAK_SIZE.MEDIUM, BREAK_FORCE.ALL_OBSTACLES_AND_ALL_ENEMIES, range: 1.5f, doEffect: true);
     }
 }

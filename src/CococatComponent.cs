@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using SelleLio.Crossy3D;
-using BayatGames.SaveGameFree;
 
 /// <summary>
 /// Jump power timed to the saltar clip, with no block breaking.

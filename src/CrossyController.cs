@@ -185,7 +185,7 @@ public class CrossyController : CrossyBehaviour
 
         GameObject pref;
 
-        if (mInfo.type == ItemType.CHARACTER)
+        if (mInfo.type == MarketController.skinType.normal)
         {
             pref = Instantiate(mInfo.characterPrefab);
         }
@@ -208,7 +208,7 @@ public class CrossyController : CrossyBehaviour
 
         jumpSoundName = "jump";
 
-        if (mInfo.type == ItemType.CHARACTER)
+        if (mInfo.type == MarketController.skinType.normal)
         {
             if (!pref.GetComponent<CharacterInformation>().walkSoundName.Equals(string.Empty))
             {
@@ -247,7 +247,7 @@ public class CrossyController : CrossyBehaviour
 
 		if(this == PlayersManager.instance.player)
 		{
-			MarketController.instance.CreateCharacterAtParent (MarketController.instance.skinShopButtonParent, mInfo.id);
+			MarketController.instance.CreateCharacterAtParent (MarketController.instance.skinShopButtonParent, mInfo.id, true);
 		}
 
         MarketController.instance.EnableShadows(currentCharacter, true);

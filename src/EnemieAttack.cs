@@ -1,35 +1,6 @@
 using SimpleJSON;
 using UnityEngine;
 
-public class EnemieAttackConfig
-{
-    /// <summary>
-    /// Seconds an attack stays live after spawnTime; the Ovni initializer overwrites it from the
-    /// matching enemy data entry.
-    /// </summary>
-    public float attackDuration = 20;
-    public int id;
-    public int eID;
-
-    // en el mundo
-    public float spawnTime;
-    /// <summary>
-    /// Generators treat an attack as live only strictly between spawnTime and this value.
-    /// </summary>
-    public float finishTime { get { return spawnTime + attackDuration; } }
-    public EnemieGenerator parent;
-
-    // en el framé actural
-    public EnemieBehaviour enemie;
-    /// <summary>
-    /// Base attacks serialize to null; subclasses supply the "t", "e", "x" keys.
-    /// </summary>
-    public virtual JSONNode GetJSON()
-    {
-        return null;
-    }
-    public float elapsedTime;
-}
 public class OvniAttackConfig : EnemieAttackConfig
 {
     public int x;

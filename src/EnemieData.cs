@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Fenberio;
 
 /// <summary>
 /// Settings for one enemy type: id, attack duration and prefab name.

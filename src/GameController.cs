@@ -332,6 +332,25 @@ public class GameController : MonoBehaviour
         FinishWindow.instance.OnFinishRecordMode();
     }
 
+    /// <summary>
+    /// Invoked by name (VersusWindow) once the loading panel has faded in over a finished duel, which
+    /// already set the game type back to Normal: the duel's leftovers go, the normal scene is rebuilt
+    /// (InitScene also resets creepers and pick-ups) and the menu shows as the panel fades out.
+    /// </summary>
+    public void OnRestartGame()
+    {
+        PlayersManager.instance.opponent.gameObject.SetActive(false);
+        FinishWindow.instance.OnHideWindow();
+        TrainingManager.instance.OnFinishPlaying();
+        EmojisManager.instance.DisableSentEmoji();
+        EmojisManager.instance.DisableReceivedEmoji();
+        OnlineManager.instance.challengeState = OnlineManager.OnlineChallengeState.none;
+        VariablesGenerales.gameType = GameType.Normal;
+        InitScene();
+        MenuManager.instance.ShowMenu((int)MenuType.MENU);
+        LoadingPanel.instance.HideWindow();
+    }
+
     //Mostrar la tabla de lideres
     public void OnShowLeaderboard()
     {

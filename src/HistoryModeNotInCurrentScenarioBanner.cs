@@ -17,6 +17,6 @@ public class HistoryModeNotInCurrentScenarioBanner : BannerBase
     public void OnClick()
     {
         MenuManager.instance.ChangeWindow(3);
-        MarketTableController.instance.ChangeSelectedWorld(MarketTableController.instance.skinTables.Find(st => st.worldType == HistoryManager.instance.currentPack.world).worldItem);
+        MarketTableController.instance.ChangeSelectedWorld(MarketTableController.instance.skinTables.Find(st => st.worldType == HistoryManager.instance.currentPack.world).worldItem, true, true);
     }
 }

@@ -2,10 +2,8 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
-using Utilities.Candlelight;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using FantomLib;
 /// <summary>
 /// Loading screen with progress bar plus error popups that either retry the connection or open the
 /// store page.

@@ -5,8 +5,6 @@ using System.Globalization;
 using System.Linq;
 using GooglePlayGames;
 using SimpleJSON;
-using Term.IPA.Controller.Data;
-using Term.IPA.Controller.Mediator;
 using Random = UnityEngine.Random;
 
 public class MarketController : WindowBase

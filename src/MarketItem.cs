@@ -58,7 +58,7 @@ public class MarketItem : MonoBehaviour
 
             DestroyImmediate(newChar);
         }
-        if (currentInfo.type == MarketController.skinType.classic)
+        if (currentInfo.type == MarketController.skinType.normal)
             newChar = GameObject.Instantiate(currentInfo.characterPrefab);
         else
         {

@@ -101,7 +101,7 @@ public class MarketTableController : MonoBehaviour
         playEditableButton.SetActive(false);
         editButton.SetActive(false);
         unlockEditableSkinButton.SetActive(false);
-        if (mi.currentInfo.type == MarketController.skinType.classic)
+        if (mi.currentInfo.type == MarketController.skinType.normal)
         {
             if (mi.currentInfo.unlocked)
             {

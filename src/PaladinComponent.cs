@@ -1,5 +1,4 @@
 using System.Collections;
-using SelleLio.Crossy3D;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -84,7 +83,7 @@ public class PaladinComponent : ControlledHabilitie
         // The target may have no block object; the break is skipped then.
         if (lastTargetBlock.mBlock != null)
         {
-            lastTargetBlock.mBlock.BreakBlock(PlayersManager.instance.player == player, BREAK_TYPE.CHARACTER, BREAK_SIZE.MEDIUM, BREAK_FORCE.ALL_OBSTACLES_AND_ALL_ENEMIES, breakForceRatio: 1.5f, breakChildrens: true);
+            lastTargetBlock.mBlock.BreakBlock(PlayersManager.instance.player == player, BREAK_TYPE.CHARACTER, BREAK_SIZE.MEDIUM, BREAK_FORCE.ALL_OBSTACLES_AND_ALL_ENEMIES, range: 1.5f, doEffect: true);
         }
 
         // Idle waits until especial has finished, so the attack is not cut off.

@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using SelleLio.Crossy3D;
-using BayatGames.SaveGameFree;
 
 /// <summary>
 /// Jump power on the saltar clip that lands on the tile ahead without breaking anything.

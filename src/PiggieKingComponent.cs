@@ -1,9 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using SelleLio.Crossy3D;
-using GartaTor;
-using Obscure;
 
 /// <summary>
 /// Jump power that drops a TNT on a terrain tile partway through the jump; it explodes after its
@@ -123,7 +120,7 @@ public class PiggieKingComponent : ControlledHabilitie
         if (tntBlock != null && tntBlock.mBlock != null)
         {
             // Breaks only when a block object exists on the TNT tile.
-            tntBlock.mBlock.BreakBlock(PlayersManager.instance.player == player, BREAK_TYPE.CHARACTER, BREAK_SIZE.MEDIUM, BREAK_FORCE.ALL_OBSTACLES_AND_ALL_ENEMIES, breakForceRatio: 1.5f, breakChildrens: true);
+            tntBlock.mBlock.BreakBlock(PlayersManager.instance.player == player, BREAK_TYPE.CHARACTER, BREAK_SIZE.MEDIUM, BREAK_FORCE.ALL_OBSTACLES_AND_ALL_ENEMIES, range: 1.5f, doEffect: true);
         }
 
         tntObject.SetActive(false);

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using System.Collections;
-using Fenberio;
 
 public class PlatformBlockBehaviour : WorldElement {
 

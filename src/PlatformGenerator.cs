@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-using Fenberio;
 
 [System.Serializable]
 public class PlatformGenerator : DynamicStuffGenerator {

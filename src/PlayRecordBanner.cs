@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using GooglePlayGames;
-using GooglePlayGames.BasicApi;
 using UnityEngine.SocialPlatforms;
 
 public class PlayRecordBanner : BannerBase {

@@ -1,5 +1,4 @@
 using System.Collections;
-using SelleLio.Crossy3D;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using DG.Tweening;
-using Stores;
 
 /// <summary>
 /// Runs the secret-skin unlock: camera zooms in, a rewarded video plays, then the quest starts on

@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using I2.Loc;
 using GooglePlayGames;
 using System.Collections.Generic;
-using GooglePlayGames.BasicApi;
 using System;
 using DG.Tweening;
 
@@ -371,7 +370,7 @@ public class SettingsController : WindowBase
 			PlayerPrefs.SetInt ("config_shadows", 1);
 			// Hard shadows come back only in normal weather; other weather keeps its own light
 			// setup.
-			if (WeatherController.instance.weatherType == WeatherType.NORMAL) {
+			if (WeatherController.instance.weatherType == WeatherController.weatherTypes.day) {
 				WeatherController.instance.sideLight.shadows = LightShadows.Hard;
 			}
 			shadowsButton.GetComponent<Image> ().sprite = shadowsNoPressed;

@@ -167,7 +167,7 @@ public class SpecialHabilitiesManager : MonoBehaviour
                     
                 // Usable only when idle on a block whose row is not water; any movement disables
                 // it again until the next frame it is idle.
-                if (PlayersManager.instance.player.mState == CrossyController.ControllerState.idle)
+                if (PlayersManager.instance.player.mState == CrossyController.CrossyControllerState.None)
                 {
 
                     if (PlayersManager.instance.player.currentBlockInfo != null)

@@ -1,6 +1,6 @@
 using System.Collections;
 using UnityEngine;
-using CrossyDirectionController;
+using static CrossyDirectionController;
 
 /// <summary>
 /// Power that leaps the player forward along jumpCurve with the collider off.

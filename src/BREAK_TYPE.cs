@@ -1,0 +1,7 @@
+public enum BREAK_TYPE
+{
+    CHARACTER,
+    CREEPER,
+    ENEMIE_SHOOT,
+    METHEORITE
+}

@@ -1,0 +1,5 @@
+public enum BannerState
+{
+    CLOSED,
+    OPENED
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// AudioManager group names, used through ToString().
+/// </summary>
+public enum ClipCategoryName
+{
+    Characters,
+    Effects,
+    ambient
+}

@@ -1,0 +1,13 @@
+/// <summary>
+/// AudioManager clip names, used through ToString().
+/// </summary>
+public enum ClipClips
+{
+    maui,
+    createBubble,
+    breakBubble,
+    apeStep,
+    apeGrow,
+    rasenganAttack,
+    crowd
+}

@@ -1,0 +1,15 @@
+public enum DieType
+{
+    OUTOFRIVER,
+    WAGON,
+    CAR,
+    TRAIN,
+    DINOSAUR,
+    FALLWATER,
+    FALLHOLE,
+    KRAKEN,
+    OVNI,
+    SCREEN,
+    CREEPER,
+    METEORITE
+}

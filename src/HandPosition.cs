@@ -1,0 +1,6 @@
+public enum HandPosition
+{
+    CENTER,
+    POWER_BUTTON,
+    USE_MACHINE
+}

@@ -1,0 +1,6 @@
+public enum MountainType
+{
+    CLASSIC,
+    GROUP,
+    CUSTOM
+}

@@ -1,0 +1,7 @@
+public enum PickUpType
+{
+    DIAMOND,
+    DIAMOND_PACK,
+    HEALTH,
+    QUEST_ITEM
+}

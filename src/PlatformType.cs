@@ -1,0 +1,8 @@
+/// <summary>
+/// A water platform: a trunk, or a vehicle that faces its row direction.
+/// </summary>
+public enum PlatformType
+{
+    Trunk,
+    Vehicle
+}

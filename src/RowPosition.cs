@@ -1,0 +1,5 @@
+public enum RowPosition
+{
+    FIRST,
+    BEFORE
+}

@@ -1,0 +1,5 @@
+public enum SemaphoreState
+{
+    Idle,
+    Alert
+}

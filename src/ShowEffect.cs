@@ -1,0 +1,6 @@
+public enum ShowEffect
+{
+    BASIC,
+    FULLSCREEN,
+    NONE
+}

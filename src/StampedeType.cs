@@ -1,0 +1,5 @@
+public enum StampedeType
+{
+    Dinosaur,
+    Crowd
+}

@@ -1,0 +1,6 @@
+public enum WorldItemType
+{
+    FLOOR,
+    OBSTACLE,
+    DETAIL
+}

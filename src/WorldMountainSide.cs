@@ -1,0 +1,6 @@
+[System.Flags]
+public enum WorldMountainSide
+{
+    LEFT = 1,
+    RIGHT = 2
+}

@@ -1,0 +1,5 @@
+[System.Flags]
+public enum WorldObstacleRowOptionPosition
+{
+    BEFORE = 1
+}

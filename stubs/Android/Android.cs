@@ -1,0 +1,65 @@
+// Stand-ins for Android native UI (Stan's Assets MNAndroidNative / MNPopup) and the Diffusion share plug-in: popups are logged and the host chooses their actions.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+public enum MNAndroidDialogTheme { HOLO_LIGHT }
+
+public static class MNAndroidNative
+{
+    public static void showMessage(string title, string message, string ok) => showMessage(title, message, ok, MNAndroidDialogTheme.HOLO_LIGHT);
+
+    public static void showMessage(string title, string message, string ok, MNAndroidDialogTheme theme)
+    {
+        var popup = new MNPopup(title, message);
+        popup.AddAction(ok, null);
+        popup.Show();
+    }
+}
+
+public class MNPopup
+{
+    /// <summary>The popup on screen (the last one shown and not yet answered), for the host to answer.</summary>
+    public static MNPopup Current { get; private set; }
+
+    public readonly string title, message;
+    readonly List<(string title, Action callback)> actions = new List<(string, Action)>();
+    Action dismissed;
+
+    public MNPopup(string title, string message) { this.title = title; this.message = message; }
+    public IEnumerable<string> ActionTitles => actions.Select(a => a.title);
+    public void AddAction(string title, Action callback) => actions.Add((title, callback));
+    public void AddDismissListener(Action callback) => dismissed += callback;
+
+    public void Show()
+    {
+        Current = this;
+        Debug.Log("[Popup] " + title + ": " + message + " [" + string.Join(" | ", ActionTitles) + "]");
+    }
+
+    public void Choose(int index)
+    {
+        var action = actions[index];
+        Close("chose " + action.title);
+        action.callback?.Invoke();
+    }
+
+    public void Choose(string actionTitle)
+    {
+        int index = actions.FindIndex(a => a.title == actionTitle);
+        if (index < 0) throw new ArgumentException("popup '" + title + "' has no action '" + actionTitle + "'");
+        Choose(index);
+    }
+
+    public void Dismiss() { Close("dismissed"); dismissed?.Invoke(); }
+
+    void Close(string how)
+    {
+        Debug.Log("[Popup] " + title + ": " + how);
+        if (Current == this) Current = null;
+    }
+}
+
+// Native share plug-in; the game only keeps a reference to it.
+public class Diffusion : MonoBehaviour { }

@@ -1,0 +1,125 @@
+// Stand-in for Unity's legacy Animation component, its clips and states, and the Animator (state only: no curves or skinning).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
+    public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+
+    // A clip without curves: whoever builds it gives its length and wrap mode.
+    public class AnimationClip : Object
+    {
+        public float length { get; set; }
+        public WrapMode wrapMode { get; set; }
+    }
+
+    // Time runs lazily from Time.time while the state plays; a clip that does not loop stops and
+    // rewinds once it passes its end (or its start, at a negative speed).
+    public class AnimationState
+    {
+        float t, at, spd = 1f;
+        bool on;
+        internal AnimationState(string name, AnimationClip clip) { this.name = name; this.clip = clip; }
+        public string name { get; }
+        public AnimationClip clip { get; }
+        public float length => clip.length;
+        public float speed { get => spd; set { Advance(); spd = value; } }
+        public float time { get { Advance(); return t; } set { Advance(); t = value; } }
+        public float normalizedTime { get => length > 0f ? time / length : 0f; set => time = value * length; }
+        internal bool playing { get { Advance(); return on; } }
+        internal void Play() { Advance(); on = true; }
+        internal void Stop() { Advance(); on = false; t = 0f; }
+
+        void Advance()
+        {
+            float now = Time.time;
+            if (on)
+            {
+                t += Math.Max(0f, now - at) * spd;
+                bool loops = clip.wrapMode == WrapMode.Loop || clip.wrapMode == WrapMode.PingPong || clip.wrapMode == WrapMode.ClampForever;
+                if (!loops && (spd > 0f ? t >= length : spd < 0f && t <= 0f)) { on = false; t = 0f; }
+            }
+            at = now;
+        }
+    }
+
+    public class Animation : Behaviour
+    {
+        [SerializeField] AnimationClip m_Clip;
+        [SerializeField] List<AnimationClip> clips = new List<AnimationClip>();
+        [SerializeField] List<string> clipNames = new List<string>();
+        // Runtime states, built per instance from the clips (Instantiate does not copy them).
+        [NonSerialized] Dictionary<string, AnimationState> states;
+
+        // The default clip, played by Play() and, with playAutomatically, whenever the component is enabled.
+        public AnimationClip clip { get => m_Clip; set => m_Clip = value; }
+        public bool playAutomatically { get; set; } = true;
+
+        void OnEnable() { if (playAutomatically) Play(); }
+        void OnDisable() => Stop();
+
+        Dictionary<string, AnimationState> States()
+        {
+            if (states == null)
+            {
+                states = new Dictionary<string, AnimationState>();
+                for (int i = 0; i < clips.Count; i++) states[clipNames[i]] = new AnimationState(clipNames[i], clips[i]);
+            }
+            if (m_Clip != null && !states.ContainsKey(m_Clip.name)) states[m_Clip.name] = new AnimationState(m_Clip.name, m_Clip);
+            return states;
+        }
+
+        public AnimationState this[string name] => name != null && States().TryGetValue(name, out var s) ? s : null;
+
+        public void AddClip(AnimationClip clip, string newName)
+        {
+            var s = States();
+            int i = clipNames.IndexOf(newName);
+            if (i >= 0) clips[i] = clip;
+            else { clips.Add(clip); clipNames.Add(newName); }
+            s[newName] = new AnimationState(newName, clip);
+        }
+
+        public void RemoveClip(string clipName)
+        {
+            var s = States();
+            int i = clipNames.IndexOf(clipName);
+            if (i >= 0) { clips.RemoveAt(i); clipNames.RemoveAt(i); }
+            s.Remove(clipName);
+        }
+
+        public bool Play() => m_Clip != null && Play(m_Clip.name);
+
+        // Every state sits on layer 0, so both modes stop the others; a state already playing
+        // goes on from where it is, one that was stopped starts from the time it was given.
+        public bool Play(string animation, PlayMode mode = PlayMode.StopSameLayer)
+        {
+            var s = this[animation];
+            if (s == null)
+            {
+                Debug.LogWarning("The animation state " + animation + " could not be played because it couldn't be found!");
+                return false;
+            }
+            foreach (var o in States().Values) if (o != s) o.Stop();
+            s.Play();
+            return true;
+        }
+
+        public void Stop() { foreach (var s in States().Values) s.Stop(); }
+        public void Stop(string name) => this[name]?.Stop();
+        public bool IsPlaying(string name) => this[name]?.playing ?? false;
+
+        public bool isPlaying
+        {
+            get { foreach (var s in States().Values) if (s.playing) return true; return false; }
+        }
+    }
+
+    // Holds the state it was told to play (no controller graph).
+    public class Animator : Behaviour
+    {
+        string state;
+        public void Play(string stateName) => state = stateName;
+    }
+}

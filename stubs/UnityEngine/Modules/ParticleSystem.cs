@@ -1,0 +1,89 @@
+// Stand-in for Unity's ParticleSystem, its modules and renderer (state only: particles are counted, not simulated or drawn).
+using System;
+
+namespace UnityEngine
+{
+    public enum ParticleSystemStopBehavior { StopEmittingAndClear = 0, StopEmitting = 1 }
+
+    public class ParticleSystemRenderer : Renderer { }
+
+    public class ParticleSystem : Component
+    {
+        float duration = 5f, startLifetime = 5f, rateOverTime = 10f;
+        bool loop = true, emitting = true, playing;
+        float started, stopped, cleared = float.NegativeInfinity;
+        MinMaxGradient startColor = new MinMaxGradient(Color.white);
+        Vector3 shapeScale = Vector3.one;
+
+        public MainModule main => new MainModule(this);
+        public EmissionModule emission => new EmissionModule(this);
+        public ShapeModule shape => new ShapeModule(this);
+
+        // Plays until stopped, or for one duration when it does not loop.
+        public bool isPlaying => playing && (loop || Time.time - started < duration);
+
+        // Particles emitted at the emission rate, each living startLifetime seconds.
+        public int particleCount
+        {
+            get
+            {
+                if (!emitting) return 0;
+                float now = Time.time, end = playing ? now : stopped;
+                if (!loop) end = Math.Min(end, started + duration);
+                float from = Math.Max(Math.Max(started, cleared), now - startLifetime);
+                return (int)(Math.Max(0f, end - from) * rateOverTime);
+            }
+        }
+
+        ParticleSystem[] Family(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this };
+
+        public void Play(bool withChildren = true)
+        {
+            foreach (var p in Family(withChildren))
+                if (!p.isPlaying) { p.playing = true; p.started = Time.time; }
+        }
+
+        public void Stop(bool withChildren = true, ParticleSystemStopBehavior stopBehavior = ParticleSystemStopBehavior.StopEmitting)
+        {
+            foreach (var p in Family(withChildren))
+            {
+                if (p.playing) { p.playing = false; p.stopped = Time.time; }
+                if (stopBehavior == ParticleSystemStopBehavior.StopEmittingAndClear) p.cleared = Time.time;
+            }
+        }
+
+        public void Clear(bool withChildren = true) { foreach (var p in Family(withChildren)) p.cleared = Time.time; }
+
+        public struct MainModule
+        {
+            readonly ParticleSystem ps;
+            internal MainModule(ParticleSystem ps) { this.ps = ps; }
+            public float duration { get => ps.duration; set => ps.duration = value; }
+            public bool loop { get => ps.loop; set => ps.loop = value; }
+            public MinMaxGradient startColor { get => ps.startColor; set => ps.startColor = value; }
+        }
+
+        public struct EmissionModule
+        {
+            readonly ParticleSystem ps;
+            internal EmissionModule(ParticleSystem ps) { this.ps = ps; }
+            public bool enabled { get => ps.emitting; set => ps.emitting = value; }
+        }
+
+        public struct ShapeModule
+        {
+            readonly ParticleSystem ps;
+            internal ShapeModule(ParticleSystem ps) { this.ps = ps; }
+            public Vector3 scale { get => ps.shapeScale; set => ps.shapeScale = value; }
+        }
+
+        public struct MinMaxGradient
+        {
+            public Color colorMin, colorMax;
+            public Gradient gradient;
+            public MinMaxGradient(Color color) { colorMin = colorMax = color; gradient = null; }
+            public MinMaxGradient(Color min, Color max) { colorMin = min; colorMax = max; gradient = null; }
+            public MinMaxGradient(Gradient gradient) { colorMin = colorMax = default; this.gradient = gradient; }
+        }
+    }
+}
