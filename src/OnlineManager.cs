@@ -618,7 +618,6 @@ public class OnlineManager : MonoBehaviour {
 	void Receive (JSONNode m) {
 		if (m == null) return;
 		string type = m ["t"];
-		CrossyOnline opp = PlayersManager.instance.opponent;
 		switch (type) {
 		case "searching":
 			((FindingOpponentBanner)BannersManager.instance.GetBanner (typeof (FindingOpponentBanner))).ShowCancelButton ();
@@ -651,6 +650,7 @@ public class OnlineManager : MonoBehaviour {
 		// The opponent's moves count only while the match runs.
 		if (!inMatch || result != null) return;
 		OnlinePlayer o = opponentPlayer;
+		CrossyOnline opp = PlayersManager.instance.opponent;
 		switch (type) {
 		case "pos":
 			o.x = m ["x"].AsFloat;

@@ -1,0 +1,112 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+// Plays Unity's part for the game: builds the assets and the two scenes, steps frames at a fixed rate,
+// and turns the commands of the start (or of a test) into input.
+public class GameHost
+{
+    public const float FrameRate = 30f;
+    public GameServer.Server server;
+    TextWriter output;
+
+    public static GameHost Start(string serverUrl, string prefsFolder, TextWriter output)
+    {
+        CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+        var host = new GameHost { output = output };
+        EngineHost.Reset();
+        EngineHost.FixedDeltaTime = 1f / FrameRate;
+        EngineHost.PrefsFolder = prefsFolder;
+        if (prefsFolder != null) Directory.CreateDirectory(prefsFolder);
+        if (string.IsNullOrEmpty(serverUrl))
+        {
+            host.server = GameServer.Server.Start(0);
+            serverUrl = host.server.URL;
+        }
+        Scenes.ServerUrl = serverUrl;
+        Assets.Build();
+        EngineHost.SceneBuilder = Scenes.Build;
+        UnityEngine.SceneManagement.SceneManager.LoadScene(0);
+        EngineHost.Step();
+        // The loader scene hands on to the game scene, as its own animation does in the player.
+        SceneLoader.instance.LoadScene(1);
+        return host;
+    }
+
+    public void Stop() => server?.Stop();
+
+    // One command; false ends the session.
+    public bool Command(string line)
+    {
+        var words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0) return true;
+        switch (words[0])
+        {
+            case "quit": return false;
+            case "wait": EngineHost.Run(float.Parse(words[1], CultureInfo.InvariantCulture)); break;
+            case "tap": Swipe(Vector2.zero); break;
+            case "swipe":
+                Swipe(words[1] switch { "up" => Vector2.up, "down" => Vector2.down, "left" => Vector2.left, "right" => Vector2.right, _ => throw new ArgumentException("swipe up|down|left|right") } * 200f);
+                break;
+            case "click": Click(words[1], words.Length > 2 ? words[2] : null); break;
+            case "popup":
+                if (MNPopup.Current == null) output.WriteLine("no popup");
+                else MNPopup.Current.Choose(string.Join(" ", words.Skip(1)));
+                EngineHost.Step();
+                break;
+            case "state": output.WriteLine(State()); break;
+            default: output.WriteLine("commands: wait S | tap | swipe up|down|left|right | click Class.Method [arg] | popup ACTION | state | quit"); break;
+        }
+        output.Flush();
+        return true;
+    }
+
+    // A press and release on the swipe area, moved by delta pixels: the same place is a tap.
+    public void Swipe(Vector2 delta)
+    {
+        var input = CrossyDirectionController.instance;
+        var start = new Vector2(Screen.width / 2f, Screen.height / 2f);
+        input.OnPointerDown(new PointerEventData { position = start });
+        EngineHost.Step();
+        if (delta != Vector2.zero)
+        {
+            input.OnDrag(new PointerEventData { position = start + delta, delta = delta });
+            EngineHost.Step();
+        }
+        input.OnPointerUp(new PointerEventData { position = start + delta });
+        EngineHost.Step();
+    }
+
+    // Presses the button wired to that handler, then lets a frame run.
+    public void Click(string handler, string arg)
+    {
+        var button = Art.ButtonFor(handler, arg);
+        if (button == null) { output.WriteLine("no button for " + handler); return; }
+        if (!button.gameObject.activeInHierarchy || !button.interactable) output.WriteLine("button not active: " + handler);
+        button.OnPointerClick(new PointerEventData());
+        EngineHost.Step();
+    }
+
+    public static string State()
+    {
+        string Of(Func<object> f) { try { return f()?.ToString() ?? "-"; } catch (NullReferenceException) { return "-"; } }
+        var player = Of(() => OnlineManager.instance.yourPlayer);
+        var windows = string.Join(",", Art.Open<WindowBase>());
+        var banners = string.Join(",", Art.Open<BannerBase>());
+        return "state=" + Of(() => GameController.instance.gState)
+            + " type=" + Of(() => VariablesGenerales.gameType)
+            + " world=" + Of(() => TerrainGenerator.instance.currentWorld.world)
+            + " row=" + Of(() => PlayersManager.instance.player.currentBlockInfo.z)
+            + " score=" + Of(() => PlayersManager.instance.player.maxForwardDistance)
+            + " best=" + Of(() => ScoreManager.instance.bestScore)
+            + " diamonds=" + Of(() => OnlineManager.instance.yourPlayer.Diamonds)
+            + " trophies=" + Of(() => OnlineManager.instance.yourPlayer.Trophies)
+            + " page=" + Of(() => MenuManager.instance.currentWindow.id)
+            + " windows=" + (windows == "" ? "-" : windows)
+            + " banners=" + (banners == "" ? "-" : banners)
+            + " popup=" + Of(() => MNPopup.Current?.title);
+    }
+}
