@@ -114,7 +114,10 @@ public static class Art
 
     public static void Wire(Button b, Component target, string method, object arg = null)
     {
-        var m = target.GetType().GetMethod(method, BindingFlags.Public | BindingFlags.Instance)
+        // The Inspector offers handlers of no or one argument, so an overload (ChangeWindow(int) beside
+        // ChangeWindow(int, bool, bool)) is chosen by that count.
+        var m = target.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
+            .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == (arg == null ? 0 : 1))
             ?? throw new ArgumentException(target.GetType().Name + " has no handler " + method);
         b.onClick.AddListener(() => m.Invoke(target, m.GetParameters().Length == 0 ? null : new[] { arg }));
         buttons.Add((target.GetType().Name + "." + method, arg?.ToString(), b));

@@ -30,7 +30,7 @@ public class GameHost
         Assets.Build();
         EngineHost.SceneBuilder = Scenes.Build;
         UnityEngine.SceneManagement.SceneManager.LoadScene(0);
-        EngineHost.Step();
+        Wait(1 / FrameRate);
         // The loader scene hands on to the game scene, as its own animation does in the player.
         SceneLoader.instance.LoadScene(1);
         return host;
@@ -46,7 +46,7 @@ public class GameHost
         switch (words[0])
         {
             case "quit": return false;
-            case "wait": EngineHost.Run(float.Parse(words[1], CultureInfo.InvariantCulture)); break;
+            case "wait": Wait(float.Parse(words[1], CultureInfo.InvariantCulture)); break;
             case "tap": Swipe(Vector2.zero); break;
             case "swipe":
                 Swipe(words[1] switch { "up" => Vector2.up, "down" => Vector2.down, "left" => Vector2.left, "right" => Vector2.right, _ => throw new ArgumentException("swipe up|down|left|right") } * 200f);
@@ -55,7 +55,7 @@ public class GameHost
             case "popup":
                 if (MNPopup.Current == null) output.WriteLine("no popup");
                 else MNPopup.Current.Choose(string.Join(" ", words.Skip(1)));
-                EngineHost.Step();
+                Wait(1 / FrameRate);
                 break;
             case "state": output.WriteLine(State()); break;
             default: output.WriteLine("commands: wait S | tap | swipe up|down|left|right | click Class.Method [arg] | popup ACTION | state | quit"); break;
@@ -64,20 +64,31 @@ public class GameHost
         return true;
     }
 
+    // Runs frames for that game time; the network is taken as faster than a frame, so the answers of the
+    // requests sent in a frame are in before the next one.
+    public static void Wait(float seconds)
+    {
+        for (int n = (int)Math.Ceiling(seconds * FrameRate - 1e-3); n > 0; n--)
+        {
+            EngineHost.Step();
+            for (var t = DateTime.UtcNow; WWW.Pending > 0 && DateTime.UtcNow - t < TimeSpan.FromSeconds(10);) System.Threading.Thread.Sleep(1);
+        }
+    }
+
     // A press and release on the swipe area, moved by delta pixels: the same place is a tap.
     public void Swipe(Vector2 delta)
     {
         var input = CrossyDirectionController.instance;
         var start = new Vector2(Screen.width / 2f, Screen.height / 2f);
-        input.OnPointerDown(new PointerEventData { position = start });
-        EngineHost.Step();
+        Event(() => input.OnPointerDown(new PointerEventData { position = start }));
+        Wait(1 / FrameRate);
         if (delta != Vector2.zero)
         {
-            input.OnDrag(new PointerEventData { position = start + delta, delta = delta });
-            EngineHost.Step();
+            Event(() => input.OnDrag(new PointerEventData { position = start + delta, delta = delta }));
+            Wait(1 / FrameRate);
         }
-        input.OnPointerUp(new PointerEventData { position = start + delta });
-        EngineHost.Step();
+        Event(() => input.OnPointerUp(new PointerEventData { position = start + delta }));
+        Wait(1 / FrameRate);
     }
 
     // Presses the button wired to that handler, then lets a frame run.
@@ -86,8 +97,15 @@ public class GameHost
         var button = Art.ButtonFor(handler, arg);
         if (button == null) { output.WriteLine("no button for " + handler); return; }
         if (!button.gameObject.activeInHierarchy || !button.interactable) output.WriteLine("button not active: " + handler);
-        button.OnPointerClick(new PointerEventData());
-        EngineHost.Step();
+        Event(() => button.OnPointerClick(new PointerEventData()));
+        Wait(1 / FrameRate);
+    }
+
+    // The event system logs what a handler throws and goes on, as Unity's does.
+    static void Event(Action deliver)
+    {
+        try { deliver(); }
+        catch (Exception e) { Debug.LogException(e is System.Reflection.TargetInvocationException t ? t.InnerException : e); }
     }
 
     public static string State()

@@ -36,9 +36,9 @@ namespace MEC
         {
             if (instance == null)
             {
-                routines.Clear(); // the previous driver was destroyed with everything else
-                var go = new GameObject("[MEC] Timing");
-                DontDestroyOnLoad(go);
+                // A plain object of the scene, as MEC's own: a scene load ends it and its coroutines.
+                routines.Clear();
+                var go = new GameObject("Timing Controller");
                 instance = go.AddComponent<Timing>();
             }
             var r = new Routine { id = ++lastId, e = coroutine };

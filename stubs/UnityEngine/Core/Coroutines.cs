@@ -93,8 +93,8 @@ namespace UnityEngine
                 bool more;
                 try { more = c.routine.MoveNext(); }
                 catch (Exception e) { Debug.LogException(e); Stop(c); return; }
+                if (!more) { Complete(c); return; }        // ended, even if its step disabled its object
                 if (c.done) return;                       // stopped during its own step
-                if (!more) { Complete(c); return; }
                 object y = c.routine.Current;
                 if (y is IEnumerator nested) y = Start(c.owner, nested, null);
                 if (y is Coroutine k)

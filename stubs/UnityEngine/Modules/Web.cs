@@ -22,12 +22,17 @@ namespace UnityEngine
         readonly CancellationTokenSource cancel = new CancellationTokenSource();
         readonly Task request;
         byte[] data;
+        static int pending;
+
+        // Requests still waiting for their answer (the host lets them land before the next frame).
+        public static int Pending => Volatile.Read(ref pending);
 
         public WWW(string url) : this(url, null, null) { }
 
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             this.url = url;
+            Interlocked.Increment(ref pending);
             request = Send(postData, headers);
         }
 
@@ -73,6 +78,7 @@ namespace UnityEngine
             {
                 error = e.GetBaseException().Message;
             }
+            finally { Interlocked.Decrement(ref pending); }
         }
 
         public void Dispose() => cancel.Cancel();
