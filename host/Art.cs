@@ -123,11 +123,13 @@ public static class Art
         buttons.Add((target.GetType().Name + "." + method, arg?.ToString(), b));
     }
 
-    // The live button wired to a handler ("Class.Method"), with that argument if given.
+    // The live button wired to a handler ("Class.Method"), with that argument if given; else the first active
+    // button (of a copy of a prefab, such as a ranking line) whose own listener is that handler.
     public static Button ButtonFor(string handler, string arg)
     {
         buttons.RemoveAll(b => b.button == null);
         var all = buttons.Where(b => b.handler == handler && (arg == null || b.arg == arg)).Select(b => b.button).ToList();
-        return all.FirstOrDefault(b => b.gameObject.activeInHierarchy) ?? all.FirstOrDefault();
+        return all.FirstOrDefault(b => b.gameObject.activeInHierarchy) ?? all.FirstOrDefault() ?? (arg != null ? null : UnityEngine.Object.FindObjectsOfType<Button>()
+            .FirstOrDefault(b => b.onClick.Listeners.Any(l => l.Target != null && l.Target.GetType().Name + "." + l.Method.Name == handler)));
     }
 }

@@ -18,6 +18,7 @@ public class GameHost
         CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         var host = new GameHost { output = output };
         EngineHost.Reset();
+        VariablesGenerales.gameType = GameType.Normal; // a new start of the app begins in its launch state
         EngineHost.FixedDeltaTime = 1f / FrameRate;
         EngineHost.PrefsFolder = prefsFolder;
         if (prefsFolder != null) Directory.CreateDirectory(prefsFolder);
@@ -65,13 +66,17 @@ public class GameHost
     }
 
     // Runs frames for that game time; the network is taken as faster than a frame, so the answers of the
-    // requests sent in a frame are in before the next one.
+    // requests sent in a frame are in before the next one. While the duel socket is open the frames keep
+    // real time, as on a device, so that the game's clock and the server's (its search, its opponent) agree.
     public static void Wait(float seconds)
     {
         for (int n = (int)Math.Ceiling(seconds * FrameRate - 1e-3); n > 0; n--)
         {
+            var frame = DateTime.UtcNow;
             EngineHost.Step();
             for (var t = DateTime.UtcNow; WWW.Pending > 0 && DateTime.UtcNow - t < TimeSpan.FromSeconds(10);) System.Threading.Thread.Sleep(1);
+            var rest = frame.AddSeconds(1 / FrameRate) - DateTime.UtcNow;
+            if (OnlineManager.instance != null && OnlineManager.instance.socketOpen && rest > TimeSpan.Zero) System.Threading.Thread.Sleep(rest);
         }
     }
 

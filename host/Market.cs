@@ -56,7 +56,7 @@ public static partial class Scenes
         }).ToList();
 
         BuildMachine();
-        BuildSkinEditor();
+        BuildSkinEditor(m);
 
         var powers = Art.Obj<SpecialHabilitiesManager>("SpecialHabilities");
         var button = Art.Button("PowerButton", powers.transform, powers, "OnClickExecutePower");
@@ -111,28 +111,29 @@ public static partial class Scenes
         Art.Button("PlayStory", mp.newWorldMessage.transform, mp, "OnClickGoToPlayHistory");
     }
 
-    // The editor's preview (turned by dragging), its settings window with one button per base model,
-    // and the confirmation that changing the model resets the texture.
-    static void BuildSkinEditor()
+    // The editor's preview (turned by dragging), its way back to the shop, one button per base model,
+    // the confirmation that changing the model resets the texture, and the settings window it closes.
+    static void BuildSkinEditor(MarketController market)
     {
         var editor = Art.Obj<SkinEditor>("SkinEditor");
         editor.editableSkinsData = Assets.EditableSkins;
         editor.window = Art.Obj("Window", editor.transform, false);
         editor.previewParent = Art.Obj("Preview", editor.window.transform).transform;
         Art.UI<DragZone>("DragZone", editor.window.transform);
+        Art.Button("Back", editor.window.transform, market, "ShowMarketFromEditor");
 
         var reset = Art.Obj<ResetTextureWindow>("ResetTexture");
         reset.background = Art.Image("Background", reset.transform);
         reset.window = Art.Obj("Window", reset.transform, false);
         Art.Button("Confirm", reset.window.transform, reset, "ConfirmeChangeSkin");
         Art.Button("Cancel", reset.window.transform, reset, "OnHideWindow");
+        foreach (var skin in Assets.EditableSkins)
+            Art.Button("Model " + skin.id, editor.window.transform, reset, "OnShowWindow", skin.id);
 
         var settings = Art.Obj<SkinSettingsWindow>("SkinSettings");
         settings.background = Art.Image("Background", settings.transform);
         settings.window = Art.Obj("Window", settings.transform, false);
         Art.Button("Close", settings.window.transform, settings, "OnHideWindow");
-        foreach (var skin in Assets.EditableSkins)
-            Art.Button("Model " + skin.id, settings.window.transform, reset, "OnShowWindow", skin.id);
     }
 
     static void WireMarket()

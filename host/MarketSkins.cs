@@ -49,13 +49,17 @@ Nada: Hulk";
         {
             string power = (string)s["power"], key = power.EndsWith("Component") ? power[..^9] : power;
             if (!powers.TryGetValue(key, out var p)) throw new InvalidDataException("no power table entry for " + power);
+            // An edited skin is made on a base model of the editor (its mesh), with one of the editor's powers.
+            bool edited = (string)s["type"] == "edited";
+            // Charged in 5 s: a player who stands still after the first hop is caught by the camera in about 7.
             holder.items.Add(new MarketItemInfo(Enum.Parse<WorldType>((string)s["world"]))
             {
-                id = (int)s["id"], orderID = (int)s["id"], name = (string)s["name"], type = MarketController.skinType.normal,
+                id = (int)s["id"], orderID = (int)s["id"], name = (string)s["name"], meshType = (int?)s["mesh"] ?? 0,
+                type = edited ? MarketController.skinType.edited : MarketController.skinType.normal,
                 skinLevel = Enum.Parse<MarketController.SkinLevel>((string)s["level"]), cost = (int)s["price"],
                 neededTrophies = (int?)s["trophies"] ?? 0, metersChallengue = (int?)s["meters"] ?? 180, iapString = (string)s["product"] ?? "",
-                powerType = p.kind, chargeTime = 8, powerDuration = 5, walkMinDistance = 6, powerAmount = 5,
-                uiHeight = new Vector3(0, 1, 0), texture = SkinTexture, characterPrefab = Character(power, p.clips),
+                powerType = p.kind, chargeTime = 5, powerDuration = 5, walkMinDistance = 6, powerAmount = 5,
+                uiHeight = new Vector3(0, 1, 0), texture = SkinTexture, characterPrefab = edited ? null : Character(power, p.clips),
             });
         }
         Resources.Register("MarketContentHolder", holder);
@@ -115,8 +119,9 @@ Nada: Hulk";
         return root;
     }
 
-    // Long enough for every power's timing (the shortest minimum is 1.2 s, TeenWolf's attack).
-    static float ClipLength(string clip) => clip switch { "idle" => 1f, "andar" => 0.5f, "disparar" => 2.5f, _ => 2f };
+    // Long enough for every power's timing (the shortest minimum is 1.2 s, TeenWolf's attack); Cooper's
+    // dig ends before his camera focus (1.25 s) moves the rows, his own block among them, away.
+    static float ClipLength(string clip) => clip switch { "idle" => 1f, "andar" => 0.5f, "disparar" => 2.5f, "start_attack" => 1.2f, _ => 2f };
 
     static AnimationCurve Arc() => new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.5f, 0.6f), new Keyframe(1, 0));
 

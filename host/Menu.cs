@@ -52,7 +52,8 @@ public static partial class Scenes
             "!backButton:CloseCurrentPanel language:OnClickLanguageButton credits:OnClickCreditsButton editName:ShowEditNamePanel " +
             "updateName:OnClickUpdateName profile:OnClickLoadMyProfile moreGames:ClickMoreGamesButton privacy:ClickPrivacy",
         [typeof(MenuManager)] = "menuBar windows trophiesPanel:TrophiesInfoWindow.OnShowWindow currencyPanel legendarysPanel " +
-            "rankingsButton:OnlineRankingsWindow.OnShowWindow settingsButton:SettingsController.OnShowWindow moreGamesButton:OnClickMoreGames",
+            "rankingsButton:OnlineRankingsWindow.OnShowWindow settingsButton:SettingsController.OnShowWindow moreGamesButton:OnClickMoreGames " +
+            "showAd:OnClickShowAd leaderboards:GameController.OnShowLeaderboard",
         [typeof(HUDController)] = "!explosionUI !illuminatiUI !opponentDiedSprite !playingTimer !cuentaAtrasLbl !sideArrowHelper",
         [typeof(PauseController)] = "!pauseButton",
         [typeof(WaitingServerPanel)] = "!panel",
@@ -141,6 +142,7 @@ public static partial class Scenes
         }
 
         var settings = Dress(Art.Obj<SettingsController>("SettingsController", canvas));
+        settings.sybevelGplayURL = "https://play.google.com/store/apps/developer?id=example";
         foreach (var flag in new[] { "es", "us", "fr", "de", "it", "br", "mx", "gb" }) settings.flags.Add(Art.Sprite(flag));
         foreach (var language in File.ReadLines(I2.Loc.LocalizationManager.DataPath).First().Split(',').Skip(1))
             Art.Button(language, settings.languageButtons.transform, settings, "OnClickChangeLanguage", language);
@@ -251,7 +253,7 @@ public static partial class Assets
         ["Characters"] = "Atropello CreeperExplode CreeperMecha Fall apeGrow apple charge_energy childJump crossbow destroyObstacle dirt " +
             "fly_end_swoosh fly_start_swoosh ichi jump magic_appear papyru robotic_transform skate slingshot start_magic_attack " +
             "sword_attack sword_finish sword_gyro teleport maui scifi_teleport scifi_teleport_appear smoke_bomb createBubble " +
-            "breakBubble apeStep",
+            "breakBubble apeStep splash",
         ["ambient"] = "catapult crowd",
     };
 

@@ -95,11 +95,12 @@ public static partial class Scenes
         presents.adsHelper = presents.gameObject.AddComponent<RewardVideoButton>();
         presents.adsHelper.videoType = VideoType.DIAMONDS;
 
-        // Menu page 0: the diamond shop, one buy button per pack of the server's data.
+        // Menu page 0: the diamond shop, one buy button per pack of the server's data (with the store's price).
         var shop = Page<IAPManager>("IAPManager", ui);
         var packs = Art.Obj("iaps", shop.transform);
         shop.iaps = JsonNode.Parse(System.IO.File.ReadAllText(GameServer.Server.DataFile))["iaps"].AsArray().Select((p, i) =>
         {
+            UnityEngine.Purchasing.StandardPurchasingModule.Prices[(string)p["product"]] = (decimal)p["price"];
             var buy = Art.Button((string)p["product"], packs.transform, shop, "OnClickBuyIAP", i);
             return new IAPOption { id = i, package = (string)p["product"], diamonds = (int)p["diamonds"], priceLabel = Art.Text("price", buy.transform) };
         }).ToList();

@@ -85,7 +85,7 @@ static class WorldPools
         head.AddComponent<AutoPoolByAnimation>();
         var meteor = Child("Meteor", Pool("meteorito").transform);
         meteor.AddComponent<MeteoritoBehaviour>();
-        Art.Animation(meteor, ("fall", 2f));
+        Events(Art.Animation(meteor, ("fall", 2f)), "OnMeteoritoFall");
 
         // Catapults: the launcher, whose arm (CatapultAnimation) takes the launch clip's end event, and the landing.
         var catapult = Pool("Catapult");
@@ -93,7 +93,7 @@ static class WorldPools
         Box(catapult, new Vector3(0.9f, 0.6f, 0.9f), new Vector3(0f, 0.3f, 0f));
         var arm = Child("Arm", catapult.transform);
         arm.AddComponent<CatapultAnimation>();
-        launcher.anim = Art.Animation(arm, ("launch", 1.5f));
+        launcher.anim = Events(Art.Animation(arm, ("launch", 1.5f)), "OnFinish");
         launcher.skinRoot = Child("SkinRoot", arm.transform).transform;
         var landing = Pool("CatapultFinal");
         Art.Animation(landing, ("drop", 0.8f));
@@ -109,6 +109,14 @@ static class WorldPools
         // Obstacle effects last as long as their obstacle, which gives them back.
         Particles("Particles", Pool("obstacleFire").transform, true);
         Particles("Particles", Pool("trainingSparks").transform, true);
+    }
+
+    // An animation played by its user, whose default clip calls that function of its object's scripts at its end.
+    static Animation Events(Animation anim, string function)
+    {
+        anim.playAutomatically = false;
+        anim.clip.AddEvent(new AnimationEvent { time = anim.clip.length, functionName = function });
+        return anim;
     }
 
     // A FenberioPool prefab of a type.
@@ -272,7 +280,8 @@ static class WorldPools
         herd.size = 3;
         herd.audio = g.AddComponent<AudioSource>();
         herd.audio.clip = Art.Sound(name, 2f);
-        Box(g, new Vector3(2.9f, 1.2f, 0.9f), Vector3.zero, "dinosaur");
+        // The herd reaches the rows on either side of its own.
+        Box(g, new Vector3(2.9f, 1.2f, 2.9f), Vector3.zero, "dinosaur");
         var dust = (Particles("Dust1", g.transform, true), Particles("Dust2", g.transform, true));
         if (herd is DinosaurBehaviour dino) (dino.ps1, dino.ps2) = dust;
         if (herd is CrowdedStampedeBehaviour crowd) (crowd.ps1, crowd.ps2) = dust;

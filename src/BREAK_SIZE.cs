@@ -1,6 +1,6 @@
 /// <summary>
 /// The blast radius of Block.BreakBlock. A huge creeper blows up as BIG (CREEPER) and a plain one
-/// only its own block (ONE).
+/// one block around it (ONE), so that it reaches the player it chased.
 /// </summary>
 public enum BREAK_SIZE
 {
@@ -9,5 +9,5 @@ public enum BREAK_SIZE
     LITTLE,
     BLOCK,
     CREEPER = BIG,
-    ONE = BLOCK
+    ONE = LITTLE
 }

@@ -42,9 +42,8 @@ public class BannerComponent : ControlledHabilitie
         {
             OnlineManager.instance.SendEndPowerBySocket(attackBlocks);
         }
-        // The block list is passed but OnFinishCommonRoutine takes no parameter and reads the
-        // field instead.
-        yield return StartCoroutine("OnFinishCommonRoutine", attackBlocks);
+        // OnFinishCommonRoutine takes no parameter: it reads the attackBlocks field.
+        yield return StartCoroutine("OnFinishCommonRoutine");
         attackBlocks.Clear();
         OnFinishedPower();
         ResetPower();        
@@ -118,7 +117,7 @@ public class BannerComponent : ControlledHabilitie
     public override void ReceiveFinishPower(List<BlockInfo> blocks)
     {
         attackBlocks = blocks;
-        StartCoroutine("OnFinishCommonRoutine", attackBlocks);
+        StartCoroutine("OnFinishCommonRoutine");
     }
 
     public IEnumerator OnFinishCommonRoutine()

@@ -144,9 +144,9 @@ public class BeastComponent : ControlledHabilitie
         SetObjects(false, beastMeshes);
         SetObjects(true, normalMeshes);
 
-        // ResetPower stops every coroutine, including this one, so the idle line after it may
-        // never run.
-        ResetPower();
+        // ResetPower stops every coroutine, this one and a waiting ExecuteKame included, so only the
+        // replay resets here; the owner's ExecuteKame ends the power and resets after it.
+        if (player != PlayersManager.instance.player) ResetPower();
 
         GetComponent<Animation>().Play("idle");
     }

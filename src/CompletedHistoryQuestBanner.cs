@@ -37,6 +37,8 @@ public class CompletedHistoryQuestBanner : BannerBase {
 		// run.
 		VariablesGenerales.gameType = GameType.Normal;
 		FinishWindow.instance.window.SetActive (false);
+		// The quest HUD goes with the run, as on the finish window's way back to the menu.
+		PlayingHistoryWindow.instance.OnHideWindow ();
 		GameController.instance.InitScene ();
 		MenuManager.instance.ShowMenu (2);
 	}

@@ -14,8 +14,15 @@ public class CompletedSecretQuestBanner : BannerBase {
 	public void HideRetarded ()
 	{
 		FinishWindow.instance.OnHideWindow ();
-		// OnHidden is invoked by name but this class defines no such method, so nothing runs after
-		// the delay.
 		Invoke ("OnHidden", 0.3f);
+	}
+
+	// Back to the play page, as after a story quest (CompletedHistoryQuestBanner.OnHidden).
+	public void OnHidden ()
+	{
+		VariablesGenerales.gameType = GameType.Normal;
+		PlayingHistoryWindow.instance.OnHideWindow ();
+		GameController.instance.InitScene ();
+		MenuManager.instance.ShowMenu (2);
 	}
 }

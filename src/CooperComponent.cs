@@ -72,8 +72,8 @@ public class CooperComponent : ControlledHabilitie {
         currentPowerBlockInfo.mBlock.ShowBlock(false);
 
         yield return new WaitForSeconds(animTime - waitTime);
-        // A hole block is shown again once the dig clip ends.
-        if (currentPowerBlockInfo.mBlock.isHole)
+        // The dug block is shown again once the dig clip ends, unless it is a hole.
+        if (!currentPowerBlockInfo.mBlock.isHole)
         {
             currentPowerBlockInfo.mBlock.ShowBlock();
         }

@@ -215,7 +215,6 @@ public class CrossyController : CrossyBehaviour
                 jumpSoundName = pref.GetComponent<CharacterInformation>().walkSoundName;
             }
             currentCharacter.GetComponent<ControlledHabilitie>().SetPlayer(this);
-            currentCharacter.GetComponent<ControlledHabilitie>().OnInitCharacter();
 
             if (this == PlayersManager.instance.player)
             {
@@ -225,6 +224,8 @@ public class CrossyController : CrossyBehaviour
             {
                 SpecialHabilitiesManager.instance.OnPlayWithPowerOpponent(currentCharacter.GetComponent<ControlledHabilitie>());
             }
+            // After the registration, so that a skin without a power (Hulk) can switch it off.
+            currentCharacter.GetComponent<ControlledHabilitie>().OnInitCharacter();
 
             MarketController.instance.SetMaterialToCharacter(currentCharacter, mInfo.diffuseMaterial, false);
         }
@@ -605,13 +606,19 @@ public class CrossyController : CrossyBehaviour
 
     public IEnumerator FallHole()
     {
+        return FallHole(DieType.FALLHOLE);
+    }
+
+    // A blast under the player (Block.OnBreakBlock) starts the fall with its own cause.
+    public IEnumerator FallHole(DieType cause)
+    {
         mState = CrossyControllerState.Falling;
         AudioManager.instance.PlayClip("Characters", "Fall");
 
         // Both falls sink for 0.4 s at 15 units per second, about 6 units down, and are frame-rate
         // independent.
         float timer = 0.4f;
-        OnFallHole();
+        OnFallHole(cause);
 
         while (timer > 0f)
         {
@@ -672,6 +679,6 @@ public class CrossyController : CrossyBehaviour
     public virtual void OnCrunchWagon()
     { }
 
-    public virtual void OnFallHole()
+    public virtual void OnFallHole(DieType cause)
     { }
 }

@@ -358,10 +358,10 @@ public class CrossyLocal : CrossyController
         StartCoroutine("FallWater");
     }
 
-    public override void OnFallHole()
+    public override void OnFallHole(DieType cause)
     {
-        GameController.instance.OnLost(DieType.FALLHOLE);
-        base.OnFallHole();
+        GameController.instance.OnLost(cause);
+        base.OnFallHole(cause);
     }
 
     #endregion

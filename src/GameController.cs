@@ -84,8 +84,9 @@ public class GameController : MonoBehaviour
             OnlineManager.instance.showAccountPicker = false;
         }
 
+        // A reloaded scene keeps a sign-in made before it.
         else
-            SocialManager.instance.googleState = SocialManager.GoogleState.NOTCONNECTED;
+            SocialManager.instance.googleState = Social.localUser.authenticated ? SocialManager.GoogleState.CONNECTED : SocialManager.GoogleState.NOTCONNECTED;
 
         ConnectToServer();
     }

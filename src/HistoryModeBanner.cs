@@ -46,10 +46,11 @@ public class HistoryModeBanner : BannerBase
             modeLabel.text = string.Empty;
         }
 
+        // The quest buttons first: a secret-skin quest played since left its quest in the current one.
+        HistoryManager.instance.UpdateHistoryBanners();
         nextReward.text = HistoryManager.instance.currentQuest.hQuest.reward.ToString();
         backgroundImage.color = MarketTableController.instance.skinTables.Find(t => t.worldType == HistoryManager.instance.currentPack.world).worldBackgroundColor;
         progressLabel.text = (HistoryManager.instance.currentPack.current-1).ToString() + "/" + HistoryManager.instance.currentPack.quests.Count.ToString();
-        HistoryManager.instance.UpdateHistoryBanners();
         base.OnShow(vlg);
     }
 

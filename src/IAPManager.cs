@@ -26,9 +26,9 @@ public class IAPManager : WindowBase, IStoreListener
     [SerializeField]
     public List<IAPOption> iaps;
 
-    //IAP
-    public static IStoreController m_StoreController;
-    private static IExtensionProvider m_StoreExtensionProvider;
+    //IAP: per shop, so that a reloaded scene's shop is the store's listener again (not the destroyed one).
+    public IStoreController m_StoreController;
+    private IExtensionProvider m_StoreExtensionProvider;
 
     public int triesValidated;
     public int triesNotValidated;
@@ -42,6 +42,8 @@ public class IAPManager : WindowBase, IStoreListener
         AddBanner(typeof(NewGameBanner));
         AddBanner(typeof(TakeFreeDiamondsBanner));
         AddBanner(typeof(TakeFreeDiamondsVideoBanner));
+        // The cards machine opens from this page (CardsMachineBanner.ClickOpen shows it over page 0).
+        AddBanner(typeof(CardsMachineBanner));
         AddBanner(typeof(IapsBanner));
 
         GoogleAnalyticsV4.instance.LogScreen("Shop");

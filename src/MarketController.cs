@@ -110,8 +110,12 @@ public class MarketController : WindowBase
             currentSelection.currentInfo.id.ToString());
     }
 
+    // Back from the skin editor: the edited skin's card turns to colour and shows an owned skin's buttons.
     public void ShowMarketFromEditor()
     {
+        SkinEditor.instance.window.SetActive(false);
+        SkinEditor.instance.curEditingSkin.shopItem.EnableItem();
+        MarketTableController.instance.UpdateCenteredUI(SkinEditor.instance.curEditingSkin.shopItem);
     }
 
     public void LoadSkinsFromResources()
@@ -191,7 +195,6 @@ public class MarketController : WindowBase
             mii.OnSkinUnlocked();
 
             currentSelection = mii.shopItem;
-            ReportSkinAchievement();
 
             if (GameController.instance._gameState == GameController.GameState.Finished)
             {
@@ -220,7 +223,6 @@ public class MarketController : WindowBase
         mii.OnSkinUnlocked();
 
         currentSelection = mii.shopItem;
-        ReportSkinAchievement();
 
         instance.ChangeSelection(mii.shopItem, false);
 
@@ -243,8 +245,6 @@ public class MarketController : WindowBase
 
             instance.ReportSkinAchievement();
             mii.shopItem.EnableItem();
-
-            ReportSkinAchievement();
         }
     }
 

@@ -9,13 +9,13 @@ public class MeteoritoBehaviour : MonoBehaviour {
     }
 
     /// <summary>
-    /// Row is between 4 and six rows before the last generated row, and the column is 3..5, since
-    /// Range with ints excludes the upper bound.
+    /// Row is between 4 rows into the live window and six rows before its last row (rows before the
+    /// window are gone), and the column is 3..5, since Range with ints excludes the upper bound.
     /// </summary>
     public void DecideCubeTarget()
     {
         //Buscar la fila ...
-		int z =  Random.Range(4, TerrainGenerator.instance.currentRows[TerrainGenerator.instance.currentRows.Count - 1].zPosition - 6);
+		int z =  Random.Range(TerrainGenerator.instance.currentRows[0].zPosition + 4, TerrainGenerator.instance.currentRows[TerrainGenerator.instance.currentRows.Count - 1].zPosition - 6);
 		//... y la columna aleatoria
 		int x = Random.Range(3, 6);
 
@@ -39,8 +39,9 @@ public class MeteoritoBehaviour : MonoBehaviour {
     {
 		AudioManager.instance.PlayClip("Effects", "earthQuake");
 
-		// Breaks a big area with holes around the target block, which can kill the player.
-		currentBlockInfo.BreakBlock(false, BREAK_TYPE.METHEORITE, BREAK_SIZE.BIG, BREAK_FORCE.ALL_AND_HOLES, 2.5f, true);
+		// Breaks a big area with holes around the target block, which can kill the player: the
+		// local player's cell is the one checked (each side drops its own meteors).
+		currentBlockInfo.BreakBlock(true, BREAK_TYPE.METHEORITE, BREAK_SIZE.BIG, BREAK_FORCE.ALL_AND_HOLES, 2.5f, true);
 
 		this.transform.parent.GetComponent<PoolItem>().Recycle();
     }

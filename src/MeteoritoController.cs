@@ -14,12 +14,12 @@ public class MeteoritoController : MonoBehaviour {
 
     void Update()
     {
-        // Meteors fall only while playing, after row 50, with weather type 0 and the hell climate.
+        // Meteors fall only while playing, after row 50, by day and in the inferno world.
         if (GameController.instance.gState == GameController.GameState.Playing)
         {
             if (PlayersManager.instance.player.currentBlockInfo.z > 50 && (int)WeatherController.instance.weatherType == 0)
             {
-                if (TerrainsManager.instance.currentClima == TerrainsManager.climaTypes.infierno)
+                if (TerrainGenerator.instance.currentWorld.world == WorldType.INFERNO)
                 {
                     timer += Time.deltaTime;
 

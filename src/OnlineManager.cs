@@ -61,6 +61,8 @@ public class OnlineManager : MonoBehaviour {
 	readonly ConcurrentQueue<string> inbox = new ConcurrentQueue<string> ();
 	bool searching, inMatch, socketLost;
 	string result;
+	// The duel socket is open: from FindMatch to the end of the match (or the search).
+	public bool socketOpen { get { return ws != null; } }
 
 	void Awake () {
 		if (instance != null && instance != this) {
@@ -705,8 +707,8 @@ public class OnlineManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The opponent, the challenge and the start lane are in; the match terrain is built by the game's
-	/// own generator for the challenge's world, long enough for the whole match, and the intro starts.
+	/// The opponent, the challenge, the start lane and the match terrain (the same for both players, long
+	/// enough for the whole match) are in from the server; both players are placed on it and the intro starts.
 	/// </summary>
 	void OnMatchFound (JSONNode m) {
 		searching = false;
@@ -738,9 +740,7 @@ public class OnlineManager : MonoBehaviour {
 
 		VariablesGenerales.gameType = GameType.OnlineChallenge;
 		TerrainGenerator.instance.useGlobalTime = true;
-		int rows = Mathf.CeilToInt (challengeTotalDuration * PlayersManager.instance.player.moveVelocity * 2) + TerrainGenerator.instance.range + 20;
-		TerrainGenerator.instance.GenerateTerrain (rows, (int)challenge.world, false);
-		lastTerrainData = JSON.Parse (TerrainGenerator.instance.lastTerrain.ToString ());
+		lastTerrainData = m ["terrain"];
 
 		StartOnlineWindow.instance.HideBanners ();
 		VersusWindow.instance.ResetMarcador ();

@@ -193,6 +193,11 @@ public class PickUpsManager : MonoBehaviour {
 		}
 		// The parent is the tracked pool root, not the object holding PickUpBehaviour.
 		OnRemovePickUp ( pickUp.transform.parent.gameObject);
+		// The block under the player lets go of the taken item, so that its row, when it leaves, does
+		// not recycle the pooled item again once it shows a diamond further on.
+		Block under = PlayersManager.instance.player.currentBlockInfo.mBlock;
+		if (under != null && under.pickup == pickUp.transform.parent.gameObject)
+			under.pickup = null;
 		pickUp.transform.parent.GetComponent<PoolItem> ().Recycle ();
 	}
 

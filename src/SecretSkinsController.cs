@@ -73,7 +73,6 @@ public class SecretSkinsController : MonoBehaviour {
 		// Must precede StartPlayingQuest below, which reads the current quest.
 		HistoryManager.instance.currentQuest.hQuest = currentQuest;
 		MarketItemInfo mii = MarketController.instance.GetItemByID (currentQuest.reward);
-		// Kept so OnVideoFinished can report the item name; it is null until this first runs.
 		item = mii;
 		PlayersManager.instance.player.Initialize(mii, 5, 4);
 		PlayersManager.instance.player.transform.eulerAngles = new Vector3 (0f, 180f, 0f);
@@ -105,8 +104,8 @@ public class SecretSkinsController : MonoBehaviour {
 
 	public void OnVideoFinished() {
 		VariablesGenerales.gameType = GameType.History;
-		// Reads item.name, which is only assigned in CameraAnimationEnd, after this call.
-		GAController.instance.OnAdFinished (false, item.name, VideoType.SECRETSKIN);
+		// The quest's skin: item is only set by CameraAnimationEnd, after this call.
+		GAController.instance.OnAdFinished (false, MarketController.instance.GetItemByID (currentQuest.reward).name, VideoType.SECRETSKIN);
 		WaitingServerPanel.instance.Hide ();
 		StartCoroutine ("CameraAnimationEnd");
 	}

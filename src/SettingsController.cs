@@ -254,9 +254,9 @@ public class SettingsController : WindowBase
 	}
 
 	public void RestoreAudioAndMusicState(){
-		// In config_sound 1 means muted, while in config_music 1 means music on.
+		// In config_sound 1 means muted, while in config_music 1 means music on (on while never set).
 		AudioManager.instance.mute = PlayerPrefs.GetInt ("config_sound") == 1 ? true : false;
-		MusicManager.instance.InitMusicState (PlayerPrefs.GetInt ("config_music") == 1 ? true : false);
+		MusicManager.instance.InitMusicState (PlayerPrefs.GetInt ("config_music", 1) == 1 ? true : false);
 	}
 
 	public void UpdateSoundButton ()

@@ -200,8 +200,8 @@ public class ShinigamiComponent : ControlledHabilitie
         yield return new WaitForSeconds(0.15f);
 
         // The grid position changes only after landing, so during the jump the hero still belongs
-        // to the starting block.
-        player.currentBlockInfo = nextCube;
+        // to the starting block. OnFinishedPower then snaps to lastTargetBlock, so it names it too.
+        player.currentBlockInfo = lastTargetBlock = nextCube;
 
         player.FaceNewDirection(CrossyDirectionController.SwipeDirection.Up);
 

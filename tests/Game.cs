@@ -29,4 +29,32 @@ public sealed class Game : IDisposable
         host.Stop();
         EngineHost.Reset();
     }
+
+    Game(string prefsFolder, GameServer.Server server)
+    {
+        prefs = prefsFolder;
+        host = GameHost.Start(server.URL, prefs, output);
+        host.server = server;
+        GameHost.Wait(5);
+    }
+
+    // Stops this game and starts it again on the same prefs and server, as a second start of the app.
+    public Game Restart()
+    {
+        var server = host.server;
+        host.server = null;
+        Dispose();
+        return new Game(prefs, server);
+    }
+
+    // A booted game at the menu's play page, on an account past the tutorial: a new account finishes the
+    // tutorial quest through the game's own call and goes back to the menu through the quest banner's
+    // button, then a second start logs in with the saved hash and id.
+    public static Game PastTutorial()
+    {
+        var first = new Game();
+        OnlineManager.instance.EndHistoryQuest();
+        first.Do("wait 1", "click CompletedHistoryQuestBanner.HideRetarded", "wait 1");
+        return first.Restart();
+    }
 }

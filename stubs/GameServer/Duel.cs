@@ -1,5 +1,6 @@
 // Stand-in for the game's duel service: one WebSocket per player, matched with a stand-in opponent that hops
-// forward in its own lane at a fixed pace; the result is the farther row when the player's clock ends.
+// forward in its own lane at a fixed pace (now and then using its power) on a plain terrain the match sends;
+// the result is the farther row when the player's clock ends.
 using System;
 using System.IO;
 using System.Linq;
@@ -110,7 +111,7 @@ namespace GameServer
                 bot = s.NewAccount(true);
                 bot.trophies = Math.Clamp(you.trophies + s.rnd.Next(-spread, spread + 1), 0, max);
                 bot.racha = s.rnd.Next(0, 4);
-                var skins = s.Skins.Where(k => Server.S(k, "level") != "Secret").ToList();
+                var skins = s.Skins.Where(k => Server.S(k, "level") != "Secret" && !Server.Edited(k)).ToList();
                 bot.skin = Server.I(skins[s.rnd.Next(skins.Count)], "id");
                 bot.bought.Add(bot.skin + ",0");
                 // Elo-like deltas: w when the higher player wins (small), b when the lower one wins (large).
@@ -120,6 +121,7 @@ namespace GameServer
                 b = (int)Math.Round(k * e);
                 int.TryParse(skin.Split(',')[0], out int skinId);
                 var mine = s.Skin(skinId);
+                int world = mine == null ? 0 : s.World(Server.S(mine, "world"));
                 start = s.rnd.Next(1, 3);
                 botX = start == 2 ? 4 : 5;
                 you.matches.Add(Server.Now);
@@ -129,26 +131,33 @@ namespace GameServer
                     ["opponent"] = new JsonObject { ["id"] = bot.id, ["name"] = bot.name, ["local"] = bot.local, ["trophies"] = bot.trophies, ["racha"] = bot.racha, ["skin"] = bot.skin + ",0" },
                     ["challenge"] = new JsonObject
                     {
-                        ["world"] = mine == null ? 0 : s.World(Server.S(mine, "world")), ["timer"] = Server.D(cfg, "duration"),
+                        ["world"] = world, ["timer"] = Server.D(cfg, "duration"),
                         ["b"] = b, ["w"] = w, ["wc"] = you.trophies >= max ? 1 : 0, ["wa"] = you.nmonto,
                     },
+                    // The match terrain, the same for both players, in the game's terrain format: "rows" grass rows
+                    // (row and block type TERRAIN = 1, no mountain) of nine free blocks.
+                    ["terrain"] = new JsonObject { ["W"] = world, ["R"] = new JsonArray(Enumerable.Range(0, Server.I(cfg, "rows")).Select(_ => (JsonNode)new JsonObject
+                        { ["t"] = 1, ["m"] = -1, ["B"] = new JsonArray(Enumerable.Range(0, 9).Select(_ => (JsonNode)new JsonObject { ["t"] = 1 }).ToArray()) }).ToArray()) },
                 };
             }
             await Send(match);
         }
 
-        /// <summary>The stand-in opponent: one forward hop every botHop seconds in its lane, until the match ends.</summary>
+        /// <summary>The stand-in opponent: one forward hop every botHop seconds in its lane, until the match ends;
+        /// every botPower-th turn instead it uses its skin's power on the block ahead (its progress counts hops only).</summary>
         async Task Hop()
         {
             var cfg = s.Cfg("match");
             var pace = TimeSpan.FromSeconds(Server.D(cfg, "botHop"));
             var until = DateTime.UtcNow.AddSeconds(Server.D(cfg, "duration") + 15);
+            int turn = 0, power = Server.I(cfg, "botPower");
             try
             {
                 while (!ended && DateTime.UtcNow < until)
                 {
                     await Task.Delay(pace, stop.Token);
                     if (ended) break;
+                    if (power > 0 && ++turn % power == 0) { await Send(new JsonObject { ["t"] = "power", ["x"] = botX, ["z"] = botZ + 1 }); continue; }
                     int z = Interlocked.Increment(ref botZ);
                     await Send(new JsonObject { ["t"] = "pos", ["d"] = "Up", ["x"] = botX, ["z"] = z, ["j"] = true });
                 }

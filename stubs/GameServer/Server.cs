@@ -120,6 +120,8 @@ namespace GameServer
         internal IEnumerable<JsonObject> Skins => data["skins"].AsArray().Select(n => n.AsObject());
         internal JsonObject Skin(int id) => Skins.FirstOrDefault(s => I(s, "id") == id);
         internal int World(string name) => I(Cfg("worlds"), name);
+        // A skin the player makes in the skin editor (unlocked through skin/edited, never bought).
+        internal static bool Edited(JsonObject s) => s != null && S(s, "type") == "edited";
         static JsonObject Err(string type) => new JsonObject { ["error"] = type };
         T Pick<T>(IList<T> l) => l[rnd.Next(l.Count)];
 
@@ -138,6 +140,9 @@ namespace GameServer
             accounts[a.id] = a;
             return a;
         }
+
+        /// <summary>The account of that id, for tests that set up its state.</summary>
+        public Account AccountOf(string id) => accounts.TryGetValue(id, out Account a) ? a : null;
 
         internal Account Find(string id, string hash) => id != null && accounts.TryGetValue(id, out Account a) && !a.bot && a.hash == hash ? a : null;
 
@@ -267,7 +272,7 @@ namespace GameServer
                 case "skin/edited":
                     string entry = S(q, "skin");
                     int eid = int.TryParse(entry.Split(',')[0], out int e) ? e : int.MinValue;
-                    if (Skin(eid) == null || entry.Split(',').Length < 6) return Err("ERROR");
+                    if (!Edited(Skin(eid)) || entry.Split(',').Length < 6) return Err("ERROR");
                     a.bought.RemoveAll(b => b.Split(',')[0] == eid.ToString());
                     a.bought.Add(entry);
                     return new JsonObject { ["bought"] = string.Join(":", a.bought) };
@@ -335,7 +340,7 @@ namespace GameServer
         JsonObject Buy(Account a, int id)
         {
             var s = Skin(id);
-            if (s == null || a.Owns(id) || S(s, "level") == "Secret" || S(s, "product") != ""
+            if (s == null || a.Owns(id) || S(s, "level") == "Secret" || S(s, "product") != "" || Edited(s)
                 || I(s, "price") > a.diamonds || I(s, "trophies") > a.trophies) return Err("ERROR");
             a.diamonds -= I(s, "price");
             a.bought.Add(id + ",0");
@@ -347,7 +352,7 @@ namespace GameServer
         {
             int price = I(data, "machinePrice");
             if (a.diamonds < price) return Err("ERROR");
-            var free = Skins.Where(s => !a.Owns(I(s, "id")) && S(s, "level") != "Secret" && S(s, "product") == ""
+            var free = Skins.Where(s => !a.Owns(I(s, "id")) && S(s, "level") != "Secret" && S(s, "product") == "" && !Edited(s)
                 && (map == -1 || World(S(s, "world")) == map)).ToList();
             if (free.Count == 0) return new JsonObject { ["none"] = true };
             int id = I(Pick(free), "id");

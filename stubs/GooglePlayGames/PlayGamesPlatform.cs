@@ -35,6 +35,9 @@ namespace GooglePlayGames
         PlayGamesPlatform() { user = new PlayGamesLocalUser(); }
         public ILocalUser localUser => user;
 
+        // A new start has nobody signed in, as when the app opens.
+        internal static void Reset() { instance = null; Social.Active = null; }
+
         public static PlayGamesPlatform Activate()
         {
             Social.Active = Instance;

@@ -33,6 +33,9 @@ namespace I2.Loc
             current = HasLanguage(saved) ? languages.Find(l => l.Equals(saved, StringComparison.OrdinalIgnoreCase)) : languages.Count > 0 ? languages[0] : "";
         }
 
+        // A new start reads the saved language again, as I2 does when the app opens.
+        internal static void Reset() => languages = null;
+
         static List<string> SplitCsv(string line)
         {
             var cells = new List<string>();

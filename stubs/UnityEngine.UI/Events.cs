@@ -16,6 +16,8 @@ namespace UnityEngine.Events
         // Listeners added or removed while invoking take effect from the next Invoke.
         protected Delegate[] Snapshot() => calls.ToArray();
         public void RemoveAllListeners() => calls.Clear();
+        // The listeners added by code, read-only (for the host, to find the button bound to a handler).
+        public IReadOnlyList<Delegate> Listeners => calls;
     }
 
     [Serializable]

@@ -81,6 +81,8 @@ namespace UnityEngine
             Physics.Reset();
             Resources.Reset();
             PlayerPrefs.Reset();
+            I2.Loc.LocalizationManager.Reset();
+            GooglePlayGames.PlayGamesPlatform.Reset();
         }
 
         static void RunStarts()

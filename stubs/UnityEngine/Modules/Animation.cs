@@ -7,11 +7,32 @@ namespace UnityEngine
     public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
     public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 
-    // A clip without curves: whoever builds it gives its length and wrap mode.
+    // A clip without curves: whoever builds it gives its length, wrap mode and events.
     public class AnimationClip : Object
     {
         public float length { get; set; }
         public WrapMode wrapMode { get; set; }
+        internal bool loops => wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong || wrapMode == WrapMode.ClampForever;
+        readonly List<AnimationEvent> events = new List<AnimationEvent>();
+        public void AddEvent(AnimationEvent evt) => events.Add(evt);
+
+        // The functions of the events whose time a state's clock passed, going from one time to a later one.
+        internal void Passed(float from, float to, List<string> due)
+        {
+            foreach (var e in events)
+                for (float at = e.time + (loops && length > 0f ? MathF.Floor(from / length) * length : 0f); at <= to; at += length)
+                {
+                    if (at > from) due.Add(e.functionName);
+                    if (!loops || length <= 0f) break;
+                }
+        }
+    }
+
+    // A call of a function of the animated object's scripts at a time of a clip.
+    public sealed class AnimationEvent
+    {
+        public float time { get; set; }
+        public string functionName { get; set; }
     }
 
     // Time runs lazily from Time.time while the state plays; a clip that does not loop stops and
@@ -20,6 +41,7 @@ namespace UnityEngine
     {
         float t, at, spd = 1f;
         bool on;
+        readonly List<string> due = new List<string>();
         internal AnimationState(string name, AnimationClip clip) { this.name = name; this.clip = clip; }
         public string name { get; }
         public AnimationClip clip { get; }
@@ -36,11 +58,23 @@ namespace UnityEngine
             float now = Time.time;
             if (on)
             {
+                float from = t;
                 t += Math.Max(0f, now - at) * spd;
-                bool loops = clip.wrapMode == WrapMode.Loop || clip.wrapMode == WrapMode.PingPong || clip.wrapMode == WrapMode.ClampForever;
-                if (!loops && (spd > 0f ? t >= length : spd < 0f && t <= 0f)) { on = false; t = 0f; }
+                if (spd > 0f) clip.Passed(from, t, due);
+                if (!clip.loops && (spd > 0f ? t >= length : spd < 0f && t <= 0f)) { on = false; t = 0f; }
             }
             at = now;
+        }
+
+        // Sends the events passed since the last frame to the MonoBehaviours of the animated object, as Unity does.
+        internal void Fire(GameObject owner)
+        {
+            Advance();
+            if (due.Count == 0) return;
+            var names = due.ToArray();
+            due.Clear();
+            foreach (var f in names)
+                foreach (var mb in owner.GetComponents<MonoBehaviour>()) Lifecycle.Send(mb, f);
         }
     }
 
@@ -57,6 +91,7 @@ namespace UnityEngine
         public bool playAutomatically { get; set; } = true;
 
         void OnEnable() { if (playAutomatically) Play(); }
+        void Update() { foreach (var s in new List<AnimationState>(States().Values)) s.Fire(gameObject); }
         void OnDisable() => Stop();
 
         Dictionary<string, AnimationState> States()

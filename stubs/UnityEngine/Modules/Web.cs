@@ -21,6 +21,9 @@ namespace UnityEngine
         static readonly HttpClient client = new HttpClient();
         readonly CancellationTokenSource cancel = new CancellationTokenSource();
         readonly Task request;
+        // As in Unity, an answer is seen at the earliest on the frame after the request was made, so a
+        // coroutine yielding it never goes on within the call that started it.
+        readonly int frame = Time.frameCount;
         byte[] data;
         static int pending;
 
@@ -39,7 +42,7 @@ namespace UnityEngine
         public string url { get; }
         public string error { get; private set; }
         public Dictionary<string, string> responseHeaders { get; } = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-        public bool isDone => request.IsCompleted;
+        public bool isDone => request.IsCompleted && Time.frameCount > frame;
         public override bool keepWaiting => !isDone;
         public byte[] bytes => isDone && data != null ? data : new byte[0];
         public string text => Encoding.UTF8.GetString(bytes);

@@ -1,0 +1,218 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class DuelTests
+{
+    // A game past the tutorial whose server finds the opponent after `search` real seconds, for a duel of
+    // `duration` seconds (the tests' own copy of the server's data).
+    static Game Online(double search, double duration)
+    {
+        var data = JsonNode.Parse(File.ReadAllText(GameServer.Server.DataFile));
+        data["match"]["searchDelay"] = new JsonArray(search, search);
+        data["match"]["duration"] = duration;
+        var file = Path.Combine(Directory.CreateTempSubdirectory("hopdata").FullName, "data.json");
+        File.WriteAllText(file, data.ToJsonString());
+        Environment.SetEnvironmentVariable("GAME_SERVER_DATA", file);
+        try { return Game.PastTutorial(); }
+        finally { Environment.SetEnvironmentVariable("GAME_SERVER_DATA", null); }
+    }
+
+    // Runs frames until the condition holds (the server's answers come in real time), for at most 10 s.
+    static void Until(Func<bool> done)
+    {
+        for (int i = 0; i < 100 && !done(); i++) GameHost.Wait(0.1f);
+        Assert.True(done());
+    }
+
+    static bool Shown<T>() where T : BannerBase => BannersManager.instance.banners.OfType<T>().Single().gameObject.activeInHierarchy;
+
+    // From the online page the search starts and its banner's cancel button (clickable after 3 s) stops it:
+    // back to the online page, the socket closed. Without a connection only the game's message shows.
+    [Fact]
+    public void SearchStartsAndCancels()
+    {
+        using var game = Online(search: 30, duration: 5);
+        game.Do("click MenuManager.ChangeWindow 1", "wait 1", "click OnlineWindow.PlayOnline");
+        Assert.True(Shown<FindingOpponentBanner>());
+        Until(() => BannersManager.instance.banners.OfType<FindingOpponentBanner>().Single().button.activeSelf);
+        Assert.True(OnlineManager.instance.socketOpen);
+        game.Do("wait 3.1", "click StartOnlineWindow.TryStopFindMatch");
+        Until(() => !OnlineManager.instance.socketOpen);
+        game.Do("wait 0.5");
+        Assert.False(Shown<FindingOpponentBanner>());
+        Assert.False(WaitingServerPanel.instance.panel.activeSelf);
+        Assert.Equal(1, MenuManager.instance.currentWindow.id);
+
+        Application.internetReachability = NetworkReachability.NotReachable;
+        try { game.Do("click OnlineWindow.PlayOnline"); }
+        finally { Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; }
+        Assert.Equal(I2.Loc.LocalizationManager.GetTranslation("without_connection"), MNPopup.Current?.title);
+        Assert.False(OnlineManager.instance.socketOpen);
+        game.Do("popup Ok");
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    // One duel: both players on the server's terrain, the intro with the opponent's trophies and streak, the
+    // local hops and an emoji sent, the opponent's emoji, hops and power replayed, the HUD's time and
+    // progress, the timer's end with the banner by progress; the trophies and the streak change on the server
+    // (lost: the prize stays, to be taken by video or given up).
+    [Fact]
+    public void DuelIsPlayedToItsResult()
+    {
+        using var game = Online(search: 0.3, duration: 5);
+        Streak(game, 2, 2, 60, trophies: 100);
+        game.Do("click MenuManager.ChangeWindow 1", "wait 1", "click OnlineWindow.PlayOnline");
+        Until(() => VariablesGenerales.gameType == GameType.OnlineChallenge);
+        var om = OnlineManager.instance;
+        var intro = StartOnlineWindow.instance;
+        Assert.Equal((om.opponentPlayer.Trophies.ToString(), om.opponentPlayer.racha.ToString()),
+            om.yourPlayer.startPosition == 2 ? (intro.crowns2.text, intro.medals2.text) : (intro.crowns1.text, intro.medals1.text));
+        var opponent = PlayersManager.instance.opponent;
+        Assert.Equal(om.lastTerrainData["R"].Count, TerrainGenerator.instance.totalRows.Count);
+        Assert.Equal((5, 5), (opponent.currentBlockInfo.z, PlayersManager.instance.player.currentBlockInfo.z));
+        Until(() => GameController.instance.gState == GameController.GameState.Playing);
+        game.Do("click EmojisManager.OnClickSendEmoji 1");
+        Assert.True(EmojisManager.instance.sentEmoji.activeSelf);
+        Until(() => EmojisManager.instance.receivedEmoji.activeSelf);
+        game.Do("tap", "wait 0.1", "tap", "wait 0.1");
+        Until(() => opponent.currentBlockInfo.z > 5);
+        Assert.Equal("2 - " + (opponent.currentBlockInfo.z - 5), HUDController.instance.versusDistance.text);
+        Assert.InRange(int.Parse(HUDController.instance.elapsedTimeLabel.text), 1, 4);
+        int opponentTrophies = om.opponentPlayer.Trophies;
+        bool power = false;
+        Until(() => (power |= SpecialHabilitiesManager.instance.GetPower(opponent).attacking) && GameController.instance.gState == GameController.GameState.Finished);
+        game.Do("wait 1");
+        Assert.True(om.yourPlayer.progress < om.opponentPlayer.progress, om.yourPlayer.progress + " vs " + om.opponentPlayer.progress);
+        Assert.True(Shown<LostOnlineChallengeBanner>());
+        int lost = opponentTrophies >= 100 ? om.challenge.w : om.challenge.b;
+        Assert.Equal("-" + lost, BannersManager.instance.banners.OfType<LostOnlineChallengeBanner>().Single().lostTrophiesLabel.text);
+        Assert.Equal((100 - lost, 0, 2, 60), (om.yourPlayer.Trophies, om.yourPlayer.racha, om.yourPlayer.lastRacha, om.yourPlayer.monto));
+        Assert.False(om.socketOpen);
+        game.Do("click FinishWindow.OnClickPlayButton", "wait 1");
+        Assert.Equal(GameType.Normal, VariablesGenerales.gameType);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    // Sets the streak on the server and has the game read it again.
+    static GameServer.Account Streak(Game game, int racha, int lastracha, int monto, int trophies = 0)
+    {
+        var a = game.host.server.AccountOf(OnlineManager.instance.yourPlayer.ID);
+        (a.racha, a.lastracha, a.monto, a.trophies) = (racha, lastracha, monto, trophies);
+        OnlineManager.instance.GetUserData();
+        game.Do("wait 0.1");
+        return a;
+    }
+
+    // The streak's prize from the online page: taken with the streak running, by video after a loss; or the
+    // streak given up in the confirm window.
+    [Fact]
+    public void StreakPrizeIsTakenOrCancelled()
+    {
+        using var game = Game.PastTutorial();
+        var you = OnlineManager.instance.yourPlayer;
+        var chest = ChestController.instance;
+        int diamonds = you.Diamonds;
+        Streak(game, 2, 2, 60);
+        game.Do("click MenuManager.ChangeWindow 1", "wait 1", "click PlayNextOnlineChallengeBanner.OnClickTakeReward", "wait 2");
+        Assert.Equal("60", chest.amountLabel.text);
+        game.Do("wait 4");
+        Assert.Equal((diamonds + 60, 0, 0), (you.Diamonds, you.racha, you.monto));
+
+        Streak(game, 0, 1, 20);
+        game.Do("click MenuManager.ChangeWindow 2", "wait 1", "click MenuManager.ChangeWindow 1", "wait 1", "click PlayNextOnlineChallengeBanner.OnClickTakeVideoReward", "wait 6");
+        Assert.Equal("20", chest.amountLabel.text);
+        Assert.Equal((diamonds + 80, 0), (you.Diamonds, you.monto));
+
+        var a = Streak(game, 0, 3, 140);
+        game.Do("click MenuManager.ChangeWindow 2", "wait 1", "click MenuManager.ChangeWindow 1", "wait 1");
+        Assert.True(Shown<CancelRachaBanner>());
+        game.Do("click ConfirmLoseRachaWindow.OnShowWindow", "wait 0.5", "click ConfirmLoseRachaWindow.ConfirmCancelRacha", "wait 1");
+        Assert.Equal((0, 0, diamonds + 80), (a.monto, you.monto, you.Diamonds));
+        Assert.False(Shown<CancelRachaBanner>());
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    // The prize of each streak length is what the server credits and the chest shows (ChestController's
+    // table); a streak of six is collected by itself when the account is read.
+    [Fact]
+    public void StreakPrizeTable()
+    {
+        using var game = Game.PastTutorial();
+        int[] prizes = { 0, 20, 60, 140, 260, 420, 620 };
+        int diamonds = OnlineManager.instance.yourPlayer.Diamonds;
+        for (int n = 1; n <= 5; n++)
+        {
+            Streak(game, n, n, prizes[n]);
+            OnlineManager.instance.GetMonto();
+            game.Do("wait 5");
+            Assert.Equal(prizes[n].ToString(), ChestController.instance.amountLabel.text);
+            Assert.Equal(diamonds += prizes[n], OnlineManager.instance.yourPlayer.Diamonds);
+        }
+        Streak(game, 6, 6, prizes[6]);
+        game.Do("wait 5");
+        Assert.Equal("620", ChestController.instance.amountLabel.text);
+        Assert.Equal((diamonds + 620, 0), (OnlineManager.instance.yourPlayer.Diamonds, OnlineManager.instance.yourPlayer.racha));
+    }
+
+    // The rankings window's four lists come from the server; a line opens that player's profile, and the
+    // settings open the player's own.
+    [Fact]
+    public void RankingsAndProfiles()
+    {
+        using var game = Game.PastTutorial();
+        var a = game.host.server.AccountOf(OnlineManager.instance.yourPlayer.ID);
+        (a.trophies, a.crowns, a.win, a.total) = (120, 2, 3, 4);
+        var window = OnlineRankingsWindow.instance;
+        string Line() => window.parent.transform.childCount == 1 ? window.parent.transform.GetChild(0).Find("trophies").GetComponent<Text>().text : "lines: " + window.parent.transform.childCount;
+        game.Do("click OnlineRankingsWindow.OnShowWindow", "wait 0.5");
+        Assert.Equal("120", Line());
+        game.Do("click OnlineRankingsWindow.ChangeRankingsToCrown", "wait 0.5");
+        Assert.Equal("2", Line());
+        game.Do("click OnlineRankingsWindow.ClickShowLocal", "wait 0.5");
+        Assert.Equal("2", Line());
+        game.Do("click OnlineRankingsWindow.ChangeRankingsToTrophies", "wait 0.5");
+        Assert.Equal("120", Line());
+
+        var profile = AccountInfoWindow.instance;
+        game.Do("click RankingLine.OnClickLine", "wait 0.5");
+        Assert.True(profile.window.activeSelf);
+        Assert.Equal((a.name, "120", "75%"), (profile.nameLabel.text, profile.trophiesLabel.text, profile.victoryPercentLabel.text));
+        game.Do("click AccountInfoWindow.OnHideWindow", "click OnlineRankingsWindow.OnHideWindow", "wait 0.5");
+        profile.nameLabel.text = "";
+        game.Do("click SettingsController.OnShowWindow", "wait 0.5", "click SettingsController.OnClickLoadMyProfile", "wait 0.5");
+        Assert.Equal(a.name, profile.nameLabel.text);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    // The finish window's banner goes by progress: farther wins, behind loses, level draws; the trophies at
+    // stake are w when the higher player wins and b when the lower one does.
+    [Fact]
+    public void ResultByProgressAndTrophies()
+    {
+        using var game = new Game();
+        var om = OnlineManager.instance;
+        om.challenge = new Challenge { b = 25, w = 5 };
+        string Result(int you, int opponent, int youTrophies, int opponentTrophies)
+        {
+            FinishWindow.instance.HideBanners();
+            game.Do("wait 0.5");
+            (om.yourPlayer.progress, om.opponentPlayer.progress, om.yourPlayer.Trophies, om.opponentPlayer.Trophies) = (you, opponent, youTrophies, opponentTrophies);
+            FinishWindow.instance.ShowWindow();
+            var banners = BannersManager.instance.banners;
+            return Shown<DrawOnlineChallengeBanner>() ? "draw"
+                : Shown<WinOnlineChallengeBanner>() ? banners.OfType<WinOnlineChallengeBanner>().Single().wonTrophiesLabel.text
+                : banners.OfType<LostOnlineChallengeBanner>().Single().lostTrophiesLabel.text;
+        }
+        Assert.Equal("+25", Result(12, 9, 100, 200));
+        Assert.Equal("+5", Result(12, 9, 200, 100));
+        Assert.Equal("-5", Result(8, 9, 100, 200));
+        Assert.Equal("-25", Result(8, 9, 200, 100));
+        Assert.Equal("draw", Result(9, 9, 100, 200));
+        Assert.Empty(EngineHost.Errors);
+    }
+}

@@ -1,0 +1,188 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using S = SpecialHabilitiesManager.specialButtonStates;
+
+public class PowerTests
+{
+    static SpecialHabilitiesManager Powers => SpecialHabilitiesManager.instance;
+    static CrossyLocal Player => (CrossyLocal)PlayersManager.instance.player;
+
+    // Chooses the shop's skin whose character carries that power (an edited skin: "edited" and its power
+    // type), starts a record run and hops once.
+    static void Play(Game game, string power)
+    {
+        var market = MarketController.instance;
+        var skin = market.items.First(i => power == (i.characterPrefab == null ? "edited " + i.powerType : i.characterPrefab.GetComponent<ControlledHabilitie>().GetType().Name));
+        market.ChangeSelection(skin.shopItem, false);
+        game.Do("wait 0.2", "click TrainingManager.StartPlaying", "tap", "wait 0.5");
+    }
+
+    // Buys a skin in the shop with diamonds the server gives the account, and plays with it.
+    static void Choose(Game game, string power)
+    {
+        var skin = MarketController.instance.items.First(i => i.characterPrefab?.GetComponent<ControlledHabilitie>().GetType().Name == power);
+        game.host.server.AccountOf(OnlineManager.instance.yourPlayer.ID).diamonds = skin.cost;
+        OnlineManager.instance.GetUserData();
+        game.Do("wait 0.5", "click MenuManager.ChangeWindow 3", "wait 1");
+        var t = MarketTableController.instance;
+        t.worldsScroll.GoToScreen(t.skinTables.FindIndex(s => s.worldType == skin.worldType));
+        game.Do("wait 0.2");
+        t.currentTable.scroll.GoToScreen(skin.shopItem.transform.GetSiblingIndex());
+        game.Do("wait 0.2", "click MarketTableController.OnClickBuySkin", "wait 1", "click MarketTableController.OnClickPlayWithSkin", "wait 2");
+        Assert.Equal(skin, MarketController.instance.currentSelection.currentInfo);
+        Assert.Equal(skin.worldType, TerrainGenerator.instance.currentWorld.world);
+    }
+
+    // Presses the button, then runs frames until the button charges again (or the time is up), noting
+    // whether `during` held on some frame of the power.
+    static bool Press(Game game, Func<bool> during = null, float seconds = 10, Action each = null)
+    {
+        bool seen = false;
+        game.Do("click SpecialHabilitiesManager.OnClickExecutePower");
+        for (float t = 0; t < seconds && Powers.specialButtonState != S.charging; t += 1 / 30f)
+        {
+            seen |= during?.Invoke() ?? false;
+            each?.Invoke();
+            GameHost.Wait(1 / 30f);
+        }
+        return seen;
+    }
+
+    static void Charge(Game game)
+    {
+        Powers.ActivateButton();
+        game.Do("wait 0.1");
+    }
+
+    // Puts the world's first obstacle on that cell, as the terrain does.
+    static void Obstacle(BlockInfo b)
+    {
+        b.id = TerrainGenerator.instance.currentWorld.obstacles[0].obstacleID;
+        b.type = TerrainBlockType.OBSTACLE;
+        b.mBlock.SetObstacle();
+    }
+
+    static int Obstacles(int z0, int z1, int x0, int x1) =>
+        Enumerable.Range(z0, z1 - z0 + 1).SelectMany(z => Enumerable.Range(x0, x1 - x0 + 1).Select(x => CrossyUtilities.GetBlock(x, z)))
+            .Count(b => b != null && b.mBlock != null && b.mBlock.hasObstacle);
+
+    // The job from the start: a skin bought and chosen in the shop, a run, the charge, the button: the
+    // power acts (Elika appears on a block at least her walking distance ahead) and the button charges again.
+    [Fact]
+    public void ChosenSkinsPowerChargesActsAndChargesAgain()
+    {
+        using var game = Game.PastTutorial();
+        Choose(game, "ElikaComponent");
+        game.Do("click TrainingManager.StartPlaying", "tap", "wait 0.5");
+        Assert.Equal(S.charging, Powers.specialButtonState);
+        Assert.True(Powers.powerButton.activeInHierarchy);
+
+        game.Do("wait 5");
+        Assert.Equal(S.canUse, Powers.specialButtonState);
+        int row = Player.currentBlockInfo.z;
+        Assert.True(Press(game, () => Powers.specialButtonState == S.inUse));
+
+        Assert.Equal(S.charging, Powers.specialButtonState);
+        Assert.True(Player.currentBlockInfo.z >= row + 6, "row " + Player.currentBlockInfo.z);
+        Assert.Equal(Player.currentBlockInfo.playerPosition.z, Player.transform.position.z, 2);
+        Assert.False(Powers.currentPower.attacking);
+        Assert.True(Player.canswipe);
+        game.Do("wait 1");
+        Assert.True(Powers.buttonSprite.fillAmount > 0.05f);
+        Assert.Equal(GameController.GameState.Playing, GameController.instance.gState);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    // The button refuses a press before the charge, and is usable only while the player stands idle on
+    // a row that is not water; a skin without a power (Hulk) plays with no button.
+    [Fact]
+    public void ButtonWaitsForTheChargeAnIdlePlayerAndDryGround()
+    {
+        using var game = Game.PastTutorial();
+        Play(game, "ChocoboComponent");
+        int row = Player.currentBlockInfo.z;
+        game.Do("click SpecialHabilitiesManager.OnClickExecutePower", "wait 1");
+        Assert.Equal(S.charging, Powers.specialButtonState);
+        Assert.Equal(row, Player.currentBlockInfo.z);
+
+        Charge(game);
+        Assert.Equal(S.canUse, Powers.specialButtonState);
+        Player.mState = CrossyController.CrossyControllerState.Moving;
+        game.Do("wait 0.04");
+        Assert.Equal(S.cantUse, Powers.specialButtonState);
+        Player.mState = CrossyController.CrossyControllerState.None;
+        var ground = Player.currentBlockInfo.row;
+        ground.type = TerrainRowType.WATER;
+        game.Do("wait 0.04");
+        Assert.Equal(S.cantUse, Powers.specialButtonState);
+        ground.type = TerrainRowType.TERRAIN;
+        game.Do("wait 0.04");
+        Assert.Equal(S.canUse, Powers.specialButtonState);
+
+        Play(game.Restart(), "HulkComponent");
+        Assert.False(Powers.playingWithPower);
+        Assert.False(Powers.powerButton.activeSelf);
+    }
+
+    // One power of each family, from the button to its end: each acts and gives control back.
+    [Fact]
+    public void EachFamilyActsAndGivesControlBack()
+    {
+        UnityEngine.Random.InitState(7);
+        var game = Game.PastTutorial();
+        var failed = new List<string>();
+        int row = 0, x = 0;
+        void Check(string power, bool ok, string what)
+        {
+            if (!ok) failed.Add(power + ": " + what);
+        }
+        var families = new (string power, Func<bool> act)[]
+        {
+            ("AbuComponent", () =>
+            {
+                Obstacle(CrossyUtilities.GetBlock(x == 8 ? 7 : x + 1, row));
+                Press(game);
+                return Obstacles(row - 1, row + 1, x - 1, x + 1) == 0;
+            }),
+            ("PiccoComponent", () =>
+            {
+                Obstacle(Enumerable.Range(row + 1, 7).Select(z => CrossyUtilities.GetBlock(x, z)).First(b => b.row.type == TerrainRowType.TERRAIN));
+                Press(game);
+                return Obstacles(row, row + 7, x, x) == 0;
+            }),
+            ("HadoukenScript", () => Press(game, () => UnityEngine.Object.FindObjectsOfType<ShootScript>().Any(s => s.gameObject.activeInHierarchy))),
+            ("HeisenbergComponent", () => Press(game, () => UnityEngine.Object.FindObjectOfType<HeisenbergCarBehaviour>() != null)),
+            ("ChocoboComponent", () => { Press(game); return Player.currentBlockInfo.z >= row + 6; }),
+            ("BlenderComponent", () => { Press(game); return Player.currentBlockInfo.z >= row + 6; }),
+            ("FlyComponent", () => Press(game, () => Player.flying, each: () => { if (Player.flying && Player.mState == CrossyController.CrossyControllerState.None) game.Do("tap"); }) && !Player.flying),
+            ("InvisibleComponent", () => Press(game, () => Player.isInvisible) && !Player.isInvisible),
+            ("edited Invisible", () => Press(game, () => Player.isInvisible) && !Player.isInvisible),
+            ("BeastComponent", () => Press(game, () => Player.isBreaking) && !Player.isBreaking),
+            ("ShinigamiComponent", () =>
+            {
+                var prey = Enumerable.Range(row + 3, 3).Select(z => CrossyUtilities.GetBlock(x, z)).First(b => b.type == TerrainBlockType.TERRAIN);
+                CreeperManager.instance.CreateCreeper(prey);
+                var creeper = CreeperManager.instance.currentCreepers.Last();
+                Press(game);
+                return Player.currentBlockInfo == prey && !CreeperManager.instance.currentCreepers.Contains(creeper);
+            }),
+        };
+        foreach (var (power, act) in families)
+        {
+            game = game.Restart();
+            Play(game, power);
+            Charge(game);
+            row = Player.currentBlockInfo.z;
+            x = Player.currentBlockInfo.x;
+            Check(power, act(), "did not act");
+            Check(power, Powers.specialButtonState == S.charging && !Powers.currentPower.attacking && Player.canswipe,
+                "no control back: " + Powers.specialButtonState + " " + GameHost.State());
+            Check(power, EngineHost.Errors.Count == 0, string.Join(" | ", EngineHost.Errors));
+        }
+        game.Dispose();
+        Assert.Empty(failed);
+    }
+}
