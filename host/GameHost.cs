@@ -125,6 +125,7 @@ public class GameHost
             + " row=" + Of(() => PlayersManager.instance.player.currentBlockInfo.z)
             + " score=" + Of(() => PlayersManager.instance.player.maxForwardDistance)
             + " best=" + Of(() => ScoreManager.instance.bestScore)
+            + " died=" + Of(() => GameController.instance.gState == GameController.GameState.Finished ? OnlineManager.instance.yourPlayer.dieType : null)
             + " diamonds=" + Of(() => OnlineManager.instance.yourPlayer.Diamonds)
             + " trophies=" + Of(() => OnlineManager.instance.yourPlayer.Trophies)
             + " page=" + Of(() => MenuManager.instance.currentWindow.id)

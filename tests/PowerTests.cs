@@ -163,7 +163,8 @@ public class PowerTests
             ("BeastComponent", () => Press(game, () => Player.isBreaking) && !Player.isBreaking),
             ("ShinigamiComponent", () =>
             {
-                var prey = Enumerable.Range(row + 3, 3).Select(z => CrossyUtilities.GetBlock(x, z)).First(b => b.type == TerrainBlockType.TERRAIN);
+                var prey = Enumerable.Range(row + 3, 3).SelectMany(z => Enumerable.Range(Math.Max(0, x - 2), 5).Select(c => CrossyUtilities.GetBlock(Math.Min(c, 8), z)))
+                    .First(b => b.type == TerrainBlockType.TERRAIN);
                 CreeperManager.instance.CreateCreeper(prey);
                 var creeper = CreeperManager.instance.currentCreepers.Last();
                 Press(game);

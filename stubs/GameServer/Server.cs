@@ -328,7 +328,9 @@ namespace GameServer
                     string product = S(q, "product");
                     var skin = Skins.FirstOrDefault(s => product != "" && S(s, "product") == product);
                     var iap = data["iaps"].AsArray().Select(n => n.AsObject()).FirstOrDefault(i => S(i, "product") == product);
-                    if (skin == null && iap == null) return Err("ERROR");
+                    // The store's purchase token is what the game's server checks with the store; this
+                    // stand-in reaches no store, so it credits nothing it cannot check.
+                    if (skin == null && iap == null || S(q, "token") == "") return Err("ERROR");
                     a.paid = true;
                     if (skin == null) { a.diamonds += I(iap, "diamonds"); return new JsonObject { ["product"] = product }; }
                     if (!a.Owns(I(skin, "id"))) a.bought.Add(I(skin, "id") + ",0");
