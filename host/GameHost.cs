@@ -50,7 +50,8 @@ public class GameHost
             case "wait": Wait(float.Parse(words[1], CultureInfo.InvariantCulture)); break;
             case "tap": Swipe(Vector2.zero); break;
             case "swipe":
-                Swipe(words[1] switch { "up" => Vector2.up, "down" => Vector2.down, "left" => Vector2.left, "right" => Vector2.right, _ => throw new ArgumentException("swipe up|down|left|right") } * 200f);
+                var dir = words[1] switch { "up" => Vector2.up, "down" => Vector2.down, "left" => Vector2.left, "right" => Vector2.right, _ => throw new ArgumentException("swipe up|down|left|right") };
+                if (!ShopSwipe(dir)) Swipe(dir * 200f);
                 break;
             case "click": Click(words[1], words.Length > 2 ? words[2] : null); break;
             case "popup":
@@ -85,15 +86,32 @@ public class GameHost
     {
         var input = CrossyDirectionController.instance;
         var start = new Vector2(Screen.width / 2f, Screen.height / 2f);
+        // A touch also holds Input's mouse button at its point, for the code that reads Input.
+        Input.mousePosition = start;
+        Input.SetMouseButton(0, true);
         Event(() => input.OnPointerDown(new PointerEventData { position = start }));
         Wait(1 / FrameRate);
         if (delta != Vector2.zero)
         {
+            Input.mousePosition = start + delta;
             Event(() => input.OnDrag(new PointerEventData { position = start + delta, delta = delta }));
             Wait(1 / FrameRate);
         }
+        Input.SetMouseButton(0, false);
         Event(() => input.OnPointerUp(new PointerEventData { position = start + delta }));
         Wait(1 / FrameRate);
+    }
+
+    // On the skins page out of a run, a swipe drags the shop's scrolls, as the finger lands on them: left
+    // and right move between the cards of the world, up and down between the worlds.
+    static bool ShopSwipe(Vector2 dir)
+    {
+        var shop = MarketTableController.instance;
+        if (shop == null || MenuManager.instance.currentWindow.id != 3 || GameController.instance.gState == GameController.GameState.Playing) return false;
+        var scroll = dir.x != 0 ? (UnityEngine.UI.Extensions.ScrollSnapBase)shop.currentTable.scroll : shop.worldsScroll;
+        scroll.GoToScreen(scroll.CurrentPage + (dir.x < 0 || dir.y > 0 ? 1 : -1));
+        Wait(1 / FrameRate);
+        return true;
     }
 
     // Presses the button wired to that handler, then lets a frame run.

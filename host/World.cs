@@ -40,13 +40,15 @@ public static partial class Scenes
         // The main camera, above and behind the start row. Its follow code moves it along its own
         // forward (Transform.Translate), so that forward is kept level down the lane; the player then
         // shows in the lower half of the view, higher the further ahead, and leaves it at the bottom
-        // when the camera comes within about 4.7 rows.
+        // when the camera comes within about 1.3 rows (the game's focus parks it 2 rows behind).
+        // It stands above a flyer (2 units up), so that a flight does not draw it past the player.
         var cam = Art.Obj<Camera>("Main Camera");
         cam.gameObject.tag = "MainCamera";
-        cam.transform.position = new Vector3(4.5f, 4f, -2f);
+        cam.transform.position = new Vector3(4.5f, 3.5f, -2f);
+        cam.fieldOfView = 120f;
         var follow = cam.gameObject.AddComponent<CameraMovement>();
-        // Speed by the player's height in the view: a creep when low, a rush when far ahead.
-        follow.velocityFollowByDistance = Assets.Curve(-0.15f, 0.3f, 0.1f, 0.6f, 0.2f, 1.5f, 0.3f, 3.5f, 0.45f, 8f);
+        // Speed by the player's height in the view: a creep when low (5 rows ahead), a rush when far ahead.
+        follow.velocityFollowByDistance = Assets.Curve(0.315f, 0.3f, 0.386f, 0.6f, 0.414f, 1.5f, 0.443f, 3.5f, 0.486f, 8f);
         follow.clampMinFromStartPosition = 1f;
         follow.clampMaxFromStartPosition = 1f;
 
