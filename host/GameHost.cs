@@ -135,7 +135,9 @@ public class GameHost
     {
         string Of(Func<object> f) { try { return f()?.ToString() ?? "-"; } catch (NullReferenceException) { return "-"; } }
         var player = Of(() => OnlineManager.instance.yourPlayer);
-        var windows = string.Join(",", Art.Open<WindowBase>());
+        // The menu's pages are told by page= (none while the menu is hidden), the other windows by name.
+        var pages = MenuManager.instance == null ? new string[0] : MenuManager.instance.menuWindows.Select(w => w.script?.GetType().Name).ToArray();
+        var windows = string.Join(",", Art.Open<WindowBase>().Where(w => !pages.Contains(w)));
         var banners = string.Join(",", Art.Open<BannerBase>());
         return "state=" + Of(() => GameController.instance.gState)
             + " type=" + Of(() => VariablesGenerales.gameType)
@@ -146,7 +148,7 @@ public class GameHost
             + " died=" + Of(() => GameController.instance.gState == GameController.GameState.Finished ? OnlineManager.instance.yourPlayer.dieType : null)
             + " diamonds=" + Of(() => OnlineManager.instance.yourPlayer.Diamonds)
             + " trophies=" + Of(() => OnlineManager.instance.yourPlayer.Trophies)
-            + " page=" + Of(() => MenuManager.instance.currentWindow.id)
+            + " page=" + Of(() => MenuManager.instance.windows.activeInHierarchy ? MenuManager.instance.currentWindow.id : null)
             + " windows=" + (windows == "" ? "-" : windows)
             + " banners=" + (banners == "" ? "-" : banners)
             + " popup=" + Of(() => MNPopup.Current?.title);
