@@ -538,11 +538,15 @@ public class OnlineManager : MonoBehaviour {
 		SendBySocket (m);
 	}
 
-	static JSONArray BlockList (List<BlockInfo> blocks) {
+	// A power's message with its blocks, sent from the player's own block.
+	void SendBlocks (string type, List<BlockInfo> blocks) {
+		BlockInfo at = PlayersManager.instance.player.currentBlockInfo;
+		JSONClass m = Body ("t", type, "x", at.x.ToString (), "z", at.z.ToString ());
 		JSONArray a = new JSONArray ();
 		foreach (BlockInfo b in blocks)
 			a.Add (b.GetJSON ());
-		return a;
+		m ["b"] = a;
+		SendBySocket (m);
 	}
 
 	void Moved (BlockInfo at) {
@@ -572,9 +576,7 @@ public class OnlineManager : MonoBehaviour {
 	}
 
 	public void SendStartPowerBySocket (List<BlockInfo> blocks) {
-		JSONClass m = Body ("t", "power", "x", PlayersManager.instance.player.currentBlockInfo.x.ToString (), "z", PlayersManager.instance.player.currentBlockInfo.z.ToString ());
-		m ["b"] = BlockList (blocks);
-		SendBySocket (m);
+		SendBlocks ("power", blocks);
 	}
 
 	public void SendEndPowerBySocket (BlockInfo block) {
@@ -582,9 +584,7 @@ public class OnlineManager : MonoBehaviour {
 	}
 
 	public void SendEndPowerBySocket (List<BlockInfo> blocks) {
-		JSONClass m = Body ("t", "powerEnd", "x", PlayersManager.instance.player.currentBlockInfo.x.ToString (), "z", PlayersManager.instance.player.currentBlockInfo.z.ToString ());
-		m ["b"] = BlockList (blocks);
-		SendBySocket (m);
+		SendBlocks ("powerEnd", blocks);
 	}
 
 	public void SendDiedBySocket () {

@@ -23,11 +23,7 @@ public class DuelTests
     }
 
     // Runs frames until the condition holds (the server's answers come in real time), for at most 10 s.
-    static void Until(Func<bool> done)
-    {
-        for (int i = 0; i < 100 && !done(); i++) GameHost.Wait(0.1f);
-        Assert.True(done());
-    }
+    static void Until(Func<bool> done) => Assert.True(Game.WaitFor(done, 10f));
 
     static bool Shown<T>() where T : BannerBase => BannersManager.instance.banners.OfType<T>().Single().gameObject.activeInHierarchy;
 

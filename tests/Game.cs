@@ -47,6 +47,20 @@ public sealed class Game : IDisposable
         return new Game(prefs, server);
     }
 
+    // Runs frames until the condition holds, for at most that game time; tells whether it held.
+    public static bool WaitFor(Func<bool> done, float seconds)
+    {
+        for (float t = 0; t < seconds && !done(); t += 0.1f) GameHost.Wait(0.1f);
+        return done();
+    }
+
+    // Stands still until the run ends (the camera leaves the player behind).
+    public static void WaitForDeath()
+    {
+        WaitFor(() => GameController.instance.gState != GameController.GameState.Playing, 30f);
+        Assert.Equal(GameController.GameState.Finished, GameController.instance.gState);
+    }
+
     // A booted game at the menu's play page, on an account past the tutorial: a new account finishes the
     // tutorial quest through the game's own call and goes back to the menu through the quest banner's
     // button, then a second start logs in with the saved hash and id.

@@ -43,16 +43,10 @@ public class HazardTests
     static Block BlockAt(int x, int z) => TerrainGenerator.instance.RowInZ(z).BlockInX(x);
     static Action<JSONNode> Put(int x, int z, TerrainBlockType type) => d => { d["R"][z]["B"][x]["t"] = ((int)type).ToString(); d["R"][z]["B"][x]["i"] = "0"; };
 
-    static bool WaitFor(Func<bool> done, float seconds)
-    {
-        for (float t = 0; t < seconds && !done(); t += 0.1f) GameHost.Wait(0.1f);
-        return done();
-    }
-
     // The run ends as a record run does: OnLost with the cause, then the finish window.
     static void AssertLost(DieType cause, float within = 20f)
     {
-        Assert.True(WaitFor(() => GameController.instance.gState == GameController.GameState.Finished, within), GameHost.State());
+        Assert.True(Game.WaitFor(() => GameController.instance.gState == GameController.GameState.Finished, within), GameHost.State());
         Assert.Equal(cause, OnlineManager.instance.yourPlayer.dieType);
         Assert.True(FinishWindow.instance.window.activeSelf);
         Assert.Empty(EngineHost.Errors);
@@ -84,9 +78,9 @@ public class HazardTests
         using var game = Run(world, TerrainRowType.RAIL);
         var rail = ((RailRow)TerrainGenerator.instance.RowInZ(6)).controller;
         var signal = rail.semaphore?.gameObject ?? rail.cartelPark?.gameObject ?? rail.top_rails;
-        Assert.True(WaitFor(() => signal.transform.Find("Audio").GetComponent<AudioSource>().isPlaying, 10f));
+        Assert.True(Game.WaitFor(() => signal.transform.Find("Audio").GetComponent<AudioSource>().isPlaying, 10f));
         Assert.Empty(rail.currentObstacles);
-        Assert.True(WaitFor(() => rail.currentObstacles.Count > 0, 1.6f));
+        Assert.True(Game.WaitFor(() => rail.currentObstacles.Count > 0, 1.6f));
     }
 
     // A hop onto a log rides it until it leaves the river (OUTOFRIVER); a hop where no log comes drowns.
@@ -97,7 +91,7 @@ public class HazardTests
     {
         using var game = Run(WorldType.SNOW_MOUNTAIN, TerrainRowType.WATER);
         var river = ((TrunksRow)TerrainGenerator.instance.RowInZ(6)).controller;
-        Assert.True(WaitFor(() => new[] { 3.8f, 4f, 4.2f }.All(x => river.IsTrunkAvailable(x, 4, Player) == log), 10f));
+        Assert.True(Game.WaitFor(() => new[] { 3.8f, 4f, 4.2f }.All(x => river.IsTrunkAvailable(x, 4, Player) == log), 10f));
         game.Do("tap");
         if (log)
         {
@@ -144,10 +138,10 @@ public class HazardTests
     {
         using (var game = Run(WorldType.TRIBAL, TerrainRowType.ENEMIE))
         {
-            Assert.True(WaitFor(() => !BlockAt(4, 6).canWalk, 20f));
+            Assert.True(Game.WaitFor(() => !BlockAt(4, 6).canWalk, 20f));
             game.Do("tap");
             Assert.Equal(5, Player.currentBlockInfo.z);
-            Assert.True(WaitFor(() => BlockAt(4, 6).canWalk, 3f));
+            Assert.True(Game.WaitFor(() => BlockAt(4, 6).canWalk, 3f));
         }
         using (var game = Run(WorldType.APOCALIPSYS, TerrainRowType.ENEMIE, edit: d => { foreach (JSONNode e in d["R"][6]["E"].AsArray) e["x"] = "4"; }))
         {
@@ -165,11 +159,11 @@ public class HazardTests
         {
             CreeperManager.instance.CreateCreeper(TerrainGenerator.instance.RowInZ(7).BlockInfoInX(4));
             var creeper = CreeperManager.instance.currentCreepers.Single();
-            Assert.True(WaitFor(() => creeper.exploding, 3f));
+            Assert.True(Game.WaitFor(() => creeper.exploding, 3f));
             AssertLost(DieType.CREEPER, 5f);
             Assert.True(BlockAt(4, 6).isHole);
             Assert.Empty(CreeperManager.instance.currentCreepers);
-            Assert.True(WaitFor(() => !BlockAt(4, 6).isHole, 3f));
+            Assert.True(Game.WaitFor(() => !BlockAt(4, 6).isHole, 3f));
         }
         using (var game = Run(WorldType.GREEN_MOUNTAIN, TerrainRowType.TERRAIN))
         {
@@ -192,7 +186,7 @@ public class HazardTests
             GameHost.Wait(1f);
         }
         MeteoritoBehaviour meteor = null;
-        Assert.True(WaitFor(() => (meteor = UnityEngine.Object.FindObjectOfType<MeteoritoBehaviour>()) != null, 40f));
+        Assert.True(Game.WaitFor(() => (meteor = UnityEngine.Object.FindObjectOfType<MeteoritoBehaviour>()) != null, 40f));
         Player.Config(meteor.currentBlockInfo.z, meteor.currentBlockInfo.x + 1);
         AssertLost(DieType.METEORITE, 3f);
         Assert.True(BlockAt(meteor.currentBlockInfo.x - 2, meteor.currentBlockInfo.z + 2).isHole);
@@ -204,7 +198,7 @@ public class HazardTests
     {
         using var game = Run(WorldType.GREEN_MOUNTAIN, TerrainRowType.TERRAIN, edit: Put(4, 6, TerrainBlockType.CATAPULT));
         game.Do("tap");
-        Assert.True(WaitFor(() => Player.currentBlockInfo.z >= 21 && Player.mState == CrossyController.CrossyControllerState.None, 6f));
+        Assert.True(Game.WaitFor(() => Player.currentBlockInfo.z >= 21 && Player.mState == CrossyController.CrossyControllerState.None, 6f));
         Assert.True(CameraMovement.instance.transform.position.z > 10f);
         Assert.Equal(Player.currentBlockInfo.z, Mathf.RoundToInt(Player.transform.position.z));
         Assert.True(Player.canswipe);

@@ -16,13 +16,6 @@ public class RunTests
         return game;
     }
 
-    // Stands still until the camera leaves the player behind.
-    static void WaitForDeath(Game game)
-    {
-        for (int i = 0; i < 60 && GameController.instance.gState == GameController.GameState.Playing; i++) game.Do("wait 0.5");
-        Assert.Equal(GameController.GameState.Finished, GameController.instance.gState);
-    }
-
     // Job 1: the account registered by the first start comes back on the next one, with the shop, the
     // world and the menu's play page.
     [Fact]
@@ -86,7 +79,7 @@ public class RunTests
         game.Do("wait 2");
         Assert.True(Camera.main.transform.position.z > camera + 0.5f);
         Assert.True(TerrainGenerator.instance.currentRows[0].zPosition > 0);
-        WaitForDeath(game);
+        Game.WaitForDeath();
 
         using var again = game.Restart();
         again.Do("click TrainingManager.StartPlaying");
@@ -106,7 +99,7 @@ public class RunTests
         game.Do("tap", "wait 0.5", "swipe left", "wait 0.5", "swipe down", "wait 0.5");
         Assert.Equal(10 + 21, OnlineManager.instance.yourPlayer.Diamonds);
         Assert.Equal("31", VirtualCurrency.instance.currencyLabel.text);
-        WaitForDeath(game);
+        Game.WaitForDeath();
         var banner = (DuplicateDiamondsBanner)BannersManager.instance.GetBanner(typeof(DuplicateDiamondsBanner));
         Assert.True(banner.gameObject.activeInHierarchy);
         Assert.Equal("21", banner.takenLabel.text);
@@ -123,7 +116,7 @@ public class RunTests
     {
         using var game = Playing();
         game.Do("tap", "wait 0.5");
-        WaitForDeath(game);
+        Game.WaitForDeath();
         Assert.Equal(DieType.SCREEN, OnlineManager.instance.yourPlayer.dieType);
         Assert.True(FinishWindow.instance.window.activeSelf);
         Assert.True(BannersManager.instance.GetBanner(typeof(NewRecordBanner)).gameObject.activeInHierarchy);
@@ -134,7 +127,7 @@ public class RunTests
         Assert.NotEqual(world, TerrainGenerator.instance.lastTerrain.ToString());
         Assert.Equal(0, Player.maxForwardDistance);
         game.Do("tap", "wait 0.5");
-        WaitForDeath(game);
+        Game.WaitForDeath();
         Assert.False(BannersManager.instance.GetBanner(typeof(NewRecordBanner)).gameObject.activeInHierarchy);
 
         world = TerrainGenerator.instance.lastTerrain.ToString();

@@ -185,7 +185,7 @@ public class ShopTests
             PickUpsManager.instance.CreatePickUp(TerrainGenerator.instance.RowInZ(6).BlockInfoInX(x), PickUpType.DIAMOND_PACK);
         PickUpsManager.instance.CreatePickUp(TerrainGenerator.instance.RowInZ(5).BlockInfoInX(3), PickUpType.DIAMOND);
         game.Do("tap", "wait 0.5", "swipe left", "wait 0.5", "swipe down", "wait 0.5");
-        for (int i = 0; i < 60 && GameController.instance.gState == GameController.GameState.Playing; i++) game.Do("wait 0.5");
+        Game.WaitForDeath();
         Assert.Equal(21, PickUpsManager.instance.takenUnits);
         game.Do("click DuplicateDiamondsBanner.OnClickDuplicate", "wait 2");
         Assert.Equal(10 + 2 * 21, OnlineManager.instance.yourPlayer.Diamonds);
