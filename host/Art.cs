@@ -19,7 +19,6 @@ public static class Art
         var g = new GameObject(name);
         if (parent != null) g.transform.SetParent(parent, false);
         if (!active) g.SetActive(false);
-        made.RemoveAll(o => o == null);
         made.Add(g);
         return g;
     }
