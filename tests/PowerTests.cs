@@ -163,8 +163,9 @@ public class PowerTests
             ("BeastComponent", () => Press(game, () => Player.isBreaking) && !Player.isBreaking),
             ("ShinigamiComponent", () =>
             {
-                var prey = Enumerable.Range(row + 3, 3).SelectMany(z => Enumerable.Range(Math.Max(0, x - 2), 5).Select(c => CrossyUtilities.GetBlock(Math.Min(c, 8), z)))
-                    .First(b => b.type == TerrainBlockType.TERRAIN);
+                // Any free ground ahead in the power's reach (between 2 and 7 units away).
+                var prey = Enumerable.Range(row + 1, 6).SelectMany(z => Enumerable.Range(0, 9).Select(c => CrossyUtilities.GetBlock(c, z)))
+                    .First(b => b.type == TerrainBlockType.TERRAIN && (b.z - row) * (b.z - row) + (b.x - x) * (b.x - x) is > 4 and < 49);
                 CreeperManager.instance.CreateCreeper(prey);
                 var creeper = CreeperManager.instance.currentCreepers.Last();
                 Press(game);
