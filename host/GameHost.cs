@@ -48,7 +48,10 @@ public class GameHost
         {
             case "quit": return false;
             case "wait": Wait(float.Parse(words[1], CultureInfo.InvariantCulture)); break;
-            case "tap": Swipe(Vector2.zero); break;
+            case "tap":
+                // At a screen point (pixels from the bottom left), the middle of the screen by default.
+                Swipe(Vector2.zero, words.Length > 2 ? new Vector2(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture)) : null);
+                break;
             case "swipe":
                 var dir = words[1] switch { "up" => Vector2.up, "down" => Vector2.down, "left" => Vector2.left, "right" => Vector2.right, _ => throw new ArgumentException("swipe up|down|left|right") };
                 if (!ShopSwipe(dir)) Swipe(dir * 200f);
@@ -60,7 +63,7 @@ public class GameHost
                 Wait(1 / FrameRate);
                 break;
             case "state": output.WriteLine(State()); break;
-            default: output.WriteLine("commands: wait S | tap | swipe up|down|left|right | click Class.Method [arg] | popup ACTION | state | quit"); break;
+            default: output.WriteLine("commands: wait S | tap [X Y] | swipe up|down|left|right | click Class.Method [arg] | popup ACTION | state | quit"); break;
         }
         output.Flush();
         return true;
@@ -81,11 +84,12 @@ public class GameHost
         }
     }
 
-    // A press and release on the swipe area, moved by delta pixels: the same place is a tap.
-    public void Swipe(Vector2 delta)
+    // A press and release on the swipe area (at the screen's middle unless told), moved by delta pixels:
+    // the same place is a tap.
+    public void Swipe(Vector2 delta, Vector2? at = null)
     {
         var input = CrossyDirectionController.instance;
-        var start = new Vector2(Screen.width / 2f, Screen.height / 2f);
+        var start = at ?? new Vector2(Screen.width / 2f, Screen.height / 2f);
         // A touch also holds Input's mouse button at its point, for the code that reads Input.
         Input.mousePosition = start;
         Input.SetMouseButton(0, true);

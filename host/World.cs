@@ -37,18 +37,21 @@ public static partial class Scenes
         players.opponent = Walker<CrossyOnline>("Opponent", false);
         players.opponent.nameObject = Art.Obj<TextMesh>("OpponentName").transform;
 
-        // The main camera, above and behind the start row. Its follow code moves it along its own
-        // forward (Transform.Translate), so that forward is kept level down the lane; the player then
-        // shows in the lower half of the view, higher the further ahead, and leaves it at the bottom
-        // when the camera comes within about 1.3 rows (the game's focus parks it 2 rows behind).
-        // It stands above a flyer (2 units up), so that a flight does not draw it past the player.
+        // The main camera, orthographic as the game zooms it (DOOrthoSize, 3.4 in play), above and behind
+        // the start row, looking down at the lanes: a tap's ray along its forward meets the tapped block.
+        // The player shows in the middle of the view at the start, lower as the camera gains on it, and
+        // leaves it at the bottom once the camera has passed it by about 1.8 rows (the game's focus parks
+        // it 2 rows behind).
         var cam = Art.Obj<Camera>("Main Camera");
         cam.gameObject.tag = "MainCamera";
-        cam.transform.position = new Vector3(4.5f, 3.5f, -2f);
-        cam.fieldOfView = 120f;
+        cam.orthographic = true;
+        cam.orthographicSize = 3.4f;
+        cam.transform.position = new Vector3(4.5f, 6f, 1.1f);
+        cam.transform.rotation = Quaternion.Euler(58f, 0f, 0f);
         var follow = cam.gameObject.AddComponent<CameraMovement>();
-        // Speed by the player's height in the view: a creep when low (5 rows ahead), a rush when far ahead.
-        follow.velocityFollowByDistance = Assets.Curve(0.315f, 0.3f, 0.386f, 0.6f, 0.414f, 1.5f, 0.443f, 3.5f, 0.486f, 8f);
+        // Speed by the player's height in the view: a creep when low (3.6 rows ahead of the camera), a
+        // rush when far ahead.
+        follow.velocityFollowByDistance = Assets.Curve(0.268f, 0.3f, 0.631f, 0.6f, 0.94f, 1.5f, 1.579f, 3.5f, 7.398f, 8f);
         follow.clampMinFromStartPosition = 1f;
         follow.clampMaxFromStartPosition = 1f;
 

@@ -7,11 +7,15 @@ using static Assets;
 // components, children, colliders, tags and clips the code reads on its copies.
 static class WorldPools
 {
+    // The layer of the terrain's blocks, the one the tap-to-target powers cast their ray on.
+    public const int BlockLayer = 8;
+
     public static void Build()
     {
         // FenberioPool: the terrain pieces.
         var cube = Typed("Block", PoolItemType.GRASS_CUBE);
         var block = cube.AddComponent<Block>();
+        cube.layer = BlockLayer;
         (block.meshFilter, block.meshRenderer) = Shape(cube, "cube");
         Box(cube, new Vector3(1f, 1f, 1f), new Vector3(0f, -0.5f, 0f));
         Art.Animation(cube, ("GrowCube", 0.3f));

@@ -149,7 +149,7 @@ public class CameraMovement : MonoBehaviour
 					}
 				}
 
-				transform.Translate(Vector3.forward * Time.deltaTime * forwardSpeed);
+				transform.Translate(Vector3.forward * Time.deltaTime * forwardSpeed, Space.World);
 				transform.position = new Vector3(lerpX, transform.position.y, transform.position.z);
 				// Death fires only once the player is 15% of the screen height below the bottom
 				// edge, giving some leeway.

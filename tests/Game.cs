@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using SimpleJSON;
 using UnityEngine;
 using Xunit;
 
@@ -70,5 +71,31 @@ public sealed class Game : IDisposable
         OnlineManager.instance.EndHistoryQuest();
         first.Do("wait 1", "click CompletedHistoryQuestBanner.HideRetarded", "wait 1");
         return first.Restart();
+    }
+
+    // Makes the started run's terrain again from row data that leave grass and one lane kind only: grass up
+    // to the start row 5, then that lane (a vehicle kind of its, if named) and grass by turns; edit may
+    // change the generated rows before they are read. The player stands on row 5, column 4, with the
+    // chosen skin.
+    public static void Lanes(WorldType world, TerrainRowType lane, string vehicle = null, Action<JSONNode> edit = null)
+    {
+        var data = TerrainGenerator.instance.worlds.Find(d => d.world == world);
+        data.rows.RemoveAll(r => r.type != TerrainRowType.TERRAIN && r.type != lane);
+        foreach (var r in data.rows)
+        {
+            r.minZ = r.type == lane ? 6 : 0;
+            r.priorityCurve = Assets.Curve(0f, 100f);
+            r.rowStackAmountCurve = r.relaxDistancePriorityCurve = Assets.Curve(0f, 0f);
+            if (vehicle != null && r is DynamicRowData lanes) lanes.obstacles.RemoveAll(o => o.prefab_name != vehicle);
+        }
+        var terrain = TerrainGenerator.instance;
+        terrain.ClearTerrain();
+        terrain.GenerateTerrain(25, (int)world, false);
+        edit?.Invoke(terrain.lastTerrain);
+        terrain.ReadTerrain(terrain.lastTerrain.ToString());
+        terrain.OnStartTerrain();
+        PlayersManager.instance.player.Initialize(MarketController.instance.currentSelection.currentInfo, 5, 4);
+        CameraMovement.instance.StartCamera();
+        GameHost.Wait(0.1f);
     }
 }

@@ -8,9 +8,7 @@ using Xunit;
 public class HazardTests
 {
     // A record run on an account past the tutorial, in a world chosen through one of its skins (worlds no
-    // skin has are named to the generator, as a challenge does), whose row data leave grass and one lane
-    // kind only: grass up to the start row 5, then that lane (a vehicle kind of its, if named) and grass by
-    // turns. edit may change the generated rows before they are read.
+    // skin has are named to the generator, as a challenge does), on rows of grass and one lane (Game.Lanes).
     static Game Run(WorldType world, TerrainRowType lane, string vehicle = null, Action<JSONNode> edit = null)
     {
         var game = Game.PastTutorial();
@@ -18,24 +16,7 @@ public class HazardTests
         var market = MarketController.instance;
         market.ChangeSelection((market.items.FirstOrDefault(i => i.worldType == world) ?? market.items[0]).shopItem, false);
         game.Do("click TrainingManager.StartPlaying");
-        var data = TerrainGenerator.instance.worlds.Find(d => d.world == world);
-        data.rows.RemoveAll(r => r.type != TerrainRowType.TERRAIN && r.type != lane);
-        foreach (var r in data.rows)
-        {
-            r.minZ = r.type == lane ? 6 : 0;
-            r.priorityCurve = Assets.Curve(0f, 100f);
-            r.rowStackAmountCurve = r.relaxDistancePriorityCurve = Assets.Curve(0f, 0f);
-            if (vehicle != null && r is DynamicRowData lanes) lanes.obstacles.RemoveAll(o => o.prefab_name != vehicle);
-        }
-        var terrain = TerrainGenerator.instance;
-        terrain.ClearTerrain();
-        terrain.GenerateTerrain(25, (int)world, false);
-        edit?.Invoke(terrain.lastTerrain);
-        terrain.ReadTerrain(terrain.lastTerrain.ToString());
-        terrain.OnStartTerrain();
-        Player.Initialize(market.currentSelection.currentInfo, 5, 4);
-        CameraMovement.instance.StartCamera();
-        GameHost.Wait(0.1f);
+        Game.Lanes(world, lane, vehicle, edit);
         return game;
     }
 

@@ -37,7 +37,7 @@ public class PowerTests
     }
 
     // Presses the button, then runs frames until the button charges again (or the time is up), noting
-    // whether `during` held on some frame of the power.
+    // whether `during` held on some frame of the power or at its end.
     static bool Press(Game game, Func<bool> during = null, float seconds = 10, Action each = null)
     {
         bool seen = false;
@@ -48,7 +48,7 @@ public class PowerTests
             each?.Invoke();
             GameHost.Wait(1 / 30f);
         }
-        return seen;
+        return seen | (during?.Invoke() ?? false);
     }
 
     static void Charge(Game game)
@@ -127,9 +127,23 @@ public class PowerTests
         Assert.False(Powers.powerButton.activeSelf);
     }
 
-    // One power of each family, from the button to its end: each acts and gives control back.
+    // What is shown around that point (renderers and particles from a row behind to eight ahead).
+    static HashSet<GameObject> Shown(Vector3 at) =>
+        UnityEngine.Object.FindObjectsOfType<Renderer>().Select(r => r.gameObject).Concat(UnityEngine.Object.FindObjectsOfType<ParticleSystem>().Select(p => p.gameObject))
+            .Where(g => Mathf.Abs(g.transform.position.x - at.x) < 5 && g.transform.position.z - at.z is > -2 and < 9).ToHashSet();
+
+    // A touch on the screen where the camera shows that block.
+    static void Tap(Game game, BlockInfo b)
+    {
+        var v = Camera.main.WorldToViewportPoint(b.pos);
+        game.Do(FormattableString.Invariant($"tap {v.x * Screen.width} {v.y * Screen.height}"));
+    }
+
+    // Every power the market holds, from the button to its end, on grass rows: each acts (its family's own
+    // sign where one is named, else a change near the player: its place, its flags or what is shown around
+    // it) and gives control back.
     [Fact]
-    public void EachFamilyActsAndGivesControlBack()
+    public void EveryPowerActsAndGivesControlBack()
     {
         UnityEngine.Random.InitState(7);
         var game = Game.PastTutorial();
@@ -139,29 +153,38 @@ public class PowerTests
         {
             if (!ok) failed.Add(power + ": " + what);
         }
-        var families = new (string power, Func<bool> act)[]
+        bool TapBlast()
         {
-            ("AbuComponent", () =>
+            var target = CrossyUtilities.GetBlock(x, row + 1);
+            Obstacle(target);
+            Press(game, each: () => { if (HUDController.instance.explosionUI.activeSelf) Tap(game, target); });
+            return Obstacles(row + 1, row + 1, x, x) == 0;
+        }
+        var families = new Dictionary<string, Func<bool>>
+        {
+            ["AbuComponent"] = () =>
             {
                 Obstacle(CrossyUtilities.GetBlock(x == 8 ? 7 : x + 1, row));
                 Press(game);
                 return Obstacles(row - 1, row + 1, x - 1, x + 1) == 0;
-            }),
-            ("PiccoComponent", () =>
+            },
+            ["PiccoComponent"] = () =>
             {
                 Obstacle(Enumerable.Range(row + 1, 7).Select(z => CrossyUtilities.GetBlock(x, z)).First(b => b.row.type == TerrainRowType.TERRAIN));
                 Press(game);
                 return Obstacles(row, row + 7, x, x) == 0;
-            }),
-            ("HadoukenScript", () => Press(game, () => UnityEngine.Object.FindObjectsOfType<ShootScript>().Any(s => s.gameObject.activeInHierarchy))),
-            ("HeisenbergComponent", () => Press(game, () => UnityEngine.Object.FindObjectOfType<HeisenbergCarBehaviour>() != null)),
-            ("ChocoboComponent", () => { Press(game); return Player.currentBlockInfo.z >= row + 6; }),
-            ("BlenderComponent", () => { Press(game); return Player.currentBlockInfo.z >= row + 6; }),
-            ("FlyComponent", () => Press(game, () => Player.flying, each: () => { if (Player.flying && Player.mState == CrossyController.CrossyControllerState.None) game.Do("tap"); }) && !Player.flying),
-            ("InvisibleComponent", () => Press(game, () => Player.isInvisible) && !Player.isInvisible),
-            ("edited Invisible", () => Press(game, () => Player.isInvisible) && !Player.isInvisible),
-            ("BeastComponent", () => Press(game, () => Player.isBreaking) && !Player.isBreaking),
-            ("ShinigamiComponent", () =>
+            },
+            ["HadoukenScript"] = () => Press(game, () => UnityEngine.Object.FindObjectsOfType<ShootScript>().Any(s => s.gameObject.activeInHierarchy)),
+            ["HeisenbergComponent"] = () => Press(game, () => UnityEngine.Object.FindObjectOfType<HeisenbergCarBehaviour>() != null),
+            ["ChocoboComponent"] = () => { Press(game); return Player.currentBlockInfo.z >= row + 6; },
+            ["BlenderComponent"] = () => { Press(game); return Player.currentBlockInfo.z >= row + 6; },
+            ["FlyComponent"] = () => Press(game, () => Player.flying, each: () => { if (Player.flying && Player.mState == CrossyController.CrossyControllerState.None) game.Do("tap"); }) && !Player.flying,
+            ["InvisibleComponent"] = () => Press(game, () => Player.isInvisible) && !Player.isInvisible,
+            ["edited Invisible"] = () => Press(game, () => Player.isInvisible) && !Player.isInvisible,
+            ["BeastComponent"] = () => Press(game, () => Player.isBreaking) && !Player.isBreaking,
+            ["BannerComponent"] = TapBlast,
+            ["DevComponent"] = TapBlast,
+            ["ShinigamiComponent"] = () =>
             {
                 // Any free ground ahead in the power's reach (between 2 and 7 units away).
                 var prey = Enumerable.Range(row + 1, 6).SelectMany(z => Enumerable.Range(0, 9).Select(c => CrossyUtilities.GetBlock(c, z)))
@@ -170,21 +193,33 @@ public class PowerTests
                 var creeper = CreeperManager.instance.currentCreepers.Last();
                 Press(game);
                 return Player.currentBlockInfo == prey && !CreeperManager.instance.currentCreepers.Contains(creeper);
-            }),
+            },
         };
-        foreach (var (power, act) in families)
+        // Hulk's skin has no power (the button test plays it).
+        foreach (int id in MarketController.instance.items.Select(i => i.id).ToList())
         {
             game = game.Restart();
-            Play(game, power);
+            var skin = MarketController.instance.items.First(i => i.id == id);
+            string power = skin.characterPrefab == null ? "edited " + skin.powerType : skin.characterPrefab.GetComponent<ControlledHabilitie>().GetType().Name;
+            if (power == "HulkComponent") continue;
+            MarketController.instance.ChangeSelection(skin.shopItem, false);
+            game.Do("wait 0.2", "click TrainingManager.StartPlaying");
+            Game.Lanes(skin.worldType, TerrainRowType.TERRAIN);
+            game.Do("tap", "wait 0.5");
             Charge(game);
             row = Player.currentBlockInfo.z;
             x = Player.currentBlockInfo.x;
-            Check(power, act(), "did not act");
+            var start = Player.transform.position;
+            var shown = Shown(start);
+            bool acted = families.TryGetValue(power, out var act) ? act() : Press(game, () =>
+                (Player.transform.position - start).magnitude > 0.5f || Player.flying || Player.isInvisible || Player.isBreaking || Player.isPlacaje
+                || Player.scaring || !Shown(start).SetEquals(shown));
+            Check(power, acted, "did not act");
             Check(power, Powers.specialButtonState == S.charging && !Powers.currentPower.attacking && Player.canswipe,
                 "no control back: " + Powers.specialButtonState + " " + GameHost.State());
             Check(power, EngineHost.Errors.Count == 0, string.Join(" | ", EngineHost.Errors));
         }
         game.Dispose();
-        Assert.Empty(failed);
+        Assert.True(failed.Count == 0, string.Join("\n", failed));
     }
 }
