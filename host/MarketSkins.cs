@@ -220,7 +220,6 @@ Nada: Hulk";
             case BobComponent b: b.protectorAura.AddComponent<MeshRenderer>(); break;
             case FrisComponent f: Art.Animation(f.chara, ("idle", 1f), ("andar", 0.5f)); break;
             case DrogoComponent d: Art.Animation(d.drogoAnim.gameObject, ("idle", 1f), ("startFly", 2f), ("endFly", 2f)); break;
-            case LostGuyComponent: root.AddComponent<BoxCollider>().enabled = false; break;
             case BannerComponent b: b.layerHit = 1 << WorldPools.BlockLayer; break;
             case DevComponent d: d.layerHit = 1 << WorldPools.BlockLayer; break;
         }

@@ -50,7 +50,7 @@ public class LostGuyComponent : ControlledHabilitie {
 	
 	
 	public IEnumerator CommonRoutine() {		
-		GetComponent<Collider> ().enabled = false;
+		player.GetComponent<Collider> ().enabled = false;
 		if (player.lastLookDirection != CrossyDirectionController.SwipeDirection.Down) {
 			player.FaceNewDirection(CrossyDirectionController.SwipeDirection.Down);
 			yield return new WaitForSeconds(0.25f);

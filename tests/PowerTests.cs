@@ -215,7 +215,7 @@ public class PowerTests
                 (Player.transform.position - start).magnitude > 0.5f || Player.flying || Player.isInvisible || Player.isBreaking || Player.isPlacaje
                 || Player.scaring || !Shown(start).SetEquals(shown));
             Check(power, acted, "did not act");
-            Check(power, Powers.specialButtonState == S.charging && !Powers.currentPower.attacking && Player.canswipe,
+            Check(power, Powers.specialButtonState == S.charging && !Powers.currentPower.attacking && Player.canswipe && Player.GetComponent<Collider>().enabled,
                 "no control back: " + Powers.specialButtonState + " " + GameHost.State());
             Check(power, EngineHost.Errors.Count == 0, string.Join(" | ", EngineHost.Errors));
         }
