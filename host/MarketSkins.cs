@@ -135,7 +135,8 @@ Nada: Hulk";
 
     // Sets what the editor would for every object field of the power that is still empty: a child of the
     // model holding the field's component (GameObjects start hidden: the powers show them), a separate
-    // prefab for the objects it instantiates, blank materials, shaders, textures, sounds and clips.
+    // prefab for the objects it instantiates, blank materials, shaders, textures, sounds and clips; a
+    // layer mask is the blocks' layer (the tap-to-target powers cast their ray on blocks).
     static void Fill(ControlledHabilitie comp, GameObject root)
     {
         for (var t = comp.GetType(); t != typeof(ControlledHabilitie); t = t.BaseType)
@@ -145,7 +146,7 @@ Nada: Hulk";
                 var v = f.GetValue(comp);
                 bool spawned = f.Name.Contains("Prefab") || f.Name == "papyruAttack";
                 if (v is AnimationCurve curve && curve.keys.Length == 0) f.SetValue(comp, Arc());
-                else if (ft == typeof(LayerMask)) f.SetValue(comp, (LayerMask)(-1));
+                else if (ft == typeof(LayerMask)) f.SetValue(comp, (LayerMask)(1 << WorldPools.BlockLayer));
                 else if (v is System.Collections.IList list && e != null && typeof(Component).IsAssignableFrom(e) && list.Count == 0)
                     list.Add(Child(root, f.Name).AddComponent(e));
                 else if (v == null || v is Array { Length: 0 })
@@ -220,8 +221,6 @@ Nada: Hulk";
             case BobComponent b: b.protectorAura.AddComponent<MeshRenderer>(); break;
             case FrisComponent f: Art.Animation(f.chara, ("idle", 1f), ("andar", 0.5f)); break;
             case DrogoComponent d: Art.Animation(d.drogoAnim.gameObject, ("idle", 1f), ("startFly", 2f), ("endFly", 2f)); break;
-            case BannerComponent b: b.layerHit = 1 << WorldPools.BlockLayer; break;
-            case DevComponent d: d.layerHit = 1 << WorldPools.BlockLayer; break;
         }
     }
 
