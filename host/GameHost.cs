@@ -150,7 +150,7 @@ public class GameHost
             + " score=" + Of(() => PlayersManager.instance.player.maxForwardDistance)
             + " best=" + Of(() => ScoreManager.instance.bestScore)
             + " power=" + Of(() => SpecialHabilitiesManager.instance.playingWithPower ? SpecialHabilitiesManager.instance.specialButtonState : null)
-            + " obstacles=" + Of(() => TerrainGenerator.instance.currentRows.Where(r => Math.Abs(r.zPosition - PlayersManager.instance.player.currentBlockInfo.z - 3) <= 5)
+            + " obstacles=" + Of(() => TerrainGenerator.instance.currentRows.Where(r => r.zPosition - PlayersManager.instance.player.currentBlockInfo.z is >= -2 and <= 8)
                 .Sum(r => r.blocks.Count(b => b.mBlock != null && b.mBlock.hasObstacle)))
             + " died=" + Of(() => GameController.instance.gState == GameController.GameState.Finished ? OnlineManager.instance.yourPlayer.dieType : null)
             + " diamonds=" + Of(() => OnlineManager.instance.yourPlayer.Diamonds)

@@ -49,7 +49,7 @@ public static partial class Scenes
         cam.transform.position = new Vector3(4.5f, 6f, 1.1f);
         cam.transform.rotation = Quaternion.Euler(58f, 0f, 0f);
         var follow = cam.gameObject.AddComponent<CameraMovement>();
-        // Speed by the player's height in the view: a creep when low (3.6 rows ahead of the camera), a
+        // Speed by the player's height in the view: a creep when low (1.6 rows ahead of the camera), a
         // rush when far ahead.
         follow.velocityFollowByDistance = Assets.Curve(0.268f, 0.3f, 0.631f, 0.6f, 0.94f, 1.5f, 1.579f, 3.5f, 7.398f, 8f);
         follow.clampMinFromStartPosition = 1f;
