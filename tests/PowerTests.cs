@@ -10,15 +10,20 @@ public class PowerTests
     static SpecialHabilitiesManager Powers => SpecialHabilitiesManager.instance;
     static CrossyLocal Player => (CrossyLocal)PlayersManager.instance.player;
 
-    // Chooses the shop's skin whose character carries that power (an edited skin: "edited" and its power
-    // type), starts a record run and hops once.
-    static void Play(Game game, string power)
+    // The power a skin's character carries (an edited skin: "edited" and its power type).
+    static string Power(MarketItemInfo skin) =>
+        skin.characterPrefab == null ? "edited " + skin.powerType : skin.characterPrefab.GetComponent<ControlledHabilitie>().GetType().Name;
+
+    // Chooses that skin, starts a record run on grass rows (Game.Lanes) and hops once.
+    static void Play(Game game, MarketItemInfo skin)
     {
-        var market = MarketController.instance;
-        var skin = market.items.First(i => power == (i.characterPrefab == null ? "edited " + i.powerType : i.characterPrefab.GetComponent<ControlledHabilitie>().GetType().Name));
-        market.ChangeSelection(skin.shopItem, false);
-        game.Do("wait 0.2", "click TrainingManager.StartPlaying", "tap", "wait 0.5");
+        MarketController.instance.ChangeSelection(skin.shopItem, false);
+        game.Do("wait 0.2", "click TrainingManager.StartPlaying");
+        Game.Lanes(skin.worldType, TerrainRowType.TERRAIN);
+        game.Do("tap", "wait 0.5");
     }
+
+    static void Play(Game game, string power) => Play(game, MarketController.instance.items.First(i => Power(i) == power));
 
     // Buys a skin in the shop with diamonds the server gives the account, and plays with it.
     static void Choose(Game game, string power)
@@ -200,12 +205,9 @@ public class PowerTests
         {
             game = game.Restart();
             var skin = MarketController.instance.items.First(i => i.id == id);
-            string power = skin.characterPrefab == null ? "edited " + skin.powerType : skin.characterPrefab.GetComponent<ControlledHabilitie>().GetType().Name;
+            string power = Power(skin);
             if (power == "HulkComponent") continue;
-            MarketController.instance.ChangeSelection(skin.shopItem, false);
-            game.Do("wait 0.2", "click TrainingManager.StartPlaying");
-            Game.Lanes(skin.worldType, TerrainRowType.TERRAIN);
-            game.Do("tap", "wait 0.5");
+            Play(game, skin);
             Charge(game);
             row = Player.currentBlockInfo.z;
             x = Player.currentBlockInfo.x;
