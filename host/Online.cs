@@ -97,6 +97,7 @@ public static partial class Scenes
 
         // Menu page 0: the diamond shop, one buy button per pack of the server's data (with the store's price).
         var shop = Page<IAPManager>("IAPManager", ui);
+        shop.validatorURL = ServerUrl.TrimEnd('/');
         var packs = Art.Obj("iaps", shop.transform);
         shop.iaps = JsonNode.Parse(System.IO.File.ReadAllText(GameServer.Server.DataFile))["iaps"].AsArray().Select((p, i) =>
         {

@@ -34,6 +34,9 @@ public class IAPManager : WindowBase, IStoreListener
     public int triesNotValidated;
     public int triesError;
 
+    // The receipt validator: the start points it at this machine.
+    public string validatorURL = "https://iap-validator.example";
+
     public override void OnShowWindow()
     {
         base.OnShowWindow();
@@ -200,7 +203,7 @@ public class IAPManager : WindowBase, IStoreListener
     {
         GooglePurchaseData myReceiptData = new GooglePurchaseData(args.purchasedProduct.receipt);
 
-        string uri = "https://iap-validator.example";
+        string uri = validatorURL;
         string endpointAndroid = "/receiptAndroid";
 
         string fullURIAndroid = uri + endpointAndroid;

@@ -131,19 +131,22 @@ public class SettingsTests
     }
 
     // A purchase the store accepts (a test's own approval) still credits nothing until the receipt validator
-    // answers 200; here it cannot be reached.
+    // answers 200; its stand-in on this machine refuses it.
     [Fact]
     public void ApprovedPurchaseNeedsTheValidator()
     {
         using var game = Game.PastTutorial();
         int diamonds = Account(game).diamonds;
+        Assert.StartsWith("http://127.0.0.1:", IAPManager.instance.validatorURL);
         game.Do("click MenuManager.ChangeWindow 0", "wait 1");
         StandardPurchasingModule.TestApprovePurchases = true;
         string log;
         try { log = Logged(game, "click IAPManager.OnClickBuyIAP 0", "wait 2"); }
         finally { StandardPurchasingModule.TestApprovePurchases = false; }
-        Assert.Contains("[Analytics] purchase_diamonds product=diamonds_small, result=server_error", log);
+        Assert.Contains("[VALIDATOR] WWW Status: HTTP/1.1 403 Forbidden", log);
+        Assert.Contains("[Analytics] purchase_diamonds product=diamonds_small, result=rejected", log);
         Assert.False(OnlineManager.instance.paidUser);
+        Assert.Equal(diamonds, OnlineManager.instance.yourPlayer.Diamonds);
         Assert.Equal(diamonds, Account(game).diamonds);
         Assert.False(WaitingServerPanel.instance.panel.activeSelf);
     }

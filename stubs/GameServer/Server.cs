@@ -91,6 +91,8 @@ namespace GameServer
             try
             {
                 if (ctx.Request.IsWebSocketRequest) { await Duel.Serve(this, ctx); return; }
+                // The receipt validator's stand-in (IAPManager.validatorURL): it reaches no store, so it refuses every receipt.
+                if (ctx.Request.Url.AbsolutePath == "/receiptAndroid") { ctx.Response.StatusCode = 403; ctx.Response.Close(); return; }
                 string body = await new StreamReader(ctx.Request.InputStream, Encoding.UTF8).ReadToEndAsync();
                 var q = (string.IsNullOrWhiteSpace(body) ? null : JsonNode.Parse(body) as JsonObject) ?? new JsonObject();
                 JsonObject rep;
@@ -324,17 +326,9 @@ namespace GameServer
                     a.best = Math.Max(a.best, I(q, "distance"));
                     a.playSeconds += (int)D(q, "duration");
                     return new JsonObject { ["best"] = a.best, ["runs"] = a.runs, ["playSeconds"] = a.playSeconds };
-                case "inapp":
-                    string product = S(q, "product");
-                    var skin = Skins.FirstOrDefault(s => product != "" && S(s, "product") == product);
-                    var iap = data["iaps"].AsArray().Select(n => n.AsObject()).FirstOrDefault(i => S(i, "product") == product);
-                    // The store's purchase token is what the game's server checks with the store; this
-                    // stand-in reaches no store, so it credits nothing it cannot check.
-                    if (skin == null && iap == null || S(q, "token") == "") return Err("ERROR");
-                    a.paid = true;
-                    if (skin == null) { a.diamonds += I(iap, "diamonds"); return new JsonObject { ["product"] = product }; }
-                    if (!a.Owns(I(skin, "id"))) a.bought.Add(I(skin, "id") + ",0");
-                    return new JsonObject { ["product"] = product, ["skin"] = I(skin, "id"), ["bought"] = string.Join(":", a.bought) };
+                // The store's purchase token is what the game's server checks with the store; this stand-in
+                // reaches no store, so it refuses every purchase.
+                case "inapp": return Err("ERROR");
             }
             return Err("ERROR");
         }
