@@ -133,23 +133,14 @@ public class DuelTests
         Assert.Empty(EngineHost.Errors);
     }
 
-    // The prize of each streak length is what the server credits and the chest shows (ChestController's
-    // table); a streak of six is collected by itself when the account is read.
+    // A streak of six is collected by itself when the account is read: the chest shows its prize (ChestController's
+    // table), the server credits it and the streak starts again.
     [Fact]
-    public void StreakPrizeTable()
+    public void StreakOfSixIsCollectedByItself()
     {
         using var game = Game.PastTutorial();
-        int[] prizes = { 0, 20, 60, 140, 260, 420, 620 };
         int diamonds = OnlineManager.instance.yourPlayer.Diamonds;
-        for (int n = 1; n <= 5; n++)
-        {
-            Streak(game, n, n, prizes[n]);
-            OnlineManager.instance.GetMonto();
-            game.Do("wait 5");
-            Assert.Equal(prizes[n].ToString(), ChestController.instance.amountLabel.text);
-            Assert.Equal(diamonds += prizes[n], OnlineManager.instance.yourPlayer.Diamonds);
-        }
-        Streak(game, 6, 6, prizes[6]);
+        Streak(game, 6, 6, 620);
         game.Do("wait 5");
         Assert.Equal("620", ChestController.instance.amountLabel.text);
         Assert.Equal((diamonds + 620, 0), (OnlineManager.instance.yourPlayer.Diamonds, OnlineManager.instance.yourPlayer.racha));

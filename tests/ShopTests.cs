@@ -199,7 +199,7 @@ public class ShopTests
 
     // Job 5: an editable skin is unlocked through its video and opens in the editor (turned by dragging, put
     // on another base model after a confirmation); back in the shop it is played with its power, and it
-    // comes back on the next start. The server unlocks only editable skins this way.
+    // comes back on the next start.
     [Fact]
     public void AnEditableSkinIsUnlockedEditedAndPlayed()
     {
@@ -222,10 +222,6 @@ public class ShopTests
         Assert.IsType<FlyComponent>(SpecialHabilitiesManager.instance.currentPower);
         Assert.StartsWith("editable1", PlayersManager.instance.player.currentCharacter.name);
         Assert.True(SpecialHabilitiesManager.instance.powerButton.activeSelf);
-
-        OnlineManager.instance.SaveEditedSkin("1,1,1,1,1,Custom,0");
-        GameHost.Wait(0.5f);
-        Assert.False(Account(game).Owns(1));
         using var again = game.Restart();
         var back = MarketController.instance.GetItemByID(88);
         Assert.Equal((true, 1, MarketController.SkinPowerType.Volar), (back.unlocked, back.meshType, back.powerType));

@@ -52,8 +52,6 @@ public class MNPopup
         Choose(index);
     }
 
-    public void Dismiss() { Close("dismissed"); dismissed?.Invoke(); }
-
     void Close(string how)
     {
         Debug.Log("[Popup] " + title + ": " + how);

@@ -15,7 +15,6 @@ namespace UnityEngine.Events
         protected void Remove(Delegate call) => calls.RemoveAll(c => c.Equals(call));
         // Listeners added or removed while invoking take effect from the next Invoke.
         protected Delegate[] Snapshot() => calls.ToArray();
-        public void RemoveAllListeners() => calls.Clear();
         // The listeners added by code, read-only (for the host, to find the button bound to a handler).
         public IReadOnlyList<Delegate> Listeners => calls;
     }

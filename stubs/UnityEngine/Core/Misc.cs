@@ -82,7 +82,6 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) => button >= 0 && button < buttons.Length && buttons[button];
         public static void SetMouseButton(int button, bool down) => buttons[button] = down;
         public static bool GetKeyDown(KeyCode key) => pressed.Contains(key);
-        public static void PressKey(KeyCode key) => pressed.Add(key);
 
         internal static void EndFrame() => pressed.Clear();
         internal static void Reset()

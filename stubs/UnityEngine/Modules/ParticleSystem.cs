@@ -1,4 +1,4 @@
-// Stand-in for Unity's ParticleSystem, its modules and renderer (state only: particles are counted, not simulated or drawn).
+// Stand-in for Unity's ParticleSystem, its modules and renderer (state only: particles are not simulated or drawn).
 using System;
 
 namespace UnityEngine
@@ -9,7 +9,7 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        float duration = 5f, startLifetime = 5f, rateOverTime = 10f;
+        float duration = 5f;
         bool loop = true, emitting = true, playing;
         float started, stopped, cleared = float.NegativeInfinity;
         MinMaxGradient startColor = new MinMaxGradient(Color.white);
@@ -21,19 +21,6 @@ namespace UnityEngine
 
         // Plays until stopped, or for one duration when it does not loop.
         public bool isPlaying => playing && (loop || Time.time - started < duration);
-
-        // Particles emitted at the emission rate, each living startLifetime seconds.
-        public int particleCount
-        {
-            get
-            {
-                if (!emitting) return 0;
-                float now = Time.time, end = playing ? now : stopped;
-                if (!loop) end = Math.Min(end, started + duration);
-                float from = Math.Max(Math.Max(started, cleared), now - startLifetime);
-                return (int)(Math.Max(0f, end - from) * rateOverTime);
-            }
-        }
 
         ParticleSystem[] Family(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this };
 
