@@ -438,11 +438,14 @@ public class OnlineManager : MonoBehaviour {
 
 	#region Duel socket
 	/// <summary>
-	/// Opens the duel socket and asks for an opponent with the selected skin. The server answers
-	/// "searching", later "match", or "canceled" after StopFindMatch.
+	/// Opens the duel socket and asks for an opponent with the selected skin, sending the match terrain:
+	/// the game's own rows for the skin's world, that the server hands back to both players in the match.
+	/// The server answers "searching", later "match", or "canceled" after StopFindMatch.
 	/// </summary>
 	public void FindMatch () {
 		JSONClass find = Body ("t", "find", "skin", MarketController.instance.currentSelection.currentInfo.ToString ());
+		TerrainGenerator.instance.GenerateTerrain (-1, -1, false);
+		find ["terrain"] = TerrainGenerator.instance.lastTerrain;
 		CloseWsConnection ();
 		inbox.Clear ();
 		searching = true;
@@ -707,8 +710,8 @@ public class OnlineManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The opponent, the challenge, the start lane and the match terrain (the same for both players, long
-	/// enough for the whole match) are in from the server; both players are placed on it and the intro starts.
+	/// The opponent, the challenge, the start lane and the match terrain (the one FindMatch sent, the same for
+	/// both players) are in from the server; both players are placed on it and the intro starts.
 	/// </summary>
 	void OnMatchFound (JSONNode m) {
 		searching = false;

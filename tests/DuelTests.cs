@@ -53,15 +53,16 @@ public class DuelTests
         Assert.Empty(EngineHost.Errors);
     }
 
-    // One duel: both players on the server's terrain, the intro with the opponent's trophies and streak, the
-    // local hops and an emoji sent, the opponent's emoji, hops and power replayed, the HUD's time and
-    // progress, the timer's end with the banner by progress; the trophies and the streak change on the server
-    // (lost: the prize stays, to be taken by video or given up).
+    // One duel: both players on the terrain the search sent (grass only: row 6 has no trees), the intro with
+    // the opponent's trophies and streak, the local side hops and an emoji sent, the opponent's emoji, hops and
+    // power replayed, the HUD's time and progress, the timer's end with the banner by progress; the trophies
+    // and the streak change on the server (lost: the prize stays, to be taken by video or given up).
     [Fact]
     public void DuelIsPlayedToItsResult()
     {
         using var game = Online(search: 0.3, duration: 5);
         Streak(game, 2, 2, 60, trophies: 100);
+        Game.Rows(WorldType.GREEN_MOUNTAIN, TerrainRowType.TERRAIN);
         game.Do("click MenuManager.ChangeWindow 1", "wait 1", "click OnlineWindow.PlayOnline");
         Until(() => VariablesGenerales.gameType == GameType.OnlineChallenge);
         var om = OnlineManager.instance;
@@ -75,9 +76,9 @@ public class DuelTests
         game.Do("click EmojisManager.OnClickSendEmoji 1");
         Assert.True(EmojisManager.instance.sentEmoji.activeSelf);
         Until(() => EmojisManager.instance.receivedEmoji.activeSelf);
-        game.Do("tap", "wait 0.1", "tap", "wait 0.1");
+        game.Do("swipe left", "wait 0.2", "swipe right", "wait 0.2");
         Until(() => opponent.currentBlockInfo.z > 5);
-        Assert.Equal("2 - " + (opponent.currentBlockInfo.z - 5), HUDController.instance.versusDistance.text);
+        Assert.Equal("0 - " + (opponent.currentBlockInfo.z - 5), HUDController.instance.versusDistance.text);
         Assert.InRange(int.Parse(HUDController.instance.elapsedTimeLabel.text), 1, 4);
         int opponentTrophies = om.opponentPlayer.Trophies;
         bool power = false;
@@ -91,6 +92,31 @@ public class DuelTests
         Assert.False(om.socketOpen);
         game.Do("click FinishWindow.OnClickPlayButton", "wait 1");
         Assert.Equal(GameType.Normal, VariablesGenerales.gameType);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    // A death in a duel, in the river that the search's terrain has at row 6 (the opponent waits in front of
+    // it): the player drowns, the death is sent and its emoji shown, the match runs to its clock, then the
+    // banner by progress (6 against 5) and the trophies won.
+    [Fact]
+    public void DuelDeathGoesToTheResult()
+    {
+        using var game = Online(search: 0.3, duration: 8);
+        Game.Rows(WorldType.GREEN_MOUNTAIN, TerrainRowType.WATER);
+        game.Do("click MenuManager.ChangeWindow 1", "wait 1", "click OnlineWindow.PlayOnline");
+        Until(() => GameController.instance.gState == GameController.GameState.Playing);
+        var om = OnlineManager.instance;
+        var player = PlayersManager.instance.player;
+        var river = ((TrunksRow)TerrainGenerator.instance.RowInZ(6)).controller;
+        Until(() => new[] { -0.2f, 0f, 0.2f }.All(d => !river.IsTrunkAvailable(player.currentBlockInfo.x + d, player.currentBlockInfo.x, player)));
+        game.Do("tap", "wait 0.5");
+        Assert.Equal((GameController.GameState.Finished, DieType.FALLWATER, OnlineManager.OnlineChallengeState.died),
+            (GameController.instance.gState, om.yourPlayer.dieType, om.challengeState));
+        Assert.True(EmojisManager.instance.sentEmoji.activeSelf);
+        Assert.False(Shown<WinOnlineChallengeBanner>());
+        Until(() => Shown<WinOnlineChallengeBanner>());
+        game.Do("wait 1");
+        Assert.Equal((6, 5, om.challenge.b), (om.yourPlayer.progress, om.opponentPlayer.progress, om.yourPlayer.Trophies));
         Assert.Empty(EngineHost.Errors);
     }
 

@@ -73,11 +73,26 @@ public sealed class Game : IDisposable
         return first.Restart();
     }
 
-    // Makes the started run's terrain again from row data that leave grass and one lane kind only: grass up
-    // to the start row 5, then that lane (a vehicle kind of its, if named) and grass by turns; edit may
-    // change the generated rows before they are read. The player stands on row 5, column 4, with the
-    // chosen skin.
+    // Makes the started run's terrain again from row data that leave grass and one lane kind only (Rows);
+    // edit may change the generated rows before they are read. The player stands on row 5, column 4, with
+    // the chosen skin.
     public static void Lanes(WorldType world, TerrainRowType lane, string vehicle = null, Action<JSONNode> edit = null)
+    {
+        Rows(world, lane, vehicle);
+        var terrain = TerrainGenerator.instance;
+        terrain.ClearTerrain();
+        terrain.GenerateTerrain(25, (int)world, false);
+        edit?.Invoke(terrain.lastTerrain);
+        terrain.ReadTerrain(terrain.lastTerrain.ToString());
+        terrain.OnStartTerrain();
+        PlayersManager.instance.player.Initialize(MarketController.instance.currentSelection.currentInfo, 5, 4);
+        CameraMovement.instance.StartCamera();
+        GameHost.Wait(0.1f);
+    }
+
+    // Leaves grass and one lane kind in a world's row data, so that the generator makes grass up to the
+    // start row 5, then that lane (a vehicle kind of its, if named) and grass by turns.
+    public static void Rows(WorldType world, TerrainRowType lane, string vehicle = null)
     {
         var data = TerrainGenerator.instance.worlds.Find(d => d.world == world);
         data.rows.RemoveAll(r => r.type != TerrainRowType.TERRAIN && r.type != lane);
@@ -88,14 +103,5 @@ public sealed class Game : IDisposable
             r.rowStackAmountCurve = r.relaxDistancePriorityCurve = Assets.Curve(0f, 0f);
             if (vehicle != null && r is DynamicRowData lanes) lanes.obstacles.RemoveAll(o => o.prefab_name != vehicle);
         }
-        var terrain = TerrainGenerator.instance;
-        terrain.ClearTerrain();
-        terrain.GenerateTerrain(25, (int)world, false);
-        edit?.Invoke(terrain.lastTerrain);
-        terrain.ReadTerrain(terrain.lastTerrain.ToString());
-        terrain.OnStartTerrain();
-        PlayersManager.instance.player.Initialize(MarketController.instance.currentSelection.currentInfo, 5, 4);
-        CameraMovement.instance.StartCamera();
-        GameHost.Wait(0.1f);
     }
 }

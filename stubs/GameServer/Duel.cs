@@ -1,5 +1,6 @@
 // Stand-in for the game's duel service: one WebSocket per player, matched with a stand-in opponent that hops
-// forward in its own lane at a fixed pace (now and then using its power) on a plain terrain the match sends;
+// forward in its own lane at a fixed pace (now and then using its power), waiting in front of water or an obstacle,
+// on the terrain the searching client sent (the game's own rows), which the match hands back;
 // the result is the farther row when the player's clock ends.
 using System;
 using System.IO;
@@ -22,6 +23,7 @@ namespace GameServer
         readonly CancellationTokenSource stop = new CancellationTokenSource();
         Account bot;
         JsonObject match;
+        JsonArray rows;
         int youZ = 5, botZ = 5, botX, b, w;
         bool searching, started, ended;
 
@@ -67,7 +69,7 @@ namespace GameServer
                     if (searching || match != null) return;
                     searching = true;
                     await Send(new JsonObject { ["t"] = "searching" });
-                    _ = Search(Server.S(m, "skin"));
+                    _ = Search(Server.S(m, "skin"), m["terrain"]?.DeepClone());
                     break;
                 case "stop":
                     if (!searching) return;
@@ -96,7 +98,7 @@ namespace GameServer
             }
         }
 
-        async Task Search(string skin)
+        async Task Search(string skin, JsonNode terrain)
         {
             var cfg = s.Cfg("match");
             var delay = cfg["searchDelay"].AsArray();
@@ -122,6 +124,7 @@ namespace GameServer
                 int.TryParse(skin.Split(',')[0], out int skinId);
                 var mine = s.Skin(skinId);
                 int world = mine == null ? 0 : s.World(Server.S(mine, "world"));
+                rows = terrain?["R"] as JsonArray;
                 start = s.rnd.Next(1, 3);
                 botX = start == 2 ? 4 : 5;
                 you.matches.Add(Server.Now);
@@ -134,17 +137,16 @@ namespace GameServer
                         ["world"] = world, ["timer"] = Server.D(cfg, "duration"),
                         ["b"] = b, ["w"] = w, ["wc"] = you.trophies >= max ? 1 : 0, ["wa"] = you.nmonto,
                     },
-                    // The match terrain, the same for both players, in the game's terrain format: "rows" grass rows
-                    // (row and block type TERRAIN = 1, no mountain) of nine free blocks.
-                    ["terrain"] = new JsonObject { ["W"] = world, ["R"] = new JsonArray(Enumerable.Range(0, Server.I(cfg, "rows")).Select(_ => (JsonNode)new JsonObject
-                        { ["t"] = 1, ["m"] = -1, ["B"] = new JsonArray(Enumerable.Range(0, 9).Select(_ => (JsonNode)new JsonObject { ["t"] = 1 }).ToArray()) }).ToArray()) },
+                    // The match terrain, the same for both players: the searching client's.
+                    ["terrain"] = terrain,
                 };
             }
             await Send(match);
         }
 
         /// <summary>The stand-in opponent: one forward hop every botHop seconds in its lane, until the match ends;
-        /// every botPower-th turn instead it uses its skin's power on the block ahead (its progress counts hops only).</summary>
+        /// every botPower-th turn instead it uses its skin's power on the block ahead (its progress counts hops only).
+        /// It waits in front of water (a water row, type 2, or a water block of a bridge row) or an obstacle block (type 7).</summary>
         async Task Hop()
         {
             var cfg = s.Cfg("match");
@@ -158,6 +160,8 @@ namespace GameServer
                     await Task.Delay(pace, stop.Token);
                     if (ended) break;
                     if (power > 0 && ++turn % power == 0) { await Send(new JsonObject { ["t"] = "power", ["x"] = botX, ["z"] = botZ + 1 }); continue; }
+                    var next = rows?.Count > botZ + 1 ? rows[botZ + 1] : null;
+                    if (Server.S(next?["t"]) == "2" || Server.S(next?["B"]?[botX]?["t"]) is "2" or "7") continue;
                     int z = Interlocked.Increment(ref botZ);
                     await Send(new JsonObject { ["t"] = "pos", ["d"] = "Up", ["x"] = botX, ["z"] = z, ["j"] = true });
                 }
