@@ -54,16 +54,25 @@ public class GameHost
                 break;
             case "swipe":
                 var dir = words[1] switch { "up" => Vector2.up, "down" => Vector2.down, "left" => Vector2.left, "right" => Vector2.right, _ => throw new ArgumentException("swipe up|down|left|right") };
-                if (!ShopSwipe(dir)) Swipe(dir * 200f);
+                if (!EditorSwipe(dir) && !ShopSwipe(dir)) Swipe(dir * 200f);
                 break;
             case "click": Click(words[1], words.Length > 2 ? words[2] : null); break;
             case "popup":
+                var action = string.Join(" ", words.Skip(1));
                 if (MNPopup.Current == null) output.WriteLine("no popup");
-                else MNPopup.Current.Choose(string.Join(" ", words.Skip(1)));
+                else if (!MNPopup.Current.ActionTitles.Contains(action)) output.WriteLine("popup actions: " + string.Join(" | ", MNPopup.Current.ActionTitles));
+                else MNPopup.Current.Choose(action);
                 Wait(1 / FrameRate);
                 break;
+            case "type":
+                // Into the input field on screen, as a player's typing sets its text.
+                var field = UnityEngine.Object.FindObjectOfType<UnityEngine.UI.InputField>();
+                if (field == null) output.WriteLine("no input field");
+                else field.text = string.Join(" ", words.Skip(1));
+                break;
+            case "read": output.WriteLine(Read(words.Length > 1 ? words[1] : "")); break;
             case "state": output.WriteLine(State()); break;
-            default: output.WriteLine("commands: wait S | tap [X Y] | swipe up|down|left|right | click Class.Method [arg] | popup ACTION | state | quit"); break;
+            default: output.WriteLine("commands: wait S | tap [X Y] | swipe up|down|left|right | click Class.Method [arg] | popup ACTION | type TEXT | read Class.label | state | quit"); break;
         }
         output.Flush();
         return true;
@@ -118,6 +127,27 @@ public class GameHost
         return true;
     }
 
+    // While the skin editor shows, the finger lands on its drag zone, which turns the model.
+    bool EditorSwipe(Vector2 dir)
+    {
+        var zone = UnityEngine.Object.FindObjectOfType<DragZone>();
+        if (zone == null) return false;
+        Event(() => zone.OnDrag(new PointerEventData { position = new Vector2(Screen.width / 2f, Screen.height / 2f) + dir * 200f, delta = dir * 200f }));
+        Wait(1 / FrameRate);
+        output.WriteLine("model turned to " + Mathf.RoundToInt(SkinEditor.instance.previewParent.localEulerAngles.y) + "°");
+        return true;
+    }
+
+    // The text a label of a built piece shows ("Class.field").
+    static string Read(string label)
+    {
+        var dot = label.IndexOf('.');
+        var type = dot < 0 ? null : typeof(MenuManager).Assembly.GetType(label.Substring(0, dot));
+        var piece = type != null && type.IsSubclassOf(typeof(Component)) ? Scenes.Built(type.Name) : null;
+        var text = piece?.GetType().GetField(label.Substring(dot + 1))?.GetValue(piece) as UnityEngine.UI.Text;
+        return text == null ? "no label " + label : text.text;
+    }
+
     // Presses the button wired to that handler, then lets a frame run.
     public void Click(string handler, string arg)
     {
@@ -152,7 +182,8 @@ public class GameHost
             + " power=" + Of(() => SpecialHabilitiesManager.instance.playingWithPower ? SpecialHabilitiesManager.instance.specialButtonState : null)
             + " obstacles=" + Of(() => TerrainGenerator.instance.currentRows.Where(r => r.zPosition - PlayersManager.instance.player.currentBlockInfo.z is >= -2 and <= 8)
                 .Sum(r => r.blocks.Count(b => b.mBlock != null && b.mBlock.hasObstacle)))
-            + " died=" + Of(() => GameController.instance.gState == GameController.GameState.Finished ? OnlineManager.instance.yourPlayer.dieType : null)
+            // A cause only after a death: GameController.OnLost alone turns the swipe area off at a run's end.
+            + " died=" + Of(() => GameController.instance.gState == GameController.GameState.Finished && !GameController.instance.dirController.activeSelf ? OnlineManager.instance.yourPlayer.dieType : null)
             + " diamonds=" + Of(() => OnlineManager.instance.yourPlayer.Diamonds)
             + " trophies=" + Of(() => OnlineManager.instance.yourPlayer.Trophies)
             + " page=" + Of(() => MenuManager.instance.windows.activeInHierarchy ? MenuManager.instance.currentWindow.id : null)

@@ -79,6 +79,8 @@ public static partial class Scenes
         Banner<CompleteHistoryQuestWithVideoBanner>().adsHelper.videoType = VideoType.COMPLETEQUEST;
         Banner<HistoryLockedVideoBanner>().adsHelper.videoType = VideoType.UNLOCKPACK;
         Banner<DuplicateDiamondsBanner>().manager.videoType = VideoType.DUPLICATE;
+        // The video present's button sits in the object that its banner shows and hides.
+        Banner<TakeFreeDiamondsVideoBanner>().videoButton.transform.SetParent(Banner<TakeFreeDiamondsVideoBanner>().button.transform, false);
         // Seven streak steps, as the streak loot table (ChestController) has.
         var streak = Banner<PlayNextOnlineChallengeBanner>();
         for (int i = 0; i < 7; i++)
@@ -142,6 +144,7 @@ public static partial class Scenes
         }
 
         var settings = Dress(Art.Obj<SettingsController>("SettingsController", canvas));
+        settings.playerNameInput.transform.SetParent(settings.inputNamePanel.transform, false);
         settings.sybevelGplayURL = "https://play.google.com/store/apps/developer?id=example";
         foreach (var flag in new[] { "es", "us", "fr", "de", "it", "br", "mx", "gb" }) settings.flags.Add(Art.Sprite(flag));
         foreach (var language in File.ReadLines(I2.Loc.LocalizationManager.DataPath).First().Split(',').Skip(1))
@@ -165,13 +168,18 @@ public static partial class Scenes
     static void WireMenu()
     {
         var menu = Art.Find<MenuManager>();
+        // Each page's window (the diamond shop, the duel lobby, the skin shop) is built inside its page, as
+        // the scene holds it, so that its buttons are live only while the menu shows.
         foreach (var w in menu.menuWindows.Where(w => w.script == null))
+        {
             w.script = w.option switch
             {
                 MainMenuOption.SHOP => Art.Find<IAPManager>(),
                 MainMenuOption.ONLINE => Art.Find<OnlineWindow>(),
                 _ => (WindowBase)Art.Find<MarketController>(),
             };
+            w.script.transform.SetParent(menu.windowsScroll.content.Find(w.option.ToString()), false);
+        }
         foreach (var (button, owner, handler) in menuWires)
         {
             var dot = handler.IndexOf('.');
@@ -182,7 +190,7 @@ public static partial class Scenes
     }
 
     // The first built component of the game's class of that name.
-    static Component Built(string className) =>
+    public static Component Built(string className) =>
         (Component)typeof(Art).GetMethod(nameof(Art.Find)).MakeGenericMethod(typeof(MenuManager).Assembly.GetType(className)).Invoke(null, null);
 
     // Makes the piece's objects and buttons (MenuPieces), then fills its remaining art fields; children go
