@@ -132,7 +132,7 @@ public class GameHost
     {
         var zone = UnityEngine.Object.FindObjectOfType<DragZone>();
         if (zone == null) return false;
-        Event(() => zone.OnDrag(new PointerEventData { position = new Vector2(Screen.width / 2f, Screen.height / 2f) + dir * 200f, delta = dir * 200f }));
+        Event(() => zone.OnDrag(new PointerEventData { delta = dir * 200f }));
         Wait(1 / FrameRate);
         output.WriteLine("model turned to " + Mathf.RoundToInt(SkinEditor.instance.previewParent.localEulerAngles.y) + "°");
         return true;

@@ -80,7 +80,8 @@ public static partial class Scenes
         Banner<HistoryLockedVideoBanner>().adsHelper.videoType = VideoType.UNLOCKPACK;
         Banner<DuplicateDiamondsBanner>().manager.videoType = VideoType.DUPLICATE;
         // The video present's button sits in the object that its banner shows and hides.
-        Banner<TakeFreeDiamondsVideoBanner>().videoButton.transform.SetParent(Banner<TakeFreeDiamondsVideoBanner>().button.transform, false);
+        var video = Banner<TakeFreeDiamondsVideoBanner>();
+        video.videoButton.transform.SetParent(video.button.transform, false);
         // Seven streak steps, as the streak loot table (ChestController) has.
         var streak = Banner<PlayNextOnlineChallengeBanner>();
         for (int i = 0; i < 7; i++)

@@ -48,6 +48,7 @@ public class RunTests
             Assert.Equal(OnlineManager.ErrorType.OFFLINE, OnlineManager.instance.lastError);
             Assert.Equal(new[] { "Retry" }, MNPopup.Current.ActionTitles);
             host.server = GameServer.Server.Start(port);
+            host.Command("popup Cancel"); // an action the popup lacks is answered; the popup stays
             host.Command("popup Retry");
             GameHost.Wait(5);
             Assert.Equal(OnlineManager.DataState.ok, OnlineManager.instance.dataState);

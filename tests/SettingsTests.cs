@@ -37,11 +37,9 @@ public class SettingsTests
 
         game.Do("click SettingsController.OnClickCreditsButton");
         Assert.True(settings.creditsPanel.activeSelf && !settings.optionButtons.activeSelf);
-        game.Do("click SettingsController.CloseCurrentPanel", "click SettingsController.ShowEditNamePanel");
-        settings.playerNameInput.text = "Hopper";
-        game.Do("click SettingsController.OnClickUpdateName", "wait 0.5", "click SettingsController.ShowEditNamePanel");
-        settings.playerNameInput.text = "";
-        game.Do("click SettingsController.OnClickUpdateName", "wait 0.5");
+        game.Do("click SettingsController.CloseCurrentPanel", "click SettingsController.ShowEditNamePanel", "type Hopper",
+            "click SettingsController.OnClickUpdateName", "wait 0.5", "click SettingsController.ShowEditNamePanel", "type",
+            "click SettingsController.OnClickUpdateName", "wait 0.5");
         Assert.Equal("Hopper", OnlineManager.instance.yourPlayer.name);
         Assert.Equal("Hopper", Account(game).name);
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 // Issue 13: the skin shop, the cards machine, presents, duplicate diamonds and the skin editor, from the start.
@@ -212,8 +211,8 @@ public class ShopTests
         Assert.True(skin.unlocked);
         Assert.Contains("88,1,1,1,1,Custom,0", Account(game).bought);
         Assert.True(SkinEditor.instance.window.activeSelf);
-        SkinEditor.instance.window.GetComponentInChildren<DragZone>().OnDrag(new PointerEventData { delta = new Vector2(100, 0) });
-        Assert.Equal(310f, SkinEditor.instance.previewParent.localEulerAngles.y, 1);
+        game.Do("swipe left");
+        Assert.Equal(100f, SkinEditor.instance.previewParent.localEulerAngles.y, 1);
         game.Do("click ResetTextureWindow.OnShowWindow 1", "wait 1", "click ResetTextureWindow.ConfirmeChangeSkin", "wait 1");
         Assert.Contains("88,1,1,1,1,Custom,1", Account(game).bought);
         game.Do("click MarketController.ShowMarketFromEditor", "wait 1");

@@ -43,6 +43,7 @@ public class StoryTests
         Story.OnUpdateDistance();
         game.Do("wait 1");
         Assert.Contains("CompletedHistoryQuestBanner", Banners);
+        Assert.Contains(" died=- ", GameHost.State());
         game.Do("click CompletedHistoryQuestBanner.HideRetarded", "wait 1");
         Assert.False(Story.tutorial);
         Assert.Equal((2, HistoryQuestType.PICK_UP), (Quest.id, Quest.questType));
@@ -74,6 +75,7 @@ public class StoryTests
             Assert.Contains("FailedHistoryQuestBanner", Banners);
             Assert.Equal(tries == 3, Banners.Contains("CompleteHistoryQuestWithVideoBanner"));
         }
+        Assert.Contains(" died=CAR ", GameHost.State());
         Assert.Equal(3, Account(game).storyFails);
         int diamonds = OnlineManager.instance.yourPlayer.Diamonds;
         game.Do("click CompleteHistoryQuestWithVideoBanner.OnClickComplete", "wait 1");
