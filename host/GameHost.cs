@@ -53,8 +53,9 @@ public class GameHost
                 Swipe(Vector2.zero, words.Length > 2 ? new Vector2(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture)) : null);
                 break;
             case "swipe":
-                var dir = words[1] switch { "up" => Vector2.up, "down" => Vector2.down, "left" => Vector2.left, "right" => Vector2.right, _ => throw new ArgumentException("swipe up|down|left|right") };
-                if (!EditorSwipe(dir) && !ShopSwipe(dir)) Swipe(dir * 200f);
+                var dir = words.ElementAtOrDefault(1) switch { "up" => Vector2.up, "down" => Vector2.down, "left" => Vector2.left, "right" => Vector2.right, _ => Vector2.zero };
+                if (dir == Vector2.zero) output.WriteLine("swipe up|down|left|right");
+                else if (!EditorSwipe(dir) && !ShopSwipe(dir)) Swipe(dir * 200f);
                 break;
             case "click": Click(words[1], words.Length > 2 ? words[2] : null); break;
             case "popup":
