@@ -42,8 +42,13 @@ Nada: Hulk";
         Pool(Shoot, typeof(ShootScript));
         Pool(SmartShoot, typeof(IntelligentShoot));
         Pool("Heisenberg_Car", typeof(HeisenbergCarBehaviour), false);
-        foreach (var effect in new[] { "shoot_rasengan", "kameParticles", "bald_attack", "harryAttackEffect", "mauiEffect", "pepperEffect", "effect_trunk" })
-            Effect(effect, effect.StartsWith("shoot"));
+        foreach (var effect in new[] { "kameParticles", "bald_attack", "harryAttackEffect", "mauiEffect", "pepperEffect", "effect_trunk" })
+            Effect(effect);
+        // Naruto's rasengan is only placed and faced (NarutoComponent.Shoot): its clip carries the ball,
+        // which holds the hit box, 6 ahead along its forward.
+        var rasengan = Effect("shoot_rasengan");
+        Hitter(Child(rasengan, "Ball"), "shoot", true);
+        rasengan.GetComponent<Animation>().clip.SetCurve("Ball", typeof(Transform), "localPosition.z", Curve(0f, 0f, 1.5f, 6f));
         var holder = ScriptableObject.CreateInstance<MarketContentHolder>();
         foreach (JsonObject s in JsonNode.Parse(File.ReadAllText(GameServer.Server.DataFile))["skins"].AsArray())
         {
@@ -82,13 +87,14 @@ Nada: Hulk";
     }
 
     // A power's one-shot effect: particles that go back to the pool when the clip ends.
-    static void Effect(string name, bool hits)
+    static GameObject Effect(string name)
     {
-        var g = Resources.Load(name) as GameObject ?? Pool(name, typeof(AutoPoolByAnimation), hits);
-        if (g.GetComponent<ParticleSystem>() != null) return;
+        var g = Resources.Load(name) as GameObject ?? Pool(name, typeof(AutoPoolByAnimation), false);
+        if (g.GetComponent<ParticleSystem>() != null) return g;
         Art.Animation(g, ("play", 1.5f));
         g.AddComponent<ParticleSystem>();
         g.AddComponent<ParticleSystemRenderer>().sharedMaterial = Art.Material(name);
+        return g;
     }
 
     // The model root the game instantiates: child 0 is the mesh, the Animation holds the clips the
@@ -198,12 +204,19 @@ Nada: Hulk";
             case FastShootComponent f: f.attackDistance = 6; break;
             case ScorpComponent s: s.attackDistance = 6; break;
             case FnafComponent f: f.effectName = "miniExplosion"; break;
-            case GrogComponent: Hitter(Child(root, "piedra"), "espada", false); break;
+            // Grog's stone strikes the block ahead.
+            case GrogComponent:
+                var stone = Child(root, "piedra");
+                stone.transform.localPosition = Vector3.forward;
+                Hitter(stone, "espada", false);
+                break;
             case LinkComponent l: Hitter(l.swordCollider.gameObject, "espada", false); break;
             case ShrekComponent s: Hitter(s.maza.gameObject, "espada", false); break;
             case GokuHabilitie g: Hitter(g.kameObject, "kameha", true); break;
             case MonstruoGalletasComponent m:
-                Hitter(m.colisionObj, "espada", true);
+                // Where its blast strikes: 2 ahead, 2.5 around (MonstruoGalletasComponent.CommonRoutine).
+                m.colisionObj.transform.localPosition = Vector3.forward * 2f;
+                Hitter(m.colisionObj, "espada", true).size = new Vector3(5f, 1f, 5f);
                 root.GetComponent<CharacterInformation>().effect = Part(root, "effect", false);
                 break;
             case PapyruComponent p: Hitter(p.papyruAttack, "espada", true); break;

@@ -17,7 +17,9 @@ static class WorldPools
         var block = cube.AddComponent<Block>();
         cube.layer = BlockLayer;
         (block.meshFilter, block.meshRenderer) = Shape(cube, "cube");
-        Box(cube, new Vector3(1f, 1f, 1f), new Vector3(0f, -0.5f, 0f));
+        // The cube below its top (y 0), and up to the height of what stands and flies over it (the
+        // characters and their shots, 0.5 above the top), which its trigger meets.
+        Box(cube, new Vector3(1f, 1.5f, 1f), new Vector3(0f, -0.25f, 0f));
         Art.Animation(cube, ("GrowCube", 0.3f));
         Element<WorldObstacle>(Typed("Obstacle", PoolItemType.OBSTACLE_DEFAULT));
         Element<WorldDetail>(Typed("Detail", PoolItemType.DETAIL_DEFAULT));

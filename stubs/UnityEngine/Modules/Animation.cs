@@ -1,4 +1,5 @@
-// Stand-in for Unity's legacy Animation component, its clips and states, and the Animator (state only: no curves or skinning).
+// Stand-in for Unity's legacy Animation component, its clips and states, and the Animator (state only: no skinning,
+// and of curves only a transform's local position).
 using System;
 using System.Collections.Generic;
 
@@ -7,14 +8,38 @@ namespace UnityEngine
     public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
     public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 
-    // A clip without curves: whoever builds it gives its length, wrap mode and events.
+    // A clip: whoever builds it gives its length, wrap mode, events and local position curves.
     public class AnimationClip : Object
     {
+        readonly List<(string path, string property, AnimationCurve curve)> curves = new List<(string, string, AnimationCurve)>();
         public float length { get; set; }
         public WrapMode wrapMode { get; set; }
         internal bool loops => wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong || wrapMode == WrapMode.ClampForever;
         readonly List<AnimationEvent> events = new List<AnimationEvent>();
         public void AddEvent(AnimationEvent evt) => events.Add(evt);
+
+        // Only "localPosition.x|y|z" of a Transform ("" is the animated object, else a path below it).
+        public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve)
+        {
+            curves.RemoveAll(c => c.path == relativePath && c.property == propertyName);
+            if (curve != null) curves.Add((relativePath, propertyName, curve));
+        }
+
+        // Poses the animated transforms as the clip has them at that time.
+        internal void Sample(Transform root, float time)
+        {
+            foreach (var (path, property, curve) in curves)
+            {
+                var t = path == "" ? root : root.Find(path);
+                if (t == null) continue;
+                var p = t.localPosition;
+                float v = curve.Evaluate(time);
+                if (property == "localPosition.x") p.x = v;
+                else if (property == "localPosition.y") p.y = v;
+                else if (property == "localPosition.z") p.z = v;
+                t.localPosition = p;
+            }
+        }
 
         // The functions of the events whose time a state's clock passed, going from one time to a later one.
         internal void Passed(float from, float to, List<string> due)
@@ -91,7 +116,14 @@ namespace UnityEngine
         public bool playAutomatically { get; set; } = true;
 
         void OnEnable() { if (playAutomatically) Play(); }
-        void Update() { foreach (var s in new List<AnimationState>(States().Values)) s.Fire(gameObject); }
+        void Update()
+        {
+            foreach (var s in new List<AnimationState>(States().Values))
+            {
+                s.Fire(gameObject);
+                if (s.playing) s.clip.Sample(transform, s.time);
+            }
+        }
         void OnDisable() => Stop();
 
         Dictionary<string, AnimationState> States()
@@ -138,6 +170,7 @@ namespace UnityEngine
             }
             foreach (var o in States().Values) if (o != s) o.Stop();
             s.Play();
+            s.clip.Sample(transform, s.time);
             return true;
         }
 
