@@ -4,6 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 using S = SpecialHabilitiesManager.specialButtonStates;
+using Kind = MarketController.SkinPowerType;
 
 public class PowerTests
 {
@@ -144,9 +145,14 @@ public class PowerTests
         game.Do(FormattableString.Invariant($"tap {v.x * Screen.width} {v.y * Screen.height}"));
     }
 
+    // The explosions, releases and shots that strike in front: not Rubius's cats, which fall 4 to 7 rows
+    // ahead, nor Ichi and Sansy, which break nothing.
+    static bool Strikes(MarketItemInfo skin) => skin.powerType is Kind.Explosion or Kind.Liberacion or Kind.Disparo
+        && Power(skin) is not ("RubiusComponent" or "IchiComponent" or "SansyComponent");
+
     // Every power the market holds, from the button to its end, on grass rows: each acts (its family's own
-    // sign where one is named, else a change near the player: its place, its flags or what is shown around
-    // it) and gives control back.
+    // sign where one is named; a striking power removes the obstacle in front, and the next hop goes through;
+    // else a change near the player: its place, its flags or what is shown around it) and gives control back.
     [Fact]
     public void EveryPowerActsAndGivesControlBack()
     {
@@ -157,6 +163,15 @@ public class PowerTests
         void Check(string power, bool ok, string what)
         {
             if (!ok) failed.Add(power + ": " + what);
+        }
+        // A striking power removes the obstacle in front, and the next hop goes through.
+        bool BreaksInFront()
+        {
+            var front = CrossyUtilities.GetBlock(x, row + 1);
+            Obstacle(front);
+            Press(game);
+            game.Do("tap", "wait 0.5");
+            return !front.mBlock.hasObstacle && Player.currentBlockInfo == front;
         }
         bool TapBlast()
         {
@@ -179,7 +194,6 @@ public class PowerTests
                 Press(game);
                 return Obstacles(row, row + 7, x, x) == 0;
             },
-            ["HadoukenScript"] = () => Press(game, () => UnityEngine.Object.FindObjectsOfType<ShootScript>().Any(s => s.gameObject.activeInHierarchy)),
             ["HeisenbergComponent"] = () => Press(game, () => UnityEngine.Object.FindObjectOfType<HeisenbergCarBehaviour>() != null),
             ["ChocoboComponent"] = () => { Press(game); return Player.currentBlockInfo.z >= row + 6; },
             ["BlenderComponent"] = () => { Press(game); return Player.currentBlockInfo.z >= row + 6; },
@@ -213,7 +227,7 @@ public class PowerTests
             x = Player.currentBlockInfo.x;
             var start = Player.transform.position;
             var shown = Shown(start);
-            bool acted = families.TryGetValue(power, out var act) ? act() : Press(game, () =>
+            bool acted = families.TryGetValue(power, out var act) ? act() : Strikes(skin) ? BreaksInFront() : Press(game, () =>
                 (Player.transform.position - start).magnitude > 0.5f || Player.flying || Player.isInvisible || Player.isBreaking || Player.isPlacaje
                 || Player.scaring || !Shown(start).SetEquals(shown));
             Check(power, acted, "did not act");
