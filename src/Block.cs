@@ -629,14 +629,14 @@ public class Block : MonoBehaviour
 					SetHoleState();
 				}
 				// Only a player standing on the cell when it becomes a hole falls, and only for
-				// creeper blasts, meteors or enemy shots.
+				// creeper blasts or enemy shots.
 				if (isHole)
 				{
 					if (type == BREAK_TYPE.CREEPER)
 					{
 						PlayersManager.instance.player.StartCoroutine("FallHole", DieType.CREEPER);
 					}
-					else if (type == BREAK_TYPE.ENEMIE_SHOOT || type == BREAK_TYPE.METHEORITE)
+					else if (type == BREAK_TYPE.ENEMIE_SHOOT)
 					{
 						PlayersManager.instance.player.StartCoroutine("FallHole", DieType.METEORITE);
 					}

@@ -195,6 +195,7 @@ public class MarketController : WindowBase
             mii.OnSkinUnlocked();
 
             currentSelection = mii.shopItem;
+            ReportSkinAchievement();
 
             if (GameController.instance._gameState == GameController.GameState.Finished)
             {
@@ -223,6 +224,7 @@ public class MarketController : WindowBase
         mii.OnSkinUnlocked();
 
         currentSelection = mii.shopItem;
+        ReportSkinAchievement();
 
         instance.ChangeSelection(mii.shopItem, false);
 
@@ -245,6 +247,8 @@ public class MarketController : WindowBase
 
             instance.ReportSkinAchievement();
             mii.shopItem.EnableItem();
+
+            ReportSkinAchievement();
         }
     }
 

@@ -154,9 +154,10 @@ public class HazardTests
         }
     }
 
-    // A blast under the player drops it with the blast's cause: a meteor of the inferno past row 50.
+    // A meteor of the inferno past row 50 leaves holes around its cell; a player standing there stays up (only
+    // creeper blasts and enemy shots drop one) and falls when it hops into a hole (FALLHOLE).
     [Fact]
-    public void BlastsUnderThePlayerDropIt()
+    public void MeteorsLeaveHoles()
     {
         using var game = Run(WorldType.INFERNO, TerrainRowType.TERRAIN);
         TerrainGenerator.instance.currentWorld.creepersCurve = new AnimationCurve();
@@ -168,9 +169,13 @@ public class HazardTests
         }
         MeteoritoBehaviour meteor = null;
         Assert.True(Game.WaitFor(() => (meteor = UnityEngine.Object.FindObjectOfType<MeteoritoBehaviour>()) != null, 40f));
-        Player.Config(meteor.currentBlockInfo.z, meteor.currentBlockInfo.x + 1);
-        AssertLost(DieType.METEORITE, 3f);
-        Assert.True(BlockAt(meteor.currentBlockInfo.x - 2, meteor.currentBlockInfo.z + 2).isHole);
+        Block target = meteor.currentBlockInfo;
+        Player.Config(target.z, target.x + 1);
+        Assert.True(Game.WaitFor(() => BlockAt(target.x - 2, target.z + 2).isHole, 3f));
+        Assert.True(Player.currentBlockInfo.mBlock.isHole);
+        Assert.Equal(GameController.GameState.Playing, GameController.instance.gState);
+        game.Do("tap");
+        AssertLost(DieType.FALLHOLE, 1f);
     }
 
     // The catapult throws the player ahead onto free ground, the camera following, and gives the controls back.
