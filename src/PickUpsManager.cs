@@ -36,6 +36,12 @@ public class PickUpsManager : MonoBehaviour {
 	public void OnRestartGame ()
 	{
 		takenUnits = 0;
+		// The blocks let go of the recycled items, so that their rows, when they leave, do not recycle
+		// the pooled items again once they show diamonds further on.
+		foreach (BasicRow row in TerrainGenerator.instance.currentRows)
+			foreach (BlockInfo b in row.blocks)
+				if (b.mBlock != null && currentPickUps.Contains (b.mBlock.pickup))
+					b.mBlock.pickup = null;
 		foreach (GameObject c2 in currentPickUps) {
 			c2.GetComponent<PoolItem> ().Recycle ();
 		}

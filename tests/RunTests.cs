@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using UnityEngine;
@@ -167,6 +168,19 @@ public class RunTests
         PickUpsManager.instance.CreatePickUp(TerrainGenerator.instance.RowInZ(9).BlockInfoInX(0), PickUpType.DIAMOND);
         var further = TerrainGenerator.instance.RowInZ(9).BlockInX(0).pickup;
         while (TerrainGenerator.instance.currentRows[0].zPosition <= 6) TerrainGenerator.instance.MoveTerrain();
+        Assert.True(further.activeSelf);
+    }
+
+    // The diamonds laid on the tutorial's start rows go at the run's start; when those rows leave, their blocks
+    // must not take back the pooled items that now show diamonds further on.
+    [Fact]
+    public void TheStartRowsLeaveTheDiamondsLaidSinceAlone()
+    {
+        using var game = new Game();
+        while (TerrainGenerator.instance.currentRows.Last().zPosition < 20) TerrainGenerator.instance.MoveTerrain();
+        PickUpsManager.instance.CreatePickUp(TerrainGenerator.instance.RowInZ(20).BlockInfoInX(0), PickUpType.DIAMOND);
+        var further = TerrainGenerator.instance.RowInZ(20).BlockInX(0).pickup;
+        while (TerrainGenerator.instance.currentRows[0].zPosition < 17) TerrainGenerator.instance.MoveTerrain();
         Assert.True(further.activeSelf);
     }
 }
