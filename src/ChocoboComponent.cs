@@ -85,8 +85,12 @@ public class ChocoboComponent : ControlledHabilitie
             yield return null;
         }
 
-        // Breaks only after landing. The first argument is true only when this is the local
-        // player, so a remote replay is set apart from it.
-        lastTargetBlock.mBlock.BreakBlock(PlayersManager.instance.player == player, BREAK_TYPE.CHARACTER, BREAK_SIZE.MEDIUM, BREAK_FORCE.ALL_OBSTACLES_AND_ALL_ENEMIES, range: 1.5f, doEffect: true);
+        // Breaks only after landing, when the target has a block object (a replayed power's row may be
+        // gone). The first argument is true only when this is the local player, so a remote replay is
+        // set apart from it.
+        if (lastTargetBlock.mBlock != null)
+        {
+            lastTargetBlock.mBlock.BreakBlock(PlayersManager.instance.player == player, BREAK_TYPE.CHARACTER, BREAK_SIZE.MEDIUM, BREAK_FORCE.ALL_OBSTACLES_AND_ALL_ENEMIES, range: 1.5f, doEffect: true);
+        }
     }
 }
