@@ -53,7 +53,12 @@ public class OnlineManager : MonoBehaviour {
 	public double lastServerTime { get { return serverTime + (Time.realtimeSinceStartup - serverTimeAt); } }
 
 	// Diamonds the server has counted; more on this device (gems picked up, doubled by a video) go with the next request.
+	// Until a request takes them they are kept in the prefs too, so that the register of the next start sends them.
 	int syncedDiamonds;
+
+	public void SavePendingDiamonds () {
+		PlayerPrefs.SetInt ("pendingDiamonds", yourPlayer.Diamonds - syncedDiamonds);
+	}
 
 	ClientWebSocket ws;
 	Task sendChain = Task.CompletedTask;
@@ -131,6 +136,7 @@ public class OnlineManager : MonoBehaviour {
 		if (pending > 0) {
 			body ["pending"] = pending.ToString ();
 			syncedDiamonds += pending;
+			SavePendingDiamonds ();
 		}
 		var headers = new Dictionary<string, string> { { "Content-Type", "application/json" } };
 		WWW www = new WWW ((serverURL ?? "").TrimEnd ('/') + "/" + path, Encoding.UTF8.GetBytes (body.ToString ()), headers);
@@ -152,6 +158,7 @@ public class OnlineManager : MonoBehaviour {
 			if (!string.IsNullOrEmpty ((string)n ["diamonds"])) {
 				syncedDiamonds = n ["diamonds"].AsInt;
 				yourPlayer.Diamonds = syncedDiamonds;
+				SavePendingDiamonds ();
 			}
 			if (GetError (n)) {
 				ErrorType named;
@@ -159,6 +166,7 @@ public class OnlineManager : MonoBehaviour {
 			}
 		} else if (pending > 0) {
 			syncedDiamonds -= pending;
+			SavePendingDiamonds ();
 		}
 
 		if (err == ErrorType.NONE) {
@@ -199,7 +207,7 @@ public class OnlineManager : MonoBehaviour {
 			yourPlayer.hash = PlayerPrefs.GetString ("hash");
 			yourPlayer.ID = PlayerPrefs.GetString ("playerid");
 		}
-		JSONClass b = Body ("version", version, "device", DeviceId ());
+		JSONClass b = Body ("version", version, "device", DeviceId (), "pending", PlayerPrefs.GetInt ("pendingDiamonds").ToString ());
 		if (SocialManager.instance != null && SocialManager.instance.googleState == SocialManager.GoogleState.CONNECTED && Social.localUser.authenticated) {
 			PlayGamesLocalUser user = (PlayGamesLocalUser)Social.localUser;
 			b ["google"] = user.id;

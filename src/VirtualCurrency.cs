@@ -19,11 +19,12 @@ public class VirtualCurrency : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Adds to the account's diamonds; the setter refreshes the label.
+	/// Adds to the account's diamonds; the setter refreshes the label. They are pending until a request takes them to the server.
 	/// </summary>
 	public void OnAddCurrency(int amount)
 	{
 		OnlineManager.instance.yourPlayer.Diamonds += amount;
+		OnlineManager.instance.SavePendingDiamonds();
 	}
 
 	public void UpdateCurrencyLabel()

@@ -175,7 +175,7 @@ public class ShopTests
     }
 
     // Job 4: after a run with more than 15 diamonds the finish window's banner doubles them through a video,
-    // and the server keeps them.
+    // and the server keeps them, even when the game is closed before its next request.
     [Fact]
     public void TheFinishBannerDoublesARunsDiamondsThroughAVideo()
     {
@@ -189,12 +189,10 @@ public class ShopTests
         Assert.Equal(21, PickUpsManager.instance.takenUnits);
         game.Do("click DuplicateDiamondsBanner.OnClickDuplicate", "wait 2");
         Assert.Equal(10 + 2 * 21, OnlineManager.instance.yourPlayer.Diamonds);
-        // They go to the server with its next request, here the next run's start.
-        game.Do("click TrainingManager.StartPlaying", "wait 1");
-        Assert.Equal(10 + 2 * 21, Account(game).diamonds);
 
         using var again = game.Restart();
         Assert.Equal(10 + 2 * 21, OnlineManager.instance.yourPlayer.Diamonds);
+        Assert.Equal(10 + 2 * 21, Account(again).diamonds);
     }
 
     // Job 5: an editable skin is unlocked through its video and opens in the editor (turned by dragging, put
