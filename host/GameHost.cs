@@ -59,10 +59,8 @@ public class GameHost
                 break;
             case "click": Click(words[1], words.Length > 2 ? words[2] : null); break;
             case "popup":
-                var action = string.Join(" ", words.Skip(1));
                 if (MNPopup.Current == null) output.WriteLine("no popup");
-                else if (!MNPopup.Current.ActionTitles.Contains(action)) output.WriteLine("popup actions: " + string.Join(" | ", MNPopup.Current.ActionTitles));
-                else MNPopup.Current.Choose(action);
+                else if (!MNPopup.Current.Choose(string.Join(" ", words.Skip(1)))) output.WriteLine("popup actions: " + string.Join(" | ", MNPopup.Current.ActionTitles));
                 Wait(1 / FrameRate);
                 break;
             case "type":

@@ -25,12 +25,12 @@ public class MNPopup
 
     public readonly string title, message;
     readonly List<(string title, Action callback)> actions = new List<(string, Action)>();
-    Action dismissed;
 
     public MNPopup(string title, string message) { this.title = title; this.message = message; }
     public IEnumerable<string> ActionTitles => actions.Select(a => a.title);
     public void AddAction(string title, Action callback) => actions.Add((title, callback));
-    public void AddDismissListener(Action callback) => dismissed += callback;
+    // The host offers no dismissal: a popup is closed only by one of its actions.
+    public void AddDismissListener(Action callback) { }
 
     public void Show()
     {
@@ -45,11 +45,12 @@ public class MNPopup
         action.callback?.Invoke();
     }
 
-    public void Choose(string actionTitle)
+    // False when the popup has no such action.
+    public bool Choose(string actionTitle)
     {
         int index = actions.FindIndex(a => a.title == actionTitle);
-        if (index < 0) throw new ArgumentException("popup '" + title + "' has no action '" + actionTitle + "'");
-        Choose(index);
+        if (index >= 0) Choose(index);
+        return index >= 0;
     }
 
     void Close(string how)

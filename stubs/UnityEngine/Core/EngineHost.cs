@@ -45,7 +45,6 @@ namespace UnityEngine
             finally
             {
                 inFrame = atEndOfFrame = false;
-                Input.EndFrame();
             }
         }
 

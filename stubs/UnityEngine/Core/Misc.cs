@@ -72,22 +72,19 @@ namespace UnityEngine
         }
     }
 
-    // Mouse and keys are set by the host; a pressed key reads as down during the next frame only.
+    // The mouse is set by the host; it sends no keys (the phone has none), so none reads as down.
     public static class Input
     {
         static readonly bool[] buttons = new bool[3];
-        static readonly HashSet<KeyCode> pressed = new HashSet<KeyCode>();
 
         public static Vector3 mousePosition { get; set; }
         public static bool GetMouseButton(int button) => button >= 0 && button < buttons.Length && buttons[button];
         public static void SetMouseButton(int button, bool down) => buttons[button] = down;
-        public static bool GetKeyDown(KeyCode key) => pressed.Contains(key);
+        public static bool GetKeyDown(KeyCode key) => false;
 
-        internal static void EndFrame() => pressed.Clear();
         internal static void Reset()
         {
             Array.Clear(buttons);
-            pressed.Clear();
             mousePosition = Vector3.zero;
         }
     }

@@ -11,7 +11,7 @@ namespace UnityEngine
     {
         float duration = 5f;
         bool loop = true, emitting = true, playing;
-        float started, stopped, cleared = float.NegativeInfinity;
+        float started;
         MinMaxGradient startColor = new MinMaxGradient(Color.white);
         Vector3 shapeScale = Vector3.one;
 
@@ -32,14 +32,11 @@ namespace UnityEngine
 
         public void Stop(bool withChildren = true, ParticleSystemStopBehavior stopBehavior = ParticleSystemStopBehavior.StopEmitting)
         {
-            foreach (var p in Family(withChildren))
-            {
-                if (p.playing) { p.playing = false; p.stopped = Time.time; }
-                if (stopBehavior == ParticleSystemStopBehavior.StopEmittingAndClear) p.cleared = Time.time;
-            }
+            foreach (var p in Family(withChildren)) p.playing = false;
         }
 
-        public void Clear(bool withChildren = true) { foreach (var p in Family(withChildren)) p.cleared = Time.time; }
+        // No particles are kept, so there are none to clear.
+        public void Clear(bool withChildren = true) { }
 
         public struct MainModule
         {
