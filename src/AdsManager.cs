@@ -241,12 +241,15 @@ public class AdsManager : MonoBehaviour, MobusiMediationDelegate{
 		}
 
 		/// <summary>
-		/// Only interstitial closes are queued, labelled by firstAd; audio is restored for every ad
-		/// type.
+		/// Interstitial closes are queued, labelled by firstAd, and a rewarded video closed with no
+		/// event queued (no reward yet) is queued unwatched, as a cancellation; audio is restored for
+		/// every ad type.
 		/// </summary>
 		public void OnClose(MobusiMediation.AdTypes adType, string provider, string zoneId) {
 			if (adType==MobusiMediation.AdTypes.INTERSTITIAL){
 				eventsList.Add(new MobusiResponseEvent(adType, provider, zoneId, true, firstAd ? "firstAd" : "afterPlay"));
+			}else if (adType==MobusiMediation.AdTypes.REWARDED_VIDEO && !eventsList.Exists(e => e.type==adType)){
+				eventsList.Add(new MobusiResponseEvent(adType, provider, zoneId, false));
 			}
 
 			SettingsController.instance.RestoreAudioAndMusicState();

@@ -194,6 +194,22 @@ public class ShopTests
         Assert.Equal(10 + 2 * 21, Account(again).diamonds);
     }
 
+    // A rewarded video closed before its end (the mediation sends only its close) cancels: the editable skin
+    // stays locked and the waiting panel hides; the next video, watched to its end, unlocks it.
+    [Fact]
+    public void AVideoClosedBeforeItsEndCancelsAndTheNextPays()
+    {
+        using var game = Game.PastTutorial();
+        game.Do("click MenuManager.ChangeWindow 3", "wait 1");
+        var skin = Centre(0, 0);
+        MobusiMediation.CloseNextVideo = true;
+        try { game.Do("click MarketTableController.OnClickUnlockEditableSkin", "wait 2"); }
+        finally { MobusiMediation.CloseNextVideo = false; }
+        Assert.Equal((false, false), (skin.unlocked, WaitingServerPanel.instance.panel.activeSelf));
+        game.Do("click MarketTableController.OnClickUnlockEditableSkin", "wait 2");
+        Assert.True(skin.unlocked);
+    }
+
     // Job 5: an editable skin is unlocked through its video and opens in the editor (turned by dragging, put
     // on another base model after a confirmation); back in the shop it is played with its power, and it
     // comes back on the next start.

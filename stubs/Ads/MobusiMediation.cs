@@ -18,7 +18,7 @@ public static class MobusiMediation
     const string Provider = "PlainAds";
     static MobusiMediationDelegate listener;
     static readonly HashSet<AdTypes> loaded = new HashSet<AdTypes>();
-    /// <summary>The viewer closes the next rewarded video before its end (set by a test): no reward, an error instead.</summary>
+    /// <summary>The viewer closes the next rewarded video before its end (set by a test): no reward, only its close.</summary>
     public static bool CloseNextVideo;
 
     public static void InitWithAppId(string appId, MobusiMediationDelegate mediationDelegate)
@@ -53,7 +53,7 @@ public static class MobusiMediation
         listener.OnShow(type, Provider, zone);
         if (type == AdTypes.BANNER) return;
         loaded.Remove(type);
-        if (type == AdTypes.REWARDED_VIDEO && CloseNextVideo) { CloseNextVideo = false; Debug.Log("[Ads] video closed before its end"); listener.OnError("video closed before its end", type, zone); }
+        if (type == AdTypes.REWARDED_VIDEO && CloseNextVideo) { CloseNextVideo = false; Debug.Log("[Ads] video closed before its end"); }
         else if (type == AdTypes.REWARDED_VIDEO) listener.OnReward(type, Provider, zone);
         listener.OnClose(type, Provider, zone);
         Load(type);
