@@ -42,9 +42,9 @@ public class MarketItem : MonoBehaviour
             }
             else
             {
-                // Locked non-edited skins always get greyscale here, even Secret ones; DisableItem
-                // is not called on this path.
-                currentInfo.unlockMaterial.shader = MarketController.instance.greyScaleShader;
+                // Locked non-edited skins get greyscale, or the hidden shader for a Secret one the
+                // history does not yet report as available.
+                DisableItem();
             }
         }
     }

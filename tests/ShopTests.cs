@@ -79,6 +79,16 @@ public class ShopTests
         Assert.Equal(0, Account(game).diamonds);
     }
 
+    // A locked secret skin whose story quest is not open yet is drawn black in its card; once open, in grey.
+    [Fact]
+    public void ASecretSkinIsHiddenUntilItsQuestOpens()
+    {
+        using var game = Game.PastTutorial();
+        var m = MarketController.instance;
+        Assert.Equal((false, m.hiddenShader), (HistoryManager.instance.IsSkinAvailable(85), m.GetItemByID(85).unlockMaterial.shader));
+        Assert.Equal((true, m.greyScaleShader), (HistoryManager.instance.IsSkinAvailable(84), m.GetItemByID(84).unlockMaterial.shader));
+    }
+
     // Job 2: the machine on the diamond shop page takes 300 diamonds for a skin not owned yet, which can be selected.
     [Fact]
     public void TheCardsMachineGivesANewSkinFor300Diamonds()
