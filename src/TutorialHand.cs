@@ -37,8 +37,9 @@ public class TutorialHand : MonoBehaviour
     public void SetHand(handState hState, HandPosition pos, Transform reference = null)
     {
 
-        // Pointing is refused while the game state is Playing, and the hand is hidden.
-        if(hState == handState.POINT && GameController.instance._gameState == GameController.GameState.Playing)
+        // Pointing is refused unless the game state is Playing (the arrow follows its target only
+        // during play), and the hand is hidden.
+        if(hState == handState.POINT && GameController.instance._gameState != GameController.GameState.Playing)
         {
             hand.SetActive(false);
             StopAllCoroutines();

@@ -87,6 +87,18 @@ public class StoryTests
         Assert.DoesNotContain("button", game.output.ToString());
     }
 
+    // In the first pack's pick-up quest the hand's arrow points at the nearest quest item during the run and follows it.
+    [Fact]
+    public void TheArrowFollowsTheNearestQuestItem()
+    {
+        using var game = Game.PastTutorial();
+        game.Do("click HistoryModeBanner.ClickPlayHistory", "wait 1");
+        PickUpsManager.instance.CreatePickUp(TerrainGenerator.instance.RowInZ(8).BlockInfoInX(4), PickUpType.QUEST_ITEM);
+        game.Do("tap", "wait 1");
+        Assert.Equal((Hand.POINT, true), (TutorialHand.instance.state, TutorialHand.instance.hand.activeSelf));
+        Assert.Equal(PickUpsManager.instance.currentPickUps.Last().transform, TutorialHand.instance.lastTransformToFollow);
+    }
+
     // The pack's last quest locks the next pack on the server's clock; its world (snow) sends the player
     // to that world's skins, and with a snow skin a video opens the pack.
     [Fact]
