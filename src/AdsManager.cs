@@ -61,7 +61,7 @@ public class AdsManager : MonoBehaviour, MobusiMediationDelegate{
                     }else{
                         OnVideoFinished(false);
                     }
-				}else if (response.type==MobusiMediation.AdTypes.INTERSTITIAL){
+				}else if (response.type==MobusiMediation.AdTypes.INTERSTITIAL && response.watched){
 					firstAd = false;
 					GAController.instance.OnAdFinished(true, response.label);
 				}
@@ -198,7 +198,7 @@ public class AdsManager : MonoBehaviour, MobusiMediationDelegate{
 		}
 		
 		WaitingServerPanel.instance.Hide();
-		AppsflyerController.instance.OnVideoWatched();
+		if (valid) AppsflyerController.instance.OnVideoWatched();
 		currentNetwork = AdNetwork.NONE;
 
 	}
