@@ -195,7 +195,6 @@ public class MarketController : WindowBase
             mii.OnSkinUnlocked();
 
             currentSelection = mii.shopItem;
-            ReportSkinAchievement();
 
             if (GameController.instance._gameState == GameController.GameState.Finished)
             {
@@ -224,7 +223,6 @@ public class MarketController : WindowBase
         mii.OnSkinUnlocked();
 
         currentSelection = mii.shopItem;
-        ReportSkinAchievement();
 
         instance.ChangeSelection(mii.shopItem, false);
 
@@ -247,8 +245,6 @@ public class MarketController : WindowBase
 
             instance.ReportSkinAchievement();
             mii.shopItem.EnableItem();
-
-            ReportSkinAchievement();
         }
     }
 

@@ -82,7 +82,7 @@ public class SettingsTests
     }
 
     // Not signed in at the start: the leaderboard asks for the sign-in; the settings' button signs in (after a reload),
-    // the leaderboard then opens and a bought skin reports its achievements twice, as OnBoughtSkin does; the button signs out again.
+    // the leaderboard then opens and a bought skin reports its achievements once; the button signs out again.
     [Fact]
     public void SignInLeaderboardsAndAchievements()
     {
@@ -104,7 +104,7 @@ public class SettingsTests
         Account(game).diamonds = 1000;
         OnlineManager.instance.SaveNewSkin(MarketController.instance.items.First(i => !i.unlocked && i.skinLevel == MarketController.SkinLevel.Normal && string.IsNullOrEmpty(i.iapString)));
         log = Logged(game, "wait 0.5");
-        Assert.Equal(8, log.Split('\n').Count(l => l.StartsWith("[PlayGames] achievement ") && !l.Contains("refused")));
+        Assert.Equal(4, log.Split('\n').Count(l => l.StartsWith("[PlayGames] achievement ") && !l.Contains("refused")));
 
         game.Do("click SettingsController.OnClickGplayButton", "wait 2");
         Assert.False(Social.localUser.authenticated);
