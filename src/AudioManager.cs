@@ -131,7 +131,7 @@ public class AudioManager : MonoBehaviour
 
 	/// <summary>
 	/// Replaces the source's main clip instead of using PlayOneShot, so it stops what was playing.
-	/// setLoop is not applied, and unlike the other overloads there is no null check on aClip.
+	/// setLoop is not applied.
 	/// </summary>
 	public void PlayClip(string groupKey, string subGroupKey, bool setLoop)
 	{
@@ -145,9 +145,12 @@ public class AudioManager : MonoBehaviour
 			Debug.LogWarning("No existe el grupo " + groupKey);
 		} else {
 			CustomAudioClip aClip = aGroup.GetRandomClip(subGroupKey);
-
-			audio.clip = aClip.clip;
-			audio.Play();
+			if (aClip == null) {
+				Debug.LogWarning("No hay clips en el grupo solicitado.");
+			} else {
+				audio.clip = aClip.clip;
+				audio.Play();
+			}
 		}
 	}
 

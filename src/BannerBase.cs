@@ -30,8 +30,7 @@ public class BannerBase : MonoBehaviour
 	}
 
 	/// <summary>
-	/// BASIC computes a scale but never assigns it, so it keeps whatever scale the banner already
-	/// had.
+	/// BASIC resets the height scale to 1, keeping the banner's other axes.
 	/// </summary>
 	public virtual void OnShow(VerticalLayoutGroup vlg)
 	{
@@ -45,6 +44,7 @@ public class BannerBase : MonoBehaviour
 			case ShowEffect.BASIC:
 				Vector3 scale = transform.localScale;
 				scale.y = 1;
+				transform.localScale = scale;
 			break;
 
 			case ShowEffect.FULLSCREEN:

@@ -35,9 +35,10 @@ public class ForcedVideoAdsController : MonoBehaviour
     {
         videosShown++;
         // Each video takes 80 from the percentage, clamped at zero, so 10 falls to 0; the lowered
-        // value is not written back to PlayerPrefs.
+        // value is kept in PlayerPrefs for the next sessions.
         curPercent -= 80;
         curPercent = Mathf.Clamp(curPercent, 0, 100);
+        PlayerPrefs.SetInt("adPercent", curPercent);
     }
 
     public void ShowAd()

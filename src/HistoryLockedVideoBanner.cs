@@ -58,9 +58,9 @@ public class HistoryLockedVideoBanner : BannerBase {
 
 			// Above an hour shows hours and minutes, e.g. 3725 s gives "1h 2m"; below it shows
 			// minutes and seconds, e.g. 125 s gives "2m 5s".
-			if (t.Hours > 0) {
-				// TimeSpan.Hours drops whole days, so 90000 s shows "1h 0m".
-				timer.text = t.Hours.ToString() + "h " + t.Minutes.ToString() + "m";
+			if (t.TotalHours >= 1) {
+				// Whole hours count the days too, so 90000 s shows "25h 0m".
+				timer.text = ((int)t.TotalHours).ToString() + "h " + t.Minutes.ToString() + "m";
 			} else {
 				timer.text = t.Minutes.ToString() + "m " + t.Seconds.ToString() + "s";
 			}

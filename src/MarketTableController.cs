@@ -141,7 +141,7 @@ public class MarketTableController : MonoBehaviour
             {
                 unlockEditableSkinButton.SetActive(true);
                 var adx = AdsManager.instance.IsAdReady();
-                editButton.GetComponent<Button>().interactable = adx;
+                unlockEditableSkinButton.GetComponent<Button>().interactable = adx;
             }
         }
 

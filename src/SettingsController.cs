@@ -187,8 +187,9 @@ public class SettingsController : WindowBase
 		if (!string.IsNullOrEmpty (url)) {
 			WWW loadImage = new WWW (url);
 			yield return loadImage;
-			// Assigned without checking the download's error.
-			curPhoto.texture = loadImage.texture;
+			// A failed download keeps the default photo.
+			curPhoto.texture = string.IsNullOrEmpty (loadImage.error) ? loadImage.texture : VersusWindow.instance.defaultPhoto;
+			loadImage.Dispose ();
 		} else {
             curPhoto.texture = VersusWindow.instance.defaultPhoto;
 		}

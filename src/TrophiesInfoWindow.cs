@@ -19,6 +19,8 @@ public class TrophiesInfoWindow : MonoBehaviour
     public void OnShowWindow()
     {
         AudioManager.instance.PlayClip("hud", "openPopUp");
+        // Cancels a pending DisableWindow so reopening within 0.2 s of a close does not turn it off.
+        CancelInvoke("DisableWindow");
 
         window.SetActive(true);
        // Completes any running tween first so repeated clicks do not stack punches or leave the

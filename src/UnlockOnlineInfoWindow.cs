@@ -20,6 +20,8 @@ public class UnlockOnlineInfoWindow : MonoBehaviour
     public void OnShowWindow()
     {
         AudioManager.instance.PlayClip("hud", "openPopUp");
+        // Cancels a pending DisableWindow so reopening within 0.2 s of a close does not turn it off.
+        CancelInvoke("DisableWindow");
 
         window.SetActive(true);
        // Completes any running tween so fast repeated opens do not stack the punch scale.
