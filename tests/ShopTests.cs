@@ -79,6 +79,16 @@ public class ShopTests
         Assert.Equal(0, Account(game).diamonds);
     }
 
+    // A locked secret skin whose story quest is not open yet is drawn black in its card; once open, in grey.
+    [Fact]
+    public void ASecretSkinIsHiddenUntilItsQuestOpens()
+    {
+        using var game = Game.PastTutorial();
+        var m = MarketController.instance;
+        Assert.Equal((false, m.hiddenShader), (HistoryManager.instance.IsSkinAvailable(85), m.GetItemByID(85).unlockMaterial.shader));
+        Assert.Equal((true, m.greyScaleShader), (HistoryManager.instance.IsSkinAvailable(84), m.GetItemByID(84).unlockMaterial.shader));
+    }
+
     // Job 2: the machine on the diamond shop page takes 300 diamonds for a skin not owned yet, which can be selected.
     [Fact]
     public void TheCardsMachineGivesANewSkinFor300Diamonds()
@@ -192,6 +202,22 @@ public class ShopTests
         using var again = game.Restart();
         Assert.Equal(10 + 2 * 21, OnlineManager.instance.yourPlayer.Diamonds);
         Assert.Equal(10 + 2 * 21, Account(again).diamonds);
+    }
+
+    // A rewarded video closed before its end (the mediation sends only its close) cancels: the editable skin
+    // stays locked and the waiting panel hides; the next video, watched to its end, unlocks it.
+    [Fact]
+    public void AVideoClosedBeforeItsEndCancelsAndTheNextPays()
+    {
+        using var game = Game.PastTutorial();
+        game.Do("click MenuManager.ChangeWindow 3", "wait 1");
+        var skin = Centre(0, 0);
+        MobusiMediation.CloseNextVideo = true;
+        try { game.Do("click MarketTableController.OnClickUnlockEditableSkin", "wait 2"); }
+        finally { MobusiMediation.CloseNextVideo = false; }
+        Assert.Equal((false, false), (skin.unlocked, WaitingServerPanel.instance.panel.activeSelf));
+        game.Do("click MarketTableController.OnClickUnlockEditableSkin", "wait 2");
+        Assert.True(skin.unlocked);
     }
 
     // Job 5: an editable skin is unlocked through its video and opens in the editor (turned by dragging, put
