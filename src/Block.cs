@@ -634,11 +634,11 @@ public class Block : MonoBehaviour
 				{
 					if (type == BREAK_TYPE.CREEPER)
 					{
-						PlayersManager.instance.player.StartCoroutine("FallHole", DieType.CREEPER);
+						crossyController.StartCoroutine("FallHole", DieType.CREEPER);
 					}
 					else if (type == BREAK_TYPE.ENEMIE_SHOOT)
 					{
-						PlayersManager.instance.player.StartCoroutine("FallHole", DieType.METEORITE);
+						crossyController.StartCoroutine("FallHole", DieType.METEORITE);
 					}
 				}
 			}

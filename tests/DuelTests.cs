@@ -25,6 +25,16 @@ public class DuelTests
     // Runs frames until the condition holds (the server's answers come in real time), for at most 10 s.
     static void Until(Func<bool> done) => Assert.True(Game.WaitFor(done, 10f));
 
+    // A duel of 8 s from the online page, on rows of grass and one lane (Game.Rows), once it plays.
+    static Game Playing(TerrainRowType lane)
+    {
+        var game = Online(search: 0.3, duration: 8);
+        Game.Rows(WorldType.GREEN_MOUNTAIN, lane);
+        game.Do("click MenuManager.ChangeWindow 1", "wait 1", "click OnlineWindow.PlayOnline");
+        Until(() => GameController.instance.gState == GameController.GameState.Playing);
+        return game;
+    }
+
     static bool Shown<T>() where T : BannerBase => BannersManager.instance.banners.OfType<T>().Single().gameObject.activeInHierarchy;
 
     // From the online page the search starts and its banner's cancel button (clickable after 3 s) stops it:
@@ -101,10 +111,7 @@ public class DuelTests
     [Fact]
     public void DuelDeathGoesToTheResult()
     {
-        using var game = Online(search: 0.3, duration: 8);
-        Game.Rows(WorldType.GREEN_MOUNTAIN, TerrainRowType.WATER);
-        game.Do("click MenuManager.ChangeWindow 1", "wait 1", "click OnlineWindow.PlayOnline");
-        Until(() => GameController.instance.gState == GameController.GameState.Playing);
+        using var game = Playing(TerrainRowType.WATER);
         var om = OnlineManager.instance;
         var player = PlayersManager.instance.player;
         var river = ((TrunksRow)TerrainGenerator.instance.RowInZ(6)).controller;
@@ -117,6 +124,21 @@ public class DuelTests
         Until(() => Shown<WinOnlineChallengeBanner>());
         game.Do("wait 1");
         Assert.Equal((6, 5, om.challenge.b), (om.yourPlayer.progress, om.opponentPlayer.progress, om.yourPlayer.Trophies));
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    // An enemy shot beside the opponent leaves a hole under it: the opponent falls, the local player plays on.
+    [Fact]
+    public void AHoleUnderTheOpponentDropsTheOpponent()
+    {
+        using var game = Playing(TerrainRowType.TERRAIN);
+        var opponent = PlayersManager.instance.opponent;
+        var at = opponent.currentBlockInfo;
+        TerrainGenerator.instance.RowInZ(at.z + 1).BlockInX(at.x).BreakBlock(false, BREAK_TYPE.ENEMIE_SHOOT, BREAK_SIZE.LITTLE, BREAK_FORCE.ALL_AND_HOLES);
+        Assert.True(at.mBlock.isHole);
+        Assert.True(opponent.isFalling);
+        game.Do("wait 0.5");
+        Assert.Equal(GameController.GameState.Playing, GameController.instance.gState);
         Assert.Empty(EngineHost.Errors);
     }
 
