@@ -96,8 +96,7 @@ public class CrossyController : CrossyBehaviour
 
     /// <summary>
     /// Puts the player back at block (x, z) with every flag, tween, parent and distance counter
-    /// reset. Calling it again starts a second UpdateForward loop, because the first one is never
-    /// stopped.
+    /// reset. The UpdateForward loop of an earlier call is stopped before a new one starts.
     /// </summary>
     public void Config(int z, int x)
     {
@@ -137,6 +136,7 @@ public class CrossyController : CrossyBehaviour
 
         forwardDistance = 0;
         maxForwardDistance = 0;
+        StopCoroutine("UpdateForward");
         StartCoroutine("UpdateForward");
     }
 
@@ -147,8 +147,8 @@ public class CrossyController : CrossyBehaviour
     }
 
     /// <summary>
-    /// Blocks input for a fixed 3 seconds. The state then goes back to None even if something else
-    /// changed it during the wait.
+    /// Blocks input for a fixed 3 seconds. The state then goes back to None only if it is still
+    /// Shock, so a death or fall during the wait stands.
     /// </summary>
     public virtual IEnumerator GetInShock()
     {
@@ -165,7 +165,8 @@ public class CrossyController : CrossyBehaviour
         eff.trans.eulerAngles = new Vector3(-90f, 0f, 0f);
 
         yield return new WaitForSeconds(3f);
-        mState = CrossyControllerState.None;
+        if (inShock)
+            mState = CrossyControllerState.None;
     }
 
     /// <summary>
@@ -555,7 +556,7 @@ public class CrossyController : CrossyBehaviour
     /// </summary>
     public IEnumerator MoveRoutine()
     {
-        AudioManager.instance.PlayClip("Characters", "jump");
+        AudioManager.instance.PlayClip("Characters", jumpSoundName);
         Transform target = null;
         TutorialHand.instance.SetHand(TutorialHand.handState.HIDDEN, HandPosition.CENTER);
 

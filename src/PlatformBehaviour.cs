@@ -164,11 +164,12 @@ public class PlatformBehaviour : DynamicObstacleBehaviour
             }
             else
             {
-                // With shared graphics any single hit hides the whole platform and drops the
-                // player.
+                // With shared graphics any single hit hides the whole platform, disables all its
+                // blocks and drops the player.
                 graphics.SetActive(false);
                 foreach (PlatformBlockBehaviour b in blocks)
                 {
+                    b.enabled = false;
                     if (PlayersManager.instance.player.currentTrunk == b && PlayersManager.instance.player.mState != CrossyController.CrossyControllerState.Dead)
                     {
                         PlayersManager.instance.player.OnFallWater();

@@ -55,6 +55,7 @@ public class StampedeGenerator : DynamicStuffGenerator {
 					// When the herd appears, the hare used as a warning is sent back to the pool.
 					if(data.alertDone && ((StampedeConfig)data).target != null){
 						((StampedeConfig)data).target.GetComponent<PoolItem>().Recycle();
+						((StampedeConfig)data).target = null;
 						this.liebre = null;
 					}
 				}
@@ -147,10 +148,9 @@ public class StampedeGenerator : DynamicStuffGenerator {
 				}
 
 				// Moves the hare through the warning window. With spawnTime 1.5 s away,
-				// timeElapsed is -0.5, so the Lerp parameter is clamped to 0 at the start; 0.5 s
-				// before spawn it reaches 1 at the finish.
+				// timeElapsed is 0, the start; at spawn it is 1.5, the finish.
 				if(data.alertDone && ((StampedeConfig)data).target != null){
-					var timeElapsed = 1f - (data.spawnTime - this.currentTime);
+					var timeElapsed = 1.5f - (data.spawnTime - this.currentTime);
 	                Vector3 _start = new Vector3(_stampede.startPosition, 0.5f, this.zPosition);
 	                Vector3 _finish = new Vector3(_stampede.finishPosition, 0.5f, this.zPosition);
 	                ((StampedeConfig)data).target.position = Vector3.Lerp(_start, _finish, timeElapsed / 1.5f);

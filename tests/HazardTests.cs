@@ -86,6 +86,37 @@ public class HazardTests
         AssertLost(cause);
     }
 
+    // A blast on one block of a log with shared graphics (one model for the whole log) takes all of it: a hop
+    // onto its other blocks drowns.
+    [Fact]
+    public void ABlastTakesASharedLogWhole()
+    {
+        using var game = Run(WorldType.SNOW_MOUNTAIN, TerrainRowType.WATER);
+        var river = ((TrunksRow)TerrainGenerator.instance.RowInZ(6)).controller;
+        Assert.True(Game.WaitFor(() => new[] { 3.8f, 4f, 4.2f }.All(x => river.IsTrunkAvailable(x, 4, Player)), 10f));
+        var block = river.GetTrunkByPosition(4f, 4, Player);
+        var log = river.currentObstacles.Cast<PlatformBehaviour>().Single(l => l.blocks.Contains(block));
+        log.graphics = new GameObject("Graphics");
+        river.OnExplode(log.blocks.First(b => b != block).blockIndex);
+        game.Do("tap");
+        AssertLost(DieType.FALLWATER, 1f);
+    }
+
+    // A stun's end (3 s) leaves a player who drowned during it dead: stunned on a log that is then blown up.
+    [Fact]
+    public void AStunDoesNotReviveTheDrowned()
+    {
+        using var game = Run(WorldType.SNOW_MOUNTAIN, TerrainRowType.WATER);
+        var river = ((TrunksRow)TerrainGenerator.instance.RowInZ(6)).controller;
+        Assert.True(Game.WaitFor(() => new[] { 3.8f, 4f, 4.2f }.All(x => river.IsTrunkAvailable(x, 4, Player)), 10f));
+        game.Do("tap", "wait 0.5");
+        Player.StartCoroutine(Player.GetInShock());
+        river.OnExplode(Player.currentTrunk.blockIndex);
+        AssertLost(DieType.FALLWATER, 1f);
+        GameHost.Wait(3f);
+        Assert.True(Player.isDead);
+    }
+
     // A bridge's planks hold the player; its water cells can't be hopped into.
     [Fact]
     public void BridgesAreSolid()
@@ -111,6 +142,20 @@ public class HazardTests
         game.Do("tap");
         AssertLost(DieType.DINOSAUR, 40f);
         Assert.Equal(6, Player.currentBlockInfo.z);
+    }
+
+    // Each herd's warning hare runs in its own row, also once another row's herd has come and sent its hare back to the pool.
+    [Fact]
+    public void StampedeHaresRunInTheirOwnRows()
+    {
+        using var game = Run(WorldType.TRIBAL, TerrainRowType.STAMPEDE);
+        for (int i = 0; i < 150; i++)
+        {
+            GameHost.Wait(0.1f);
+            foreach (var row in TerrainGenerator.instance.currentRows.OfType<StampedeRow>())
+                foreach (StampedeConfig c in row.controller.mObstacles)
+                    if (c.target != null && c.target.gameObject.activeSelf) Assert.Equal(row.zPosition, c.target.position.z);
+        }
     }
 
     // A kraken's splash makes its row unwalkable while it lasts; a saucer abducts the player under it.
