@@ -120,8 +120,10 @@ public class ArcherEnemieBehaviour : MonoBehaviour {
         activated = true;
         frozen = false;
         shootTime = 3;
+        timer = 0;
         this.transform.position = pos;
         mRow = fila;
+        target = null;
         StartCoroutine("Shooting");
     }
 
@@ -136,6 +138,7 @@ public class ArcherEnemieBehaviour : MonoBehaviour {
         shooting = false;
         activated = true;
         shootTime = 3;
+        timer = 0;
         mRow = TerrainGenerator.instance.RowInZ(fila);
         target = null;
         frozen = false;
@@ -253,6 +256,7 @@ public class ArcherEnemieBehaviour : MonoBehaviour {
         if (frozen)
         {
             archerShoot.Recycle();
+            shooting = false;
             yield break;
         }
 
@@ -272,6 +276,7 @@ public class ArcherEnemieBehaviour : MonoBehaviour {
         if (frozen)
         {
             archerShoot.Recycle();
+            shooting = false;
             yield break;
         }
 
@@ -289,6 +294,7 @@ public class ArcherEnemieBehaviour : MonoBehaviour {
         if (frozen)
         {
             archerShoot.Recycle();
+            shooting = false;
             yield break;
         }
 
@@ -374,6 +380,12 @@ public class ArcherEnemieBehaviour : MonoBehaviour {
         activated = false;
         shooting = false;
         StopAllCoroutines();
+        // A shot still held at the shoot point goes back to its pool, not into this one.
+        foreach (ArcherShoot shot in shootPoint.GetComponentsInChildren<ArcherShoot>())
+        {
+            shot.transform.parent = null;
+            shot.Recycle();
+        }
         GetComponent<PoolItem>().Recycle();
     }
 }

@@ -31,6 +31,7 @@ public class FuturisticEnemieBehaviour : MonoBehaviour {
         }
 
         curShoot = null;
+        timer = 0;
 
         StartCoroutine("Shooting");
     }
