@@ -87,12 +87,12 @@ public class CreeperBehaviour : CrossyBehaviour {
 	}
 
 	/// <summary>
-	/// Runs while exploding is true and fades the flash material every 0.5 seconds.
+	/// Runs while exploding is true and flashes the flash material in and out every 0.5 seconds.
 	/// </summary>
 	public IEnumerator<float> ExplodingMaterial(){
 		mesh.materials [1].color = startAlpha;
 		while (exploding) {
-			mesh.materials [1].DOColor (finishAlpha, 0.5f).SetLoops (1, LoopType.Yoyo);
+			mesh.materials [1].DOColor (finishAlpha, 0.25f).SetLoops (2, LoopType.Yoyo);
 			yield return Timing.WaitForSeconds (0.5f);
 		}
 	}

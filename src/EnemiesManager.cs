@@ -44,9 +44,9 @@ public class EnemiesManager : MonoBehaviour
             List<EnemieAttackConfig> newEnemie = new List<EnemieAttackConfig>();
             for (int n = 0; n < random_kraken_num; n++)
             {
-                // Offsets by the base attack's own spawnTime, keeping the relative spacing inside
-                // each copy.
-                newEnemie.Add(new KrakenAttackConfig(id, enemies[n].eID, spawntime + enemies[n].spawnTime, ((KrakenAttackConfig)enemies[n]).side, controller));
+                // Offsets by the base attack's time after the first base attack, keeping the
+                // relative spacing inside each copy.
+                newEnemie.Add(new KrakenAttackConfig(id, enemies[n].eID, spawntime + enemies[n].spawnTime - enemies[0].spawnTime, ((KrakenAttackConfig)enemies[n]).side, controller));
                 id++;
             }
             enemies.AddRange(newEnemie);
@@ -114,7 +114,7 @@ public class EnemiesManager : MonoBehaviour
             List<EnemieAttackConfig> newEnemie = new List<EnemieAttackConfig>();
             for (int n = 0; n < random_enemie_num; n++)
             {
-                newEnemie.Add(new OvniAttackConfig(id, enemies[n].eID, spawntime + enemies[n].spawnTime, ((OvniAttackConfig)enemies[n]).x, controller));
+                newEnemie.Add(new OvniAttackConfig(id, enemies[n].eID, spawntime + enemies[n].spawnTime - enemies[0].spawnTime, ((OvniAttackConfig)enemies[n]).x, controller));
                 id++;
             }
             enemies.AddRange(newEnemie);

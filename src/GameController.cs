@@ -329,7 +329,6 @@ public class GameController : MonoBehaviour
 
         //Cancelar modo offline
         OnlineManager.instance.EndOffline();
-        SpecialHabilitiesManager.instance.OnLost();
         FinishWindow.instance.OnFinishRecordMode();
     }
 

@@ -457,9 +457,9 @@ public class TerrainGenerator : MonoBehaviour {
                             types.Add (TerrainRowType.TERRAIN);
                         }
 
-                        // The relax rows pad the stack with grass, so the counter is advanced the
-                        // same way as for the stack itself.
-                        r += spaces - 1;
+                        // The relax rows pad the stack with grass, so the counter is advanced by
+                        // their number too (the loop's r++ was spent on the stack).
+                        r += spaces;
                         rowGenerationIndex += spaces;
                     }
                 }
@@ -934,7 +934,7 @@ public class TerrainGenerator : MonoBehaviour {
                     {
                         if ((lastBlock == TerrainBlockType.OBSTACLE) && (randomN.NextDouble() < caminoProb))
                         {
-                            b = true;
+                            b = false;
                             caminoProb -= 0.2f;
                         }
                         else
