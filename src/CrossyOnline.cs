@@ -70,10 +70,6 @@ public class CrossyOnline : CrossyController {
             gameObject.SetActive(true);
         }
 
-        if (moveToRoutine != null) {
-            StopCoroutine(moveToRoutine);
-        }
-
         int receivedX = Mathf.RoundToInt(x);
 
         // The cast assumes the row at z is a TrunksRow; any other row type throws an
@@ -89,6 +85,11 @@ public class CrossyOnline : CrossyController {
             PlatformBlockBehaviour pBlock = platform.blocks.Find(p => p.id == tblock);
 
             if (pBlock != null) {
+                // The hop still animating is cancelled only by a hop that replaces it, not by a
+                // repeated order to land on the trunk block it is already going to.
+                if (moveToRoutine != null && !(canJump && currentTrunk == pBlock)) {
+                    StopCoroutine(moveToRoutine);
+                }
 
                 if (canJump) {
                     // A repeated order to land on the current trunk block is dropped, so the
