@@ -35,6 +35,9 @@ public class EmojisManager : MonoBehaviour
     public Sprite enabledEmojisSprite, disabledEmojisSprite;
     public Image emojisStateImage;
 
+    // The UpdateEmoji running for each bubble, stopped when the bubble is shown again.
+    Coroutine sentTracker, receivedTracker;
+
     void Awake()
     {
         instance = this;
@@ -215,15 +218,17 @@ public class EmojisManager : MonoBehaviour
 
     /// <summary>
     /// An id of -1 means the opponent died; that message gets through even when the player has
-    /// turned emojis off.
+    /// turned emojis off. An id outside the emoji list shows nothing.
     /// </summary>
     public void ReceivedEmoji(int id)
     {
-        if (!emojisEnabled && id >= 0)
+        if ((!emojisEnabled && id >= 0) || emojis.Count <= id)
         {
             return;
         }
 
+        // A disable still pending for an earlier bubble would hide this one early.
+        CancelInvoke("DisableReceivedEmoji");
         receivedEmoji.SetActive(true);
 
         receivedEmoji.transform.DOKill();
@@ -236,13 +241,6 @@ public class EmojisManager : MonoBehaviour
         }
         else
         {
-            // An id outside the emoji list returns after the bubble has already been activated and
-            // scaled in.
-            if (emojis.Count <= id)
-            {
-                return;
-            }
-
             receivedEmoji.transform.Find("emoji").GetComponent<Image>().sprite = emojis[id].emojiSprite;
             AudioManager.instance.Play(emojis[id].sounds[Random.Range(0, emojis[id].sounds.Length)]);
             // The hide tween starts 2.4 s after sending and lasts 0.1 s, ending just as the object
@@ -251,7 +249,8 @@ public class EmojisManager : MonoBehaviour
             receivedEmoji.transform.DOScale(Vector3.zero, 0.1f).SetEase(hideEmoji).SetDelay(2.4f);
         }
 
-        StartCoroutine(UpdateEmoji(receivedEmoji, PlayersManager.instance.opponent, id == -1));
+        if (receivedTracker != null) StopCoroutine(receivedTracker);
+        receivedTracker = StartCoroutine(UpdateEmoji(receivedEmoji, PlayersManager.instance.opponent, id == -1));
     }
 
     public void OnClickSendEmoji(int id)
@@ -264,21 +263,23 @@ public class EmojisManager : MonoBehaviour
         sentEmoji.transform.DOKill();
         sentEmoji.transform.localScale = Vector3.zero;
         sentEmoji.transform.DOScale(Vector3.one, 0.25f).SetEase(appearEmoji);
-        StartCoroutine(UpdateEmoji(sentEmoji, PlayersManager.instance.player));
+        if (sentTracker != null) StopCoroutine(sentTracker);
+        sentTracker = StartCoroutine(UpdateEmoji(sentEmoji, PlayersManager.instance.player));
 
         OnlineManager.instance.SendEmojiBySocket(id);
 
         AudioManager.instance.Play(emojis[id].sounds[Random.Range(0, emojis[id].sounds.Length)]);
         sentEmoji.transform.DOScale(Vector3.zero, 0.1f).SetEase(hideEmoji).SetDelay(2.4f);
+        CancelInvoke("DisableSentEmoji");
         Invoke("DisableSentEmoji", 2.5f);
     }
 
     public void SendDeadEmoji()
     {
         HideBar();
-        // StopCoroutine by name only stops coroutines started with that string, and UpdateEmoji is
-        // started here through the IEnumerator overload.
-        StopCoroutine("UpdateEmoji");
+        // The bubble of an emoji sent just before stays: its tracker and pending disable end here.
+        if (sentTracker != null) StopCoroutine(sentTracker);
+        CancelInvoke("DisableSentEmoji");
 
         sentEmoji.SetActive(true);
 
@@ -286,7 +287,7 @@ public class EmojisManager : MonoBehaviour
         sentEmoji.transform.localScale = Vector3.zero;
         sentEmoji.transform.DOScale(Vector3.one, 0.25f).SetEase(appearEmoji);
         sentEmoji.transform.Find("emoji").GetComponent<Image>().sprite = deadSprite;
-        StartCoroutine(UpdateEmoji(sentEmoji, PlayersManager.instance.player, true));
+        sentTracker = StartCoroutine(UpdateEmoji(sentEmoji, PlayersManager.instance.player, true));
 
         // -1 tells the other client to show the death bubble.
         OnlineManager.instance.SendEmojiBySocket(-1);
@@ -300,7 +301,8 @@ public class EmojisManager : MonoBehaviour
             return;
         }
 
-        StopCoroutine("UpdateEmoji");
+        if (receivedTracker != null) StopCoroutine(receivedTracker);
+        CancelInvoke("DisableReceivedEmoji");
 
         receivedEmoji.SetActive(true);
 
@@ -309,7 +311,7 @@ public class EmojisManager : MonoBehaviour
         receivedEmoji.transform.DOScale(Vector3.one, 0.25f).SetEase(appearEmoji);
         receivedEmoji.transform.Find("emoji").GetComponent<Image>().sprite = disconnectedSprite;
 
-        StartCoroutine(UpdateEmoji(receivedEmoji, PlayersManager.instance.opponent, true));
+        receivedTracker = StartCoroutine(UpdateEmoji(receivedEmoji, PlayersManager.instance.opponent, true));
     }
 
     public void DisableSentEmoji()
