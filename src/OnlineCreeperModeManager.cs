@@ -18,12 +18,13 @@ public class OnlineCreeperModeManager : MonoBehaviour {
 
 	public IEnumerator CreateOnlineCreepers(){
 
-		// One head is spawned every frame until the game leaves the Playing state.
+		// One head at a time is spawned, the next once the last has gone back to its pool, until the
+		// game leaves the Playing state.
 		while (GameController.instance.gState == GameController.GameState.Playing) {
 
 			PoolItem ch = PoolManager.Spawn ("creeperHead");
 			ch.GetComponent<CreeperHeadBehaviour> ().Initialize ();
-			yield return null;
+			yield return new WaitWhile (() => ch.gameObject.activeSelf);
 		}
 	}
 }
