@@ -93,9 +93,8 @@ public class OnlinePlayer {
 		racha = int.Parse(OnlineManager.instance.GetJsonField (jNode, "racha"));
 		lastRacha = int.Parse(OnlineManager.instance.GetJsonField (jNode, "lastracha"));
 		_questData = jNode ["quest"];
-		// The skin string starts with a numeric id before any comma, so parsing the whole string
-		// only works when it holds a single number.
-		MarketController.instance.lastSelectedSkin_ServerID = int.Parse(selectedSkin);
+		// The skin string starts with a numeric id before any comma, as hasSkinEdited reads it.
+		MarketController.instance.lastSelectedSkin_ServerID = int.Parse(selectedSkin.Split(',')[0]);
 	}
 
 	public void UpdateData(JSONNode jNode){
@@ -114,7 +113,7 @@ public class OnlinePlayer {
 		racha = int.Parse(OnlineManager.instance.GetJsonField (jNode, "racha"));
 		lastRacha = int.Parse(OnlineManager.instance.GetJsonField (jNode, "lastracha"));
 
-		MarketController.instance.lastSelectedSkin_ServerID = int.Parse(selectedSkin);
+		MarketController.instance.lastSelectedSkin_ServerID = int.Parse(selectedSkin.Split(',')[0]);
 		
 		// This checks the shared yourPlayer, not this instance, so it runs the same way whichever
 		// player is being updated.

@@ -226,9 +226,9 @@ public class VersusWindow : WindowBase {
 
 
 		if (customized == 1) {
-			// float.Parse uses the device culture, so a decimal point string can fail on comma
-			// locales.
-			float scale = float.Parse (datas [3]);
+			// The scale is written with a decimal point (MarketItemInfo.ToString), so it is read
+			// with the invariant culture whatever the device's locale.
+			float scale = float.Parse (datas [3], System.Globalization.CultureInfo.InvariantCulture);
 			PlayersManager.instance.opponent.transform.GetChild (0).localScale = new Vector3 (scale, scale, scale);
 			// The custom texture comes later through OnGetSkinTextureFromBBDD.
 			OnlineManager.instance.GetSkinTextureById ();
