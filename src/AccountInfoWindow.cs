@@ -29,6 +29,8 @@ public class AccountInfoWindow : WindowBase {
 
     public override void OnShowWindow() {
         AudioManager.instance.PlayClip("hud", "openPopUp");
+        // A close still pending from a quick hide would deactivate the window just shown.
+        CancelInvoke("DisableWindow");
         window.SetActive(true);
         // Completing any running tween first keeps a half-finished punch from leaving the window
         // at a wrong scale.
@@ -77,12 +79,14 @@ public class AccountInfoWindow : WindowBase {
         // into one entry, giving "1/N".
         string[] s = skins.Split(':');
         skinsAmountLabel.text = s.Length.ToString() + "/" + MarketController.instance.items.Count.ToString();
-        // Started by name, so StopCoroutine("LoadImage") can cancel it.
+        // Started by name, so StopCoroutine("LoadImage") cancels the download of a profile shown before.
+        StopCoroutine("LoadImage");
         StartCoroutine("LoadImage", image);
         flagIcon.sprite = SettingsController.instance.GetFlagByName(location);
     }
     /// <summary>
-    /// Empty or null URLs fall back to the default texture without any download.
+    /// Empty or null URLs fall back to the default texture without any download, a failed download
+    /// after it.
     /// </summary>
     public IEnumerator LoadImage(string url) {
         if (string.IsNullOrEmpty(url)) {
@@ -90,11 +94,12 @@ public class AccountInfoWindow : WindowBase {
             Debug.Log("La imagen de perfil recibida es null");
         }
         else {
-            WWW loadImage = new WWW(url);
+            using (WWW loadImage = new WWW(url)) {
 
-            yield return loadImage;
+                yield return loadImage;
 
-            profilePicture.texture = loadImage.texture;
+                profilePicture.texture = string.IsNullOrEmpty(loadImage.error) ? loadImage.texture : defaultImage;
+            }
         }
     }
 }

@@ -57,6 +57,8 @@ public class OnlineRankingsWindow : WindowBase {
 
 		SetAlertInSettingsButton (false);
 
+		// A close still pending from a quick hide would deactivate the window just shown.
+		CancelInvoke ("DisableWindow");
 		window.SetActive (true);
 		// Ending the running tween first makes a fast reopen start from the normal scale instead
 		// of adding to a half-done punch.
@@ -169,6 +171,8 @@ public class OnlineRankingsWindow : WindowBase {
 	/// </summary>
 	public void OnGetrankings(string rankings){
 
+		// The lines of an answer to an earlier tab go, so that two answers never mix in the list.
+		this.RemoveCreatedLines ();
 		if (this.trophies) {
 			crownBackground.enabled = false;
 			banner.sprite = trophiesBanner;
