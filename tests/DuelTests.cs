@@ -1,7 +1,10 @@
 using System;
+using System.Collections;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
+using SimpleJSON;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -118,6 +121,101 @@ public class DuelTests
         game.Do("wait 1");
         Assert.Equal((6, 5, om.challenge.b), (om.yourPlayer.progress, om.opponentPlayer.progress, om.yourPlayer.Trophies));
         Assert.Empty(EngineHost.Errors);
+    }
+
+    // A duel of 20 s on grass and one lane kind (row 6 that lane, row 5 the start), run to its Playing state.
+    static Game Playing(TerrainRowType lane)
+    {
+        var game = Online(search: 0.3, duration: 20);
+        try
+        {
+            Game.Rows(WorldType.GREEN_MOUNTAIN, lane);
+            game.Do("click MenuManager.ChangeWindow 1", "wait 1", "click OnlineWindow.PlayOnline");
+            Until(() => GameController.instance.gState == GameController.GameState.Playing);
+            return game;
+        }
+        catch { game.Dispose(); throw; }
+    }
+
+    // A repeated order to land on the trunk block that the opponent is still hopping to: the hop goes on and
+    // ends on the trunk.
+    [Fact]
+    public void RepeatedTrunkLandingEndsOnTheTrunk()
+    {
+        using var game = Playing(TerrainRowType.WATER);
+        var opponent = PlayersManager.instance.opponent;
+        var river = ((TrunksRow)TerrainGenerator.instance.RowInZ(6)).controller;
+        float x = opponent.currentBlockInfo.x;
+        PlatformBlockBehaviour block = null;
+        Until(() => (block = river.GetTrunkByPosition(x, (int)x, opponent)) != null);
+        IEnumerator Hop() => opponent.JumpToTrunk(CrossyDirectionController.SwipeDirection.Up, x, 6, block.platformID, block.id, true);
+        opponent.StartCoroutine(Hop());
+        game.Do("wait 0.1");
+        opponent.StartCoroutine(Hop());
+        game.Do("wait 1");
+        Assert.Equal(block.transform.parent, opponent.transform.parent);
+    }
+
+    // The online creeper mode sends its heads one at a time, the next once the last has flown.
+    [Fact]
+    public void CreeperModeSendsOneHeadAtATime()
+    {
+        using var game = Playing(TerrainRowType.TERRAIN);
+        OnlineCreeperModeManager.instance.StartMode();
+        game.Do("wait 1");
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<CreeperHeadBehaviour>());
+    }
+
+    // An emoji sent and its answer received just before the player drowns and the opponent leaves: the death
+    // and the disconnected bubbles stay after the emojis' time.
+    [Fact]
+    public void DeathAndLeftBubblesStay()
+    {
+        using var game = Playing(TerrainRowType.WATER);
+        var emojis = EmojisManager.instance;
+        var player = PlayersManager.instance.player;
+        var river = ((TrunksRow)TerrainGenerator.instance.RowInZ(6)).controller;
+        Until(() => new[] { -0.2f, 0f, 0.2f }.All(d => !river.IsTrunkAvailable(player.currentBlockInfo.x + d, player.currentBlockInfo.x, player)));
+        game.Do("click EmojisManager.OnClickSendEmoji 1", "tap", "wait 0.5");
+        Until(() => emojis.receivedEmoji.activeSelf);
+        Assert.Equal(OnlineManager.OnlineChallengeState.died, OnlineManager.instance.challengeState);
+        emojis.OnOpponentPlayerDead();
+        game.Do("wait 3");
+        Assert.Equal((true, true), (emojis.sentEmoji.activeSelf, emojis.receivedEmoji.activeSelf));
+    }
+
+    // An edited skin's scale is written with a decimal point; a device with a comma-decimal locale reads the
+    // opponent's the same.
+    [Fact]
+    public void EditedSkinScaleOnCommaLocale()
+    {
+        using var game = new Game();
+        var skin = MarketController.instance.GetItemByID(88);
+        skin.height = 1.5f;
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("es-ES");
+        try { VersusWindow.instance.CreateSkins(skin.ToString(), 1); }
+        finally { CultureInfo.CurrentCulture = culture; }
+        Assert.Equal(1.5f, PlayersManager.instance.opponent.transform.GetChild(0).localScale.x);
+    }
+
+    // The account's skin with its parts ("id,customized,...", as hasSkinEdited reads it), in the login's and an
+    // update's answer: its id is taken.
+    [Fact]
+    public void SkinWithPartsIsRead()
+    {
+        using var game = new Game();
+        var you = OnlineManager.instance.yourPlayer;
+        var n = new JSONClass();
+        foreach (var k in new[] { "trophies", "diamonds", "win", "totalearnings", "monto", "nmonto", "racha", "lastracha" }) n[k] = "0";
+        n["hash"] = you.hash;
+        n["id"] = you.ID;
+        n["skin"] = "88,1,1,1.5,1,Custom,0";
+        you.UpdateData(n);
+        Assert.Equal(88, MarketController.instance.lastSelectedSkin_ServerID);
+        n["skin"] = "89,1,1,1,2,Custom,1";
+        you.SetData(n);
+        Assert.Equal(89, MarketController.instance.lastSelectedSkin_ServerID);
     }
 
     // Sets the streak on the server and has the game read it again.
