@@ -12,12 +12,13 @@ using Xunit;
 public class DuelTests
 {
     // A game past the tutorial whose server finds the opponent after `search` real seconds, for a duel of
-    // `duration` seconds (the tests' own copy of the server's data).
-    static Game Online(double search, double duration)
+    // `duration` seconds (the tests' own copy of the server's data); an opponent given power 0 uses no power.
+    static Game Online(double search, double duration, int? power = null)
     {
         var data = JsonNode.Parse(File.ReadAllText(GameServer.Server.DataFile));
         data["match"]["searchDelay"] = new JsonArray(search, search);
         data["match"]["duration"] = duration;
+        if (power != null) data["match"]["botPower"] = power;
         var file = Path.Combine(Directory.CreateTempSubdirectory("hopdata").FullName, "data.json");
         File.WriteAllText(file, data.ToJsonString());
         Environment.SetEnvironmentVariable("GAME_SERVER_DATA", file);
@@ -123,10 +124,11 @@ public class DuelTests
         Assert.Empty(EngineHost.Errors);
     }
 
-    // A duel of 20 s on grass and one lane kind (row 6 that lane, row 5 the start), run to its Playing state.
+    // A duel of 20 s on grass and one lane kind (row 6 that lane, row 5 the start), run to its Playing state; the
+    // opponent only hops, so that it stays in front of water.
     static Game Playing(TerrainRowType lane)
     {
-        var game = Online(search: 0.3, duration: 20);
+        var game = Online(search: 0.3, duration: 20, power: 0);
         try
         {
             Game.Rows(WorldType.GREEN_MOUNTAIN, lane);
