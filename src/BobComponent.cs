@@ -14,6 +14,9 @@ public class BobComponent : ControlledHabilitie
     public override void ResetPower()
     {
         StopAllCoroutines();
+        protectorAura.SetActive(false);
+        player.isBreaking = false;
+        player.canswipe = true;
 
         base.ResetPower();
     }

@@ -38,6 +38,7 @@ public class FloweryComponent : ControlledHabilitie
         player.scaring = false;
         player.isPlacaje = false;
         player.canswipe = true;
+        transform.localScale = localScale;
         // Stops CommonRoutine and ExecuteKame, so the flags cleared above are not set again by a
         // routine still running.
         StopAllCoroutines();

@@ -14,6 +14,12 @@ public class MarioComponent : ControlledHabilitie {
 
   public override void ResetPower() {
     StopAllCoroutines();
+    ParticleSystem.EmissionModule eModule = particles.emission;
+    eModule.enabled = false;
+    player.isBreaking = false;
+    player.canswipe = true;
+    MarketController.instance.GetItemByID(player.skinID).diffuseMaterial.DOKill(true);
+    MarketController.instance.GetItemByID(player.skinID).diffuseMaterial.shader = normalShader;
     base.ResetPower();
   }
 

@@ -238,4 +238,32 @@ public class PowerTests
         game.Dispose();
         Assert.True(failed.Count == 0, string.Join("\n", failed));
     }
+
+    // A fall into a hole while a power runs (the run's loss resets the power) undoes what it did: Bob's
+    // aura and breaking, Flowery's growth, Mario's shine on the skin's material and its breaking.
+    [Fact]
+    public void LossMidPowerUndoesIt()
+    {
+        var game = Game.PastTutorial();
+        Vector3 size = default;
+        var undone = new Dictionary<string, Func<bool>>
+        {
+            ["BobComponent"] = () => !((BobComponent)Powers.currentPower).protectorAura.activeSelf,
+            ["FloweryComponent"] = () => Powers.currentPower.transform.localScale == size,
+            ["MarioComponent"] = () => MarketController.instance.GetItemByID(Player.skinID).diffuseMaterial.shader == ((MarioComponent)Powers.currentPower).normalShader,
+        };
+        foreach (var (power, done) in undone)
+        {
+            game = game.Restart();
+            Play(game, power);
+            Charge(game);
+            size = Powers.currentPower.transform.localScale;
+            game.Do("click SpecialHabilitiesManager.OnClickExecutePower", "wait 0.4");
+            Assert.False(done(), power);
+            Player.OnFallHole(DieType.FALLHOLE);
+            game.Do("wait 0.1");
+            Assert.True(done() && !Player.isBreaking && Player.canswipe, power);
+        }
+        game.Dispose();
+    }
 }
