@@ -16,6 +16,7 @@ public class IntelligentShoot : MonoBehaviour
         canMove = true;
         vel = speed;
 
+        CancelInvoke("Pool");
         Invoke("Pool", 2);
     }
 
@@ -38,7 +39,7 @@ public class IntelligentShoot : MonoBehaviour
                 v = new Vector3(target.position.x, 1, target.position.z) - transform.position;
             }
             transform.forward = v;
-            transform.Translate(v.normalized * vel * Time.deltaTime);
+            transform.Translate(v.normalized * vel * Time.deltaTime, Space.World);
         }
     }
 

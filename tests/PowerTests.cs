@@ -266,4 +266,29 @@ public class PowerTests
         }
         game.Dispose();
     }
+
+    // Multi shoot's homing shots strike a tree behind the player; a shot of the next use, on a pooled shot
+    // of the first, flies its whole way to a tree five rows ahead.
+    [Fact]
+    public void HomingShotsStrikeBehindAndOnceReused()
+    {
+        using var game = Game.PastTutorial();
+        Play(game, "MultiShootComponent");
+        Charge(game);
+        int row = Player.currentBlockInfo.z, x = Player.currentBlockInfo.x;
+        // No other trees in the power's reach, whose shots could strike the test's trees on their way.
+        foreach (var b in Enumerable.Range(row - 3, 9).SelectMany(z => TerrainGenerator.instance.RowInZ(z).blocks).Where(b => b.mBlock.hasObstacle))
+            b.mBlock.OnRemoveObstacle(false);
+        var behind = CrossyUtilities.GetBlock(x + 1, row - 2);
+        Obstacle(behind);
+        Press(game);
+        game.Do("wait 1");
+        Assert.False(behind.mBlock.hasObstacle);
+        var far = CrossyUtilities.GetBlock(x, row + 5);
+        Obstacle(far);
+        Charge(game);
+        Press(game);
+        game.Do("wait 1.5");
+        Assert.False(far.mBlock.hasObstacle);
+    }
 }
