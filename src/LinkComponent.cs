@@ -2,8 +2,8 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Sword attack. It works on PlayersManager.instance.player, the local player, instead of on the
-/// player field.
+/// Sword attack. The owner's run works on PlayersManager.instance.player, the local player; the
+/// shared routine breaks under the player field, so a replay strikes around the opponent.
 /// </summary>
 public class LinkComponent : ControlledHabilitie
 {
@@ -61,7 +61,7 @@ public class LinkComponent : ControlledHabilitie
 
         yield return new WaitForSeconds(0.8f);
         
-        PlayersManager.instance.player.currentBlockInfo.mBlock.BreakBlock(PlayersManager.instance.player == player, BREAK_TYPE.CHARACTER, BREAK_SIZE.MEDIUM, BREAK_FORCE.ALL_OBSTACLES_AND_ALL_ENEMIES, 1.5f, false);
+        player.currentBlockInfo.mBlock.BreakBlock(PlayersManager.instance.player == player, BREAK_TYPE.CHARACTER, BREAK_SIZE.MEDIUM, BREAK_FORCE.ALL_OBSTACLES_AND_ALL_ENEMIES, 1.5f, false);
 
         yield return new WaitForSeconds(1f);
 

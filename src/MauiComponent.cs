@@ -59,6 +59,7 @@ public class MauiComponent : ControlledHabilitie {
 
 	public override void ReceiveFinishPower (BlockInfo finishBlock)
 	{
+		player.jumpCurve = player.currentCharacter.GetComponent<CharacterInformation> ().jumpCurve;
                 StartCoroutine("OnFinishCommonRoutine", finishBlock);
 	}
 

@@ -291,4 +291,32 @@ public class PowerTests
         game.Do("wait 1.5");
         Assert.False(far.mBlock.hasObstacle);
     }
+
+    // The duel opponent's powers, set up and replayed as a duel's start and messages do: Link's sword breaks
+    // around the opponent, not around the local player; Maui's flight, ended, gives the opponent its jump back.
+    [Fact]
+    public void OpponentsReplayedPowersActOnTheOpponent()
+    {
+        using var game = Game.PastTutorial();
+        Play(game, "ChocoboComponent");
+        var opponent = PlayersManager.instance.opponent;
+        string Skin(string power) => MarketController.instance.items.First(i => Power(i) == power).id + ",0";
+        VersusWindow.instance.CreateSkins(Skin("MauiComponent"), 1);
+        opponent.UsePower(5, 5);
+        game.Do("wait 0.5");
+        opponent.FinishPower(5, 5);
+        game.Do("wait 0.5");
+        Assert.Same(opponent.currentCharacter.GetComponent<CharacterInformation>().jumpCurve, opponent.jumpCurve);
+
+        VersusWindow.instance.CreateSkins(Skin("LinkComponent"), 1);
+        game.Do("tap", "wait 0.5", "tap", "wait 0.5", "tap", "wait 0.5");
+        BlockInfo theirs = CrossyUtilities.GetBlock(5, 6), mine = CrossyUtilities.GetBlock(4, Player.currentBlockInfo.z + 1);
+        Obstacle(theirs);
+        Obstacle(mine);
+        opponent.UsePower(5, 5);
+        game.Do("wait 2.5");
+        Assert.False(theirs.mBlock.hasObstacle);
+        Assert.True(mine.mBlock.hasObstacle);
+        Assert.Empty(EngineHost.Errors);
+    }
 }
