@@ -9,9 +9,13 @@ using System.Collections.Generic;
 public class GokuHabilitie : ControlledHabilitie
 {
     public GameObject kameObject;
+    PoolItem piParticles;
     public override void ResetPower()
     {
         StopAllCoroutines();
+        kameObject.SetActive(false);
+        if (piParticles != null) piParticles.Recycle();
+        piParticles = null;
         base.ResetPower();
     }
 
@@ -36,7 +40,7 @@ public class GokuHabilitie : ControlledHabilitie
         AudioManager.instance.PlayClip("Effects", "kameha");
 
         yield return new WaitForSeconds(1.5f);
-        PoolItem piParticles = PoolManager.Spawn("kameParticles");
+        piParticles = PoolManager.Spawn("kameParticles");
         piParticles.trans.position = player.transform.position + player.transform.forward * 3f;
 
         ForwardAttack(player.lastLookDirection, 10, 1, true);
@@ -48,8 +52,7 @@ public class GokuHabilitie : ControlledHabilitie
         player.canswipe = true;
         player.isBreaking = false;
         kameObject.SetActive(false);
-        // The particles are recycled only on normal completion. If ResetPower stops this routine
-        // early, they stay spawned.
+        // If ResetPower stops this routine early, it recycles the particles and hides the beam.
         piParticles.Recycle();
         GetComponent<Animation>().Play("idle");
     }

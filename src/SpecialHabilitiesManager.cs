@@ -315,6 +315,10 @@ public class SpecialHabilitiesManager : MonoBehaviour
                     {
                         buttonSprite.sprite = powerButton_enabled;
                     }
+                    else
+                    {
+                        buttonSprite.sprite = powerButton_disabled;
+                    }
                 }
                 else
                 {
