@@ -238,4 +238,85 @@ public class PowerTests
         game.Dispose();
         Assert.True(failed.Count == 0, string.Join("\n", failed));
     }
+
+    // A fall into a hole while a power runs (the run's loss resets the power) undoes what it did: Bob's
+    // aura and breaking, Flowery's growth, Mario's shine on the skin's material and its breaking.
+    [Fact]
+    public void LossMidPowerUndoesIt()
+    {
+        var game = Game.PastTutorial();
+        Vector3 size = default;
+        var undone = new Dictionary<string, Func<bool>>
+        {
+            ["BobComponent"] = () => !((BobComponent)Powers.currentPower).protectorAura.activeSelf,
+            ["FloweryComponent"] = () => Powers.currentPower.transform.localScale == size,
+            ["MarioComponent"] = () => MarketController.instance.GetItemByID(Player.skinID).diffuseMaterial.shader == ((MarioComponent)Powers.currentPower).normalShader,
+        };
+        foreach (var (power, done) in undone)
+        {
+            game = game.Restart();
+            Play(game, power);
+            Charge(game);
+            size = Powers.currentPower.transform.localScale;
+            game.Do("click SpecialHabilitiesManager.OnClickExecutePower", "wait 0.4");
+            Assert.False(done(), power);
+            Player.OnFallHole(DieType.FALLHOLE);
+            game.Do("wait 0.1");
+            Assert.True(done() && !Player.isBreaking && Player.canswipe, power);
+        }
+        game.Dispose();
+    }
+
+    // Multi shoot's homing shots strike a tree behind the player; a shot of the next use, on a pooled shot
+    // of the first, flies its whole way to a tree five rows ahead.
+    [Fact]
+    public void HomingShotsStrikeBehindAndOnceReused()
+    {
+        using var game = Game.PastTutorial();
+        Play(game, "MultiShootComponent");
+        Charge(game);
+        int row = Player.currentBlockInfo.z, x = Player.currentBlockInfo.x;
+        // No other trees in the power's reach, whose shots could strike the test's trees on their way.
+        foreach (var b in Enumerable.Range(row - 3, 9).SelectMany(z => TerrainGenerator.instance.RowInZ(z).blocks).Where(b => b.mBlock.hasObstacle))
+            b.mBlock.OnRemoveObstacle(false);
+        var behind = CrossyUtilities.GetBlock(x + 1, row - 2);
+        Obstacle(behind);
+        Press(game);
+        game.Do("wait 1");
+        Assert.False(behind.mBlock.hasObstacle);
+        var far = CrossyUtilities.GetBlock(x, row + 5);
+        Obstacle(far);
+        Charge(game);
+        Press(game);
+        game.Do("wait 1.5");
+        Assert.False(far.mBlock.hasObstacle);
+    }
+
+    // The duel opponent's powers, set up and replayed as a duel's start and messages do: Link's sword breaks
+    // around the opponent, not around the local player; Maui's flight, ended, gives the opponent its jump back.
+    [Fact]
+    public void OpponentsReplayedPowersActOnTheOpponent()
+    {
+        using var game = Game.PastTutorial();
+        Play(game, "ChocoboComponent");
+        var opponent = PlayersManager.instance.opponent;
+        string Skin(string power) => MarketController.instance.items.First(i => Power(i) == power).id + ",0";
+        VersusWindow.instance.CreateSkins(Skin("MauiComponent"), 1);
+        opponent.UsePower(5, 5);
+        game.Do("wait 0.5");
+        opponent.FinishPower(5, 5);
+        game.Do("wait 0.5");
+        Assert.Same(opponent.currentCharacter.GetComponent<CharacterInformation>().jumpCurve, opponent.jumpCurve);
+
+        VersusWindow.instance.CreateSkins(Skin("LinkComponent"), 1);
+        game.Do("tap", "wait 0.5", "tap", "wait 0.5", "tap", "wait 0.5");
+        BlockInfo theirs = CrossyUtilities.GetBlock(5, 6), mine = CrossyUtilities.GetBlock(4, Player.currentBlockInfo.z + 1);
+        Obstacle(theirs);
+        Obstacle(mine);
+        opponent.UsePower(5, 5);
+        game.Do("wait 2.5");
+        Assert.False(theirs.mBlock.hasObstacle);
+        Assert.True(mine.mBlock.hasObstacle);
+        Assert.Empty(EngineHost.Errors);
+    }
 }
