@@ -33,9 +33,8 @@ public class BastionShootComponent : ControlledHabilitie
             BasicRow row = TerrainGenerator.instance.RowInZ(i);
             foreach (var item in row.blocks)
             {
-                // This reads mBlock without a null check, so rows whose blocks lack one would
-                // throw here.
-                if (item.mBlock.hasObstacle)
+                // Rows not built yet (beyond the visible ones) have no mBlock and hold no target.
+                if (item.mBlock != null && item.mBlock.hasObstacle)
                 {
                     availableTargets.Add (item.mBlock.hasObstacle?item:item);
                 }
@@ -80,7 +79,8 @@ public class BastionShootComponent : ControlledHabilitie
         {
             if (item.mBlock != null)
             {
-                if (item.mBlock.hasObstacle || item.mBlock.enemie != null)
+                // A player's block is the rival's, listed last; Shoot fires at the rival still on it.
+                if (item.mBlock.hasObstacle || item.mBlock.enemie != null || item == PlayersManager.instance.opponent.currentBlockInfo || item == PlayersManager.instance.player.currentBlockInfo)
                 {
                     Shoot(item.mBlock);
                 }

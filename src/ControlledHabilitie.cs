@@ -168,19 +168,20 @@ public class ControlledHabilitie : MonoBehaviour
 		}
 		// When stackBreaks is false, breaking stops at the first blocked cell. With range above
 		// zero it stops only once the whole row or column holding it is done.
-		bool stoppedByWall = false;
+		bool stoppedByWall = false, wallInLine = false;
 		foreach (BlockInfo item in affectedBlocks) {
             if (item.mBlock != null)
             {
                 if (!stackBreaks)
                 {
-                    if (item.mBlock.hasObstacle || item.mBlock.creeper != null)
+                    if (item.mBlock.hasObstacle || item.mBlock.creeper != null || wallInLine)
                     {
 
                         if (range == 0)
                             stoppedByWall = true;
                         else
                         {
+                            wallInLine = true;
                             // IndexOf finds the first equal entry, so a block listed twice is
                             // judged by its first place in the list.
                             int index = affectedBlocks.IndexOf(item);

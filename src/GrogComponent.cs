@@ -11,6 +11,7 @@ public class GrogComponent : ControlledHabilitie
     public override void ResetPower()
     {
         StopAllCoroutines();
+        transform.Find("piedra").GetComponent<BoxCollider>().enabled = false;
         player.canswipe = true;
         player.isBreaking = false;
         base.ResetPower();

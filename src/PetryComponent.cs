@@ -15,6 +15,14 @@ public class PetryComponent : ControlledHabilitie
 		// does not leave the player without collisions.
 		player.GetComponent<Collider>().enabled = true;
 		base.StopAllCoroutines();
+		// A flight cut short, before the landing has put them back, gives back the flag, base
+		// height and jump curve that take-off changed.
+		if (player.jumpCurve == flyCurve)
+		{
+			player.flying = false;
+			player.baseHeight = lastBaseHeight;
+			player.jumpCurve = player.currentCharacter.GetComponent<CharacterInformation>().jumpCurve;
+		}
 		base.ResetPower();
 	}
 

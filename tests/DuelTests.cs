@@ -9,12 +9,14 @@ using Xunit;
 public class DuelTests
 {
     // A game past the tutorial whose server finds the opponent after `search` real seconds, for a duel of
-    // `duration` seconds (the tests' own copy of the server's data).
-    static Game Online(double search, double duration)
+    // `duration` seconds (the tests' own copy of the server's data), whose opponent uses its power every
+    // `botPower`-th turn (0: never).
+    internal static Game Online(double search, double duration, int botPower = 4)
     {
         var data = JsonNode.Parse(File.ReadAllText(GameServer.Server.DataFile));
         data["match"]["searchDelay"] = new JsonArray(search, search);
         data["match"]["duration"] = duration;
+        data["match"]["botPower"] = botPower;
         var file = Path.Combine(Directory.CreateTempSubdirectory("hopdata").FullName, "data.json");
         File.WriteAllText(file, data.ToJsonString());
         Environment.SetEnvironmentVariable("GAME_SERVER_DATA", file);

@@ -238,4 +238,82 @@ public class PowerTests
         game.Dispose();
         Assert.True(failed.Count == 0, string.Join("\n", failed));
     }
+
+    // A forward attack that stops at a wall (stacking off, one column either side) breaks the whole row
+    // holding the wall, here its middle cell, and none behind it.
+    [Fact]
+    public void ForwardAttackStopsAtTheRowOfAWall()
+    {
+        UnityEngine.Random.InitState(7);
+        using var game = Game.PastTutorial();
+        Play(game, "FastShootComponent");
+        var power = (FastShootComponent)Powers.currentPower;
+        (power.stackBreaks, power.attackRange) = (false, 1);
+        Charge(game);
+        int z = Player.currentBlockInfo.z, x = Player.currentBlockInfo.x;
+        Obstacle(CrossyUtilities.GetBlock(x, z + 1));
+        Obstacle(CrossyUtilities.GetBlock(x, z + 3));
+        Press(game);
+        Assert.Equal((0, 1), (Obstacles(z + 1, z + 1, x, x), Obstacles(z + 3, z + 3, x, x)));
+    }
+
+    // Bastion pressed right after quick hops, while the rows seven ahead are not built yet: it fires and
+    // gives control back.
+    [Fact]
+    public void BastionFiresBeforeTheRowsAheadAreBuilt()
+    {
+        UnityEngine.Random.InitState(1);
+        using var game = Game.PastTutorial();
+        Play(game, "BastionShootComponent");
+        Charge(game);
+        game.Do("tap", "wait 0.1", "tap", "wait 0.1", "tap", "wait 0.1", "tap", "wait 0.14");
+        Assert.Null(CrossyUtilities.GetBlock(0, Player.currentBlockInfo.z + 7).mBlock);
+        Assert.True(Press(game, () => Player.isBreaking));
+        Assert.True(Player.canswipe);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    // In a duel Bastion fires at the opponent more than a row ahead (pressed as it lands on row 7; roads up
+    // to row 9, so that no obstacle stops it).
+    [Fact]
+    public void BastionFiresAtTheDuelsOpponent()
+    {
+        using var game = DuelTests.Online(search: 0.3, duration: 20, botPower: 0);
+        var skin = MarketController.instance.items.First(i => Power(i) == "BastionShootComponent");
+        MarketController.instance.ChangeSelection(skin.shopItem, false);
+        Game.Rows(skin.worldType, TerrainRowType.ROAD);
+        TerrainGenerator.instance.worlds.Find(d => d.world == skin.worldType).rows.Find(r => r.type == TerrainRowType.ROAD).minRowAmount = 4;
+        game.Do("wait 0.2", "click MenuManager.ChangeWindow 1", "wait 1", "click OnlineWindow.PlayOnline");
+        Assert.True(Game.WaitFor(() => GameController.instance.gState == GameController.GameState.Playing, 15));
+        Charge(game);
+        var opponent = PlayersManager.instance.opponent;
+        Assert.True(Game.WaitFor(() => opponent.currentBlockInfo.z > 6, 10));
+        Assert.True(Press(game, () => UnityEngine.Object.FindObjectsOfType<IntelligentShoot>().Any(s => s.canMove && s.target == opponent.transform)));
+    }
+
+    // A run that ends during a power (the camera leaves the player behind) takes back what the power set:
+    // Petry's flight (its flag, raised height and curve) over the river at row 6, where it waits to land;
+    // Grog's striking stone.
+    [Fact]
+    public void RunsEndTakesBackThePower()
+    {
+        using var game = Game.PastTutorial();
+        var petry = MarketController.instance.items.First(i => Power(i) == "PetryComponent");
+        MarketController.instance.ChangeSelection(petry.shopItem, false);
+        game.Do("wait 0.2", "click TrainingManager.StartPlaying");
+        Game.Lanes(petry.worldType, TerrainRowType.WATER);
+        Charge(game);
+        game.Do("click SpecialHabilitiesManager.OnClickExecutePower", "wait 2.5", "tap");
+        Game.WaitForDeath();
+        Assert.Equal((false, 0.5f), (Player.flying, Player.baseHeight));
+        Assert.Same(Player.currentCharacter.GetComponent<CharacterInformation>().jumpCurve, Player.jumpCurve);
+
+        var next = game.Restart();
+        Play(next, "GrogComponent");
+        Charge(next);
+        Game.WaitFor(() => Camera.main.WorldToViewportPoint(Player.transform.position).y < -0.1f, 30);
+        next.Do("click SpecialHabilitiesManager.OnClickExecutePower");
+        Game.WaitForDeath();
+        Assert.False(Player.currentCharacter.transform.Find("piedra").GetComponent<BoxCollider>().enabled);
+    }
 }
