@@ -27,6 +27,14 @@ public class ProfessorComponent : ControlledHabilitie
 	{
 		player.GetComponent<Collider>().enabled = true;
 		base.StopAllCoroutines();
+		// A flight cut short, before the landing has put them back, gives back the flag, base
+		// height and jump curve that take-off changed.
+		if (player.jumpCurve == flyCurve)
+		{
+			player.flying = false;
+			player.baseHeight = lastBaseHeight;
+			player.jumpCurve = player.currentCharacter.GetComponent<CharacterInformation>().jumpCurve;
+		}
 		base.ResetPower();
 	}
 
@@ -102,7 +110,9 @@ public class ProfessorComponent : ControlledHabilitie
 		EnableParticles(true);
 		player.flying = true;
 		// Unlike PetryComponent, this take-off does not touch canswipe or the collider;
-		// ExecuteKame does that for the local player.
+		// ExecuteKame does that for the local player. The height before take-off is kept for the
+		// landing.
+		lastBaseHeight = player.baseHeight;
 		curCurve = player.jumpCurve;
 		player.jumpCurve = flyCurve;
 		GetComponent<Animation>().Play("start_fly");

@@ -133,7 +133,7 @@ public class ShinigamiComponent : ControlledHabilitie
         // moving has reached its new block.
         bool wasMoving = creep.cState == CreeperBehaviour.CreeperState.Moving;
 
-        while(creep != null && creep.cState == CreeperBehaviour.CreeperState.Moving && creep.exploding || (timer / lerpTime) < 1)
+        while(creep != null && creep.cState == CreeperBehaviour.CreeperState.Moving && !creep.exploding || (timer / lerpTime) < 1)
         {
             timer += Time.deltaTime;
             // Dividing by half of lerpTime makes the turn finish in 0.25 s. Lerp clamps t to 1 for
