@@ -16,6 +16,7 @@ public class MileyComponent : ControlledHabilitie
         player.isPlacaje = false;
         player.canswipe = true;
         StopAllCoroutines();
+        ball.SetActive(false);
 
         base.ResetPower();
     }
@@ -42,8 +43,8 @@ public class MileyComponent : ControlledHabilitie
             OnlineManager.instance.SendStartPowerBySocket(lastTargetBlock);
         }
 
-        // ResetPower runs after the routine, so ball is already hidden by CommonRoutine unless it
-        // was stopped early.
+        // ResetPower runs after the routine, so ball is already hidden by CommonRoutine; ResetPower
+        // hides it when the routine was stopped early.
         yield return StartCoroutine("CommonRoutine");
 
         player.canswipe = true;

@@ -40,8 +40,8 @@ public class NarutoComponent : ControlledHabilitie
     {
         var shoot = PoolManager.Spawn("shoot_rasengan");
         shoot.trans.parent = null;
-        // Spawns at the body, not the shoot point, and copies the character's forward direction.
-        shoot.trans.position = this.transform.position;
+        // Spawns at the shoot point and copies the character's forward direction.
+        shoot.trans.position = shootPoint.position;
         shoot.trans.forward = this.transform.forward;
    
     }

@@ -84,8 +84,8 @@ public class SimpleJumpComponent : ControlledHabilitie
         yield return new WaitForSeconds(endJumpDelay);
         player.GetComponent<Collider>().enabled = true;
 
-        // Briefly plays saltar and then idle to leave the jump pose.
-        GetComponent<Animation>().Play("saltar");
+        // Briefly plays the jump clip and then idle to leave the jump pose.
+        GetComponent<Animation>().Play(jumpAnimationName);
         yield return new WaitForSeconds(.01f);
         GetComponent<Animation>().Play("idle");
     }
