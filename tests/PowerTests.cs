@@ -239,22 +239,34 @@ public class PowerTests
         Assert.True(failed.Count == 0, string.Join("\n", failed));
     }
 
+    // Chooses the skin of that power and starts a record run on grass rows and that lane (Game.Lanes), with
+    // no hop; clear, if asked, leaves columns 3 to 5 of rows 6 to 12 free of obstacles.
+    static void Start(Game game, string power, TerrainRowType lane, bool clear = false)
+    {
+        var skin = MarketController.instance.items.First(i => Power(i) == power);
+        MarketController.instance.ChangeSelection(skin.shopItem, false);
+        game.Do("wait 0.2", "click TrainingManager.StartPlaying");
+        Game.Lanes(skin.worldType, lane, edit: d =>
+        {
+            for (int z = 6; clear && z <= 12; z++)
+                for (int x = 3; x <= 5; x++) (d["R"][z]["B"][x]["t"], d["R"][z]["B"][x]["i"]) = ("1", "-1");
+        });
+    }
+
     // A forward attack that stops at a wall (stacking off, one column either side) breaks the whole row
     // holding the wall, here its middle cell, and none behind it.
     [Fact]
     public void ForwardAttackStopsAtTheRowOfAWall()
     {
-        UnityEngine.Random.InitState(7);
         using var game = Game.PastTutorial();
-        Play(game, "FastShootComponent");
+        Start(game, "FastShootComponent", TerrainRowType.TERRAIN, clear: true);
         var power = (FastShootComponent)Powers.currentPower;
         (power.stackBreaks, power.attackRange) = (false, 1);
         Charge(game);
-        int z = Player.currentBlockInfo.z, x = Player.currentBlockInfo.x;
-        Obstacle(CrossyUtilities.GetBlock(x, z + 1));
-        Obstacle(CrossyUtilities.GetBlock(x, z + 3));
+        Obstacle(CrossyUtilities.GetBlock(4, 6));
+        Obstacle(CrossyUtilities.GetBlock(4, 8));
         Press(game);
-        Assert.Equal((0, 1), (Obstacles(z + 1, z + 1, x, x), Obstacles(z + 3, z + 3, x, x)));
+        Assert.Equal((0, 1), (Obstacles(6, 6, 4, 4), Obstacles(8, 8, 4, 4)));
     }
 
     // Bastion pressed right after quick hops, while the rows seven ahead are not built yet: it fires and
@@ -262,9 +274,9 @@ public class PowerTests
     [Fact]
     public void BastionFiresBeforeTheRowsAheadAreBuilt()
     {
-        UnityEngine.Random.InitState(1);
         using var game = Game.PastTutorial();
-        Play(game, "BastionShootComponent");
+        Start(game, "BastionShootComponent", TerrainRowType.TERRAIN, clear: true);
+        game.Do("tap", "wait 0.1");
         Charge(game);
         game.Do("tap", "wait 0.1", "tap", "wait 0.1", "tap", "wait 0.1", "tap", "wait 0.14");
         Assert.Null(CrossyUtilities.GetBlock(0, Player.currentBlockInfo.z + 7).mBlock);
@@ -298,10 +310,7 @@ public class PowerTests
     public void RunsEndTakesBackThePower()
     {
         using var game = Game.PastTutorial();
-        var petry = MarketController.instance.items.First(i => Power(i) == "PetryComponent");
-        MarketController.instance.ChangeSelection(petry.shopItem, false);
-        game.Do("wait 0.2", "click TrainingManager.StartPlaying");
-        Game.Lanes(petry.worldType, TerrainRowType.WATER);
+        Start(game, "PetryComponent", TerrainRowType.WATER);
         Charge(game);
         game.Do("click SpecialHabilitiesManager.OnClickExecutePower", "wait 2.5", "tap");
         Game.WaitForDeath();
