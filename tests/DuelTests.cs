@@ -13,7 +13,7 @@ public class DuelTests
 {
     // A game past the tutorial whose server finds the opponent after `search` real seconds, for a duel of
     // `duration` seconds (the tests' own copy of the server's data); an opponent given power 0 uses no power.
-    static Game Online(double search, double duration, int? power = null)
+    internal static Game Online(double search, double duration, int? power = null)
     {
         var data = JsonNode.Parse(File.ReadAllText(GameServer.Server.DataFile));
         data["match"]["searchDelay"] = new JsonArray(search, search);
