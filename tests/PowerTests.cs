@@ -384,6 +384,20 @@ public class PowerTests
         Assert.True(Press(game, () => UnityEngine.Object.FindObjectsOfType<IntelligentShoot>().Any(s => s.canMove && s.target == opponent.transform)));
     }
 
+    // The duel's stand-in opponent with Bar's skin (the only one the server picks) uses its power as a real client's
+    // Bar does: the replay rides up the column right of the opponent and stops on the target, with no error.
+    [Fact]
+    public void DuelsOpponentRidesBarsLoopToItsTarget()
+    {
+        using var game = DuelTests.Online(search: 0.3, duration: 20);
+        foreach (var k in game.host.server.data["skins"].AsArray()) if ((string)k["power"] != "BarComponent") k["level"] = "Secret";
+        game.Do("click MenuManager.ChangeWindow 1", "wait 1", "click OnlineWindow.PlayOnline");
+        Assert.True(Game.WaitFor(() => GameController.instance.gState == GameController.GameState.Playing, 15));
+        Assert.True(Game.WaitFor(() => Powers.GetPower(PlayersManager.instance.opponent) is BarComponent { attacking: true } bar
+            && bar.currentPowerBlockInfo == bar.lastTargetBlock, 10));
+        Assert.Empty(EngineHost.Errors);
+    }
+
     // A run that ends during a power (the camera leaves the player behind) takes back what the power set:
     // Petry's flight (its flag, raised height and curve) over the river at row 6, where it waits to land;
     // Grog's striking stone.

@@ -145,7 +145,8 @@ namespace GameServer
         }
 
         /// <summary>The stand-in opponent: one forward hop every botHop seconds in its lane, until the match ends;
-        /// every botPower-th turn instead it uses its skin's power on the block ahead (its progress counts hops only).
+        /// every botPower-th turn instead it uses its skin's power on the block ahead of where the power starts, as a real
+        /// client's target lies (Bar's starts a column right and two rows ahead: BarComponent.OnStartPower; its progress counts hops only).
         /// It waits in front of water (a water row, type 2, or a water block of a bridge row) or an obstacle block (type 7).</summary>
         async Task Hop()
         {
@@ -153,13 +154,14 @@ namespace GameServer
             var pace = TimeSpan.FromSeconds(Server.D(cfg, "botHop"));
             var until = DateTime.UtcNow.AddSeconds(Server.D(cfg, "duration") + 15);
             int turn = 0, power = Server.I(cfg, "botPower");
+            bool bar = Server.S(s.Skin(bot.skin), "power") == "BarComponent";
             try
             {
                 while (!ended && DateTime.UtcNow < until)
                 {
                     await Task.Delay(pace, stop.Token);
                     if (ended) break;
-                    if (power > 0 && ++turn % power == 0) { await Send(new JsonObject { ["t"] = "power", ["x"] = botX, ["z"] = botZ + 1 }); continue; }
+                    if (power > 0 && ++turn % power == 0) { await Send(new JsonObject { ["t"] = "power", ["x"] = botX + (bar ? 1 : 0), ["z"] = botZ + (bar ? 3 : 1) }); continue; }
                     var next = rows?.Count > botZ + 1 ? rows[botZ + 1] : null;
                     if (Server.S(next?["t"]) == "2" || Server.S(next?["B"]?[botX]?["t"]) is "2" or "7") continue;
                     int z = Interlocked.Increment(ref botZ);
