@@ -44,6 +44,13 @@ public class DuelTests
         catch { game.Dispose(); throw; }
     }
 
+    // Waits until no log of the river at row 6 is in front of the player.
+    static void WaterAhead(CrossyController player)
+    {
+        var river = ((TrunksRow)TerrainGenerator.instance.RowInZ(6)).controller;
+        Until(() => new[] { -0.2f, 0f, 0.2f }.All(d => !river.IsTrunkAvailable(player.currentBlockInfo.x + d, player.currentBlockInfo.x, player)));
+    }
+
     static bool Shown<T>() where T : BannerBase => BannersManager.instance.banners.OfType<T>().Single().gameObject.activeInHierarchy;
 
     // From the online page the search starts and its banner's cancel button (clickable after 3 s) stops it:
@@ -123,8 +130,7 @@ public class DuelTests
         using var game = Playing(TerrainRowType.WATER, 8);
         var om = OnlineManager.instance;
         var player = PlayersManager.instance.player;
-        var river = ((TrunksRow)TerrainGenerator.instance.RowInZ(6)).controller;
-        Until(() => new[] { -0.2f, 0f, 0.2f }.All(d => !river.IsTrunkAvailable(player.currentBlockInfo.x + d, player.currentBlockInfo.x, player)));
+        WaterAhead(player);
         game.Do("tap", "wait 0.5");
         Assert.Equal((GameController.GameState.Finished, DieType.FALLWATER, OnlineManager.OnlineChallengeState.died),
             (GameController.instance.gState, om.yourPlayer.dieType, om.challengeState));
@@ -188,8 +194,7 @@ public class DuelTests
         using var game = Playing(TerrainRowType.WATER);
         var emojis = EmojisManager.instance;
         var player = PlayersManager.instance.player;
-        var river = ((TrunksRow)TerrainGenerator.instance.RowInZ(6)).controller;
-        Until(() => new[] { -0.2f, 0f, 0.2f }.All(d => !river.IsTrunkAvailable(player.currentBlockInfo.x + d, player.currentBlockInfo.x, player)));
+        WaterAhead(player);
         game.Do("click EmojisManager.OnClickSendEmoji 1", "tap", "wait 0.5");
         Until(() => emojis.receivedEmoji.activeSelf);
         Assert.Equal(OnlineManager.OnlineChallengeState.died, OnlineManager.instance.challengeState);

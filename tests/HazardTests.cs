@@ -64,6 +64,14 @@ public class HazardTests
         Assert.True(Game.WaitFor(() => rail.currentObstacles.Count > 0, 1.6f));
     }
 
+    // The river at row 6 once a log is (or is not) in front of the player, across the whole middle column.
+    static PlatformGenerator River(bool log)
+    {
+        var river = ((TrunksRow)TerrainGenerator.instance.RowInZ(6)).controller;
+        Assert.True(Game.WaitFor(() => new[] { 3.8f, 4f, 4.2f }.All(x => river.IsTrunkAvailable(x, 4, Player) == log), 10f));
+        return river;
+    }
+
     // A hop onto a log rides it until it leaves the river (OUTOFRIVER); a hop where no log comes drowns.
     [Theory]
     [InlineData(true, DieType.OUTOFRIVER)]
@@ -71,8 +79,7 @@ public class HazardTests
     public void LogsCarryAndWaterDrowns(bool log, DieType cause)
     {
         using var game = Run(WorldType.SNOW_MOUNTAIN, TerrainRowType.WATER);
-        var river = ((TrunksRow)TerrainGenerator.instance.RowInZ(6)).controller;
-        Assert.True(Game.WaitFor(() => new[] { 3.8f, 4f, 4.2f }.All(x => river.IsTrunkAvailable(x, 4, Player) == log), 10f));
+        River(log);
         game.Do("tap");
         if (log)
         {
@@ -92,8 +99,7 @@ public class HazardTests
     public void ABlastTakesASharedLogWhole()
     {
         using var game = Run(WorldType.SNOW_MOUNTAIN, TerrainRowType.WATER);
-        var river = ((TrunksRow)TerrainGenerator.instance.RowInZ(6)).controller;
-        Assert.True(Game.WaitFor(() => new[] { 3.8f, 4f, 4.2f }.All(x => river.IsTrunkAvailable(x, 4, Player)), 10f));
+        var river = River(true);
         var block = river.GetTrunkByPosition(4f, 4, Player);
         var log = river.currentObstacles.Cast<PlatformBehaviour>().Single(l => l.blocks.Contains(block));
         log.graphics = new GameObject("Graphics");
@@ -107,8 +113,7 @@ public class HazardTests
     public void AStunDoesNotReviveTheDrowned()
     {
         using var game = Run(WorldType.SNOW_MOUNTAIN, TerrainRowType.WATER);
-        var river = ((TrunksRow)TerrainGenerator.instance.RowInZ(6)).controller;
-        Assert.True(Game.WaitFor(() => new[] { 3.8f, 4f, 4.2f }.All(x => river.IsTrunkAvailable(x, 4, Player)), 10f));
+        var river = River(true);
         game.Do("tap", "wait 0.5");
         Player.StartCoroutine(Player.GetInShock());
         river.OnExplode(Player.currentTrunk.blockIndex);
