@@ -5,7 +5,7 @@ using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
-// Issue 10: boot, a record run, diamonds, death, the finish window and the next run, from the start.
+// Boot, a record run, diamonds, death, the finish window and the next run, from the start.
 public class RunTests
 {
     static CrossyLocal Player => PlayersManager.instance.player;

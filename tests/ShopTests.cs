@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 13: the skin shop, the cards machine, presents, duplicate diamonds and the skin editor, from the start.
+// The skin shop, the cards machine, presents, duplicate diamonds and the skin editor, from the start.
 public class ShopTests
 {
     static GameServer.Account Account(Game game) => game.host.server.AccountOf(OnlineManager.instance.yourPlayer.ID);
