@@ -9,7 +9,7 @@ using Kind = MarketController.SkinPowerType;
 public class PowerTests
 {
     static SpecialHabilitiesManager Powers => SpecialHabilitiesManager.instance;
-    static CrossyLocal Player => (CrossyLocal)PlayersManager.instance.player;
+    static CrossyLocal Player => PlayersManager.instance.player;
 
     // The power a skin's character carries (an edited skin: "edited" and its power type).
     static string Power(MarketItemInfo skin) =>
