@@ -17,7 +17,7 @@ public class RunTests
         return game;
     }
 
-    // Job 1: the account registered by the first start comes back on the next one, with the shop, the
+    // The account registered by the first start comes back on the next one, with the shop, the
     // world and the menu's play page.
     [Fact]
     public void ASecondStartLogsIntoTheSameAccount()
@@ -34,7 +34,7 @@ public class RunTests
         Assert.Empty(EngineHost.Errors);
     }
 
-    // Job 1: with the server down the loading panel's popup offers Retry, which connects once it is up.
+    // With the server down the loading panel's popup offers Retry, which connects once it is up.
     [Fact]
     public void RetryConnectsOnceTheServerIsBack()
     {
@@ -59,7 +59,7 @@ public class RunTests
         finally { host.Stop(); EngineHost.Reset(); }
     }
 
-    // Job 2: a tap hops forward, swipes hop sideways and back (never behind row 5), the score is the
+    // A tap hops forward, swipes hop sideways and back (never behind row 5), the score is the
     // furthest row, rows stream in as the camera follows, and the world's best is kept for the next start.
     [Fact]
     public void ARecordRunHopsScoresAndKeepsTheBest()
@@ -89,7 +89,7 @@ public class RunTests
         Assert.Equal("1", ScoreManager.instance.topDistanceLabel.text);
     }
 
-    // Job 3: diamonds hopped onto go to the account, on the server at the run's end, and the run's
+    // Diamonds hopped onto go to the account, on the server at the run's end, and the run's
     // count shows in the finish window.
     [Fact]
     public void DiamondsTakenGoToTheAccount()
@@ -110,7 +110,7 @@ public class RunTests
         Assert.Equal(31, OnlineManager.instance.yourPlayer.Diamonds);
     }
 
-    // Job 4: death ends the run with its cause and opens the finish window (a new record only when
+    // Death ends the run with its cause and opens the finish window (a new record only when
     // beaten); its record banner starts the next run on a new world, and its play button goes back to
     // the play page with a new world.
     [Fact]

@@ -29,7 +29,7 @@ public class ShopTests
 
     static int Page => MenuManager.instance.currentWindow.id;
 
-    // Job 1: a skin bought with diamonds on the server is played in its world, and the choice comes back.
+    // A skin bought with diamonds on the server is played in its world, and the choice comes back.
     [Fact]
     public void ABoughtSkinIsPlayedAndComesBackOnTheNextStart()
     {
@@ -89,7 +89,7 @@ public class ShopTests
         Assert.Equal((true, m.greyScaleShader), (HistoryManager.instance.IsSkinAvailable(84), m.GetItemByID(84).unlockMaterial.shader));
     }
 
-    // Job 2: the machine on the diamond shop page takes 300 diamonds for a skin not owned yet, which can be selected.
+    // The machine on the diamond shop page takes 300 diamonds for a skin not owned yet, which can be selected.
     [Fact]
     public void TheCardsMachineGivesANewSkinFor300Diamonds()
     {
@@ -136,7 +136,7 @@ public class ShopTests
         Assert.Equal(300, Account(game).diamonds);
     }
 
-    // Job 3: both presents are ready for a new account (the shop's badge counts them); each opens its chest,
+    // Both presents are ready for a new account (the shop's badge counts them); each opens its chest,
     // adds its diamonds on the server and counts down again; the video one through a rewarded video.
     [Fact]
     public void PresentsOpenAddTheirDiamondsAndCountDownAgain()
@@ -183,7 +183,7 @@ public class ShopTests
         Assert.True(banner.button.activeSelf);
     }
 
-    // Job 4: after a run with more than 15 diamonds the finish window's banner doubles them through a video,
+    // After a run with more than 15 diamonds the finish window's banner doubles them through a video,
     // and the server keeps them, even when the game is closed before its next request.
     [Fact]
     public void TheFinishBannerDoublesARunsDiamondsThroughAVideo()
@@ -220,7 +220,7 @@ public class ShopTests
         Assert.True(skin.unlocked);
     }
 
-    // Job 5: an editable skin is unlocked through its video and opens in the editor (turned by dragging, put
+    // An editable skin is unlocked through its video and opens in the editor (turned by dragging, put
     // on another base model after a confirmation); back in the shop it is played with its power, and it
     // comes back on the next start.
     [Fact]
