@@ -32,11 +32,10 @@ public class ABComponent : ControlledHabilitie {
   }
 
   public void SetObjects(bool set, GameObject[] list) {
-    GameObject[] array = list;
-    foreach (GameObject obj in array) {
-      obj.SetActive(set);
-      if ((bool)obj.GetComponent<SkinnedMeshRenderer>()) {
-        obj.GetComponent<SkinnedMeshRenderer>().material = MarketController.instance.GetItemByID(player.skinID).diffuseMaterial;
+    foreach (GameObject part in list) {
+      part.SetActive(set);
+      if (part.GetComponent<SkinnedMeshRenderer>()) {
+        part.GetComponent<SkinnedMeshRenderer>().material = MarketController.instance.GetItemByID(player.skinID).diffuseMaterial;
       }
     }
   }

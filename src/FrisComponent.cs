@@ -106,9 +106,8 @@ public class FrisComponent : ControlledHabilitie {
       player.canswipe = true;
     }
 
-    GameObject[] array = frisParts;
-    foreach (GameObject obj in array) {
-      obj.SetActive(false);
+    foreach (GameObject part in frisParts) {
+      part.SetActive(false);
     }
 
     AudioManager.instance.PlayClip("Effects", "bitTransform");
@@ -128,9 +127,8 @@ public class FrisComponent : ControlledHabilitie {
     yield return chara.transform.DOShakePosition(0.5f, 0.7f, 40, 90f, false, true).WaitForCompletion();
     AudioManager.instance.PlayClip("Effects", "bitTransform");
     chara.SetActive(false);
-    array = frisParts;
-    foreach (GameObject obj2 in array) {
-      obj2.SetActive(true);
+    foreach (GameObject part in frisParts) {
+      part.SetActive(true);
     }
 
     player.isBreaking = false;
