@@ -43,7 +43,7 @@ public class ABComponent : ControlledHabilitie {
   public override void ResetPower() {
     // The slingshot is detached during the launch; if the power is cut short it is put back here.
     if (slingshoot.transform.parent == null) {
-      slingshoot.transform.parent = base.transform;
+      slingshoot.transform.parent = transform;
       slingshoot.transform.localPosition = slingShootLocalPosition;
     }
 

@@ -32,7 +32,7 @@ public class BarComponent : ControlledHabilitie {
 
   public override void ResetPower() {
     if (loop.transform.parent == null) {
-      loop.transform.parent = base.transform;
+      loop.transform.parent = transform;
       loop.transform.localPosition = loopingLocalPosition;
     }
 

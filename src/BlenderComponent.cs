@@ -33,7 +33,7 @@ public class BlenderComponent : ControlledHabilitie
     {
         imanTarget.gameObject.SetActive (false);
 		// This does not call base.ResetPower, so the swipe state is left as it is.
-		imanTarget.parent = base.transform;
+		imanTarget.parent = transform;
         StopAllCoroutines ();
         player.canswipe = true;
         player.isPlacaje = false;

@@ -44,7 +44,7 @@ public class BreakComponent : ControlledHabilitie {
     if (scaleForPower) {
       // Restores the size captured at character init, in case the routine was stopped before it
       // shrank back.
-      base.transform.localScale = lastScale;
+      transform.localScale = lastScale;
     }
     StopAllCoroutines();
     base.ResetPower();
@@ -52,7 +52,7 @@ public class BreakComponent : ControlledHabilitie {
 
   public override void OnInitCharacter() {
     // Captured here so ResetPower and CommonRoutine have a size to return to.
-    lastScale = base.transform.localScale;
+    lastScale = transform.localScale;
     base.OnInitCharacter();
   }
 

@@ -14,7 +14,7 @@ public class PetryComponent : ControlledHabilitie
 		// The collider is turned back on before coroutines are stopped, so an interrupted flight
 		// does not leave the player without collisions.
 		player.GetComponent<Collider>().enabled = true;
-		base.StopAllCoroutines();
+		StopAllCoroutines();
 		// A flight cut short, before the landing has put them back, gives back the flag, base
 		// height and jump curve that take-off changed.
 		if (player.jumpCurve == flyCurve)

@@ -26,7 +26,7 @@ public class ProfessorComponent : ControlledHabilitie
 	public override void ResetPower()
 	{
 		player.GetComponent<Collider>().enabled = true;
-		base.StopAllCoroutines();
+		StopAllCoroutines();
 		// A flight cut short, before the landing has put them back, gives back the flag, base
 		// height and jump curve that take-off changed.
 		if (player.jumpCurve == flyCurve)
