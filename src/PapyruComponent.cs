@@ -39,7 +39,7 @@ public class PapyruComponent : ControlledHabilitie
     {
         GetComponent<Animation>().Play("attack");
         
-        GameObject attack = (GameObject)Instantiate(papyruAttack);
+        GameObject attack = Instantiate(papyruAttack);
         // Uses world forward, not the character's facing, so the object always appears on +z.
         attack.transform.position = transform.position + Vector3.forward;
         yield return new WaitForSeconds(0.1f);
