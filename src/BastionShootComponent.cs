@@ -36,7 +36,7 @@ public class BastionShootComponent : ControlledHabilitie
                 // Rows not built yet (beyond the visible ones) have no mBlock and hold no target.
                 if (item.mBlock != null && item.mBlock.hasObstacle)
                 {
-                    availableTargets.Add (item.mBlock.hasObstacle?item:item);
+                    availableTargets.Add (item);
                 }
             }
         }

@@ -41,8 +41,8 @@ public class MultiShootComponent : ControlledHabilitie
             {
                 if(block.mBlock.hasObstacle || block.mBlock.enemie != null)
                 {
-                    // Both branches add the same block, so enemy-only blocks are included too.
-                    availableTargets.Add(block.mBlock.hasObstacle ? block : block);
+                    // Enemy-only blocks are included too.
+                    availableTargets.Add(block);
                 }
             }
         }
