@@ -35,8 +35,8 @@ public class HeisenbergCarBehaviour : MonoBehaviour
             if (Mathf.RoundToInt(transform.position.z) > currentZ)
             {
                 currentZ = Mathf.RoundToInt(transform.position.z);
-                BlockInfo mBlock = CrossyUtilities.GetBlock(startX, currentZ);
-                if (mBlock.isFree && mBlock.type != TerrainBlockType.WATER)
+                BlockInfo blockInfo = CrossyUtilities.GetBlock(startX, currentZ);
+                if (blockInfo.isFree && blockInfo.type != TerrainBlockType.WATER)
                 {
                     // Odds climb 10 per row without a diamond and fall 20 after one: 0, 10, 20...
                     // then a hit at 30 drops back to 10.

@@ -78,13 +78,13 @@ public class MultiShootComponent : ControlledHabilitie
     /// </summary>
     public BlockInfo GetRandomObstacle(ref List<BlockInfo> targets)
     {
-        BlockInfo temp = null;
-        if(temp == null)
+        BlockInfo target = null;
+        if(target == null)
         {
-            temp = targets[Random.Range(0, targets.Count)];
+            target = targets[Random.Range(0, targets.Count)];
         }
-        targets.Remove(temp);
-        return temp;
+        targets.Remove(target);
+        return target;
     }
 
     public override void ReceiveExecutePower(List<BlockInfo> blocks)

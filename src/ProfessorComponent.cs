@@ -154,13 +154,13 @@ public class ProfessorComponent : ControlledHabilitie
 		StartCoroutine("OnFinishCommonRoutine", finishBlock);
 	}
 
-	public void EnableParticles(bool t)
+	public void EnableParticles(bool enable)
 	{
 		// Emission modules are structs that write through to the particle system, so setting
 		// enabled on the copies takes effect.
 		ParticleSystem.EmissionModule emission = particle1.emission;
 		ParticleSystem.EmissionModule emission2 = particle2.emission;
-		if (!t)
+		if (!enable)
 		{
 			emission.enabled = false;
 			emission2.enabled = false;

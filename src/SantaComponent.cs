@@ -42,11 +42,11 @@ public class SantaComponent : ControlledHabilitie
 			yield return null;
 		}
         List<BlockInfo> blocks = new List<BlockInfo> ();
-        foreach (BasicRow item in TerrainGenerator.instance.currentRows) {
-			foreach (BlockInfo cBlock in item.blocks) {
+        foreach (BasicRow row in TerrainGenerator.instance.currentRows) {
+			foreach (BlockInfo cBlock in row.blocks) {
 				// Only blocks within 3 units of the player's position plus 4 forward count, and only
 				// those with a block object.
-				if (item.type == TerrainRowType.TERRAIN && cBlock.mBlock != null && !(cBlock.mBlock.hasObstacle || cBlock.mBlock.isPickUp) && (Vector3.Distance (cBlock.pos, player.transform.position + Vector3.forward*4) < 3)) {
+				if (row.type == TerrainRowType.TERRAIN && cBlock.mBlock != null && !(cBlock.mBlock.hasObstacle || cBlock.mBlock.isPickUp) && (Vector3.Distance (cBlock.pos, player.transform.position + Vector3.forward*4) < 3)) {
 					blocks.Add (cBlock);
 				}
 			}
