@@ -168,15 +168,15 @@ public class BeastComponent : ControlledHabilitie
 
     public void SetObjects(bool set, GameObject[] list)
     {
-        foreach(GameObject x in list)
+        foreach(GameObject part in list)
         {
-            x.SetActive(set);
+            part.SetActive(set);
 
-            if(x.GetComponent<SkinnedMeshRenderer>())
+            if(part.GetComponent<SkinnedMeshRenderer>())
             {
                 // Each mesh with a skinned renderer gets the skin material, so both forms match
                 // the chosen skin.
-                x.GetComponent<SkinnedMeshRenderer>().material = MarketController.instance.GetItemByID(player.skinID).diffuseMaterial;
+                part.GetComponent<SkinnedMeshRenderer>().material = MarketController.instance.GetItemByID(player.skinID).diffuseMaterial;
             }
         }
     }

@@ -61,13 +61,13 @@ public class RubiusComponent : ControlledHabilitie
 		yield return new WaitForSeconds ( GetComponent<Animation> () [ "attack"].length);
 
 		// Blocks with no mBlock are skipped, both when placing cats and when breaking.
-		foreach (BlockInfo coi in attackBlocks)
+		foreach (BlockInfo block in attackBlocks)
 		{
-			if (coi.mBlock == null)
+			if (block.mBlock == null)
 				continue;
 		
 			GameObject go = Instantiate (catsPrefabs [Random.Range (0, catsPrefabs.Length)]);
-			go.transform.position = coi.playerPosition;
+			go.transform.position = block.playerPosition;
 			go.transform.localScale = Vector3.one * 2;
 			go.transform.eulerAngles = Random.value > 0.5f ? new Vector3 (0, 0, 0) : new Vector3 ( 0, 90, 0);
 			createdCats.Add ( go);
@@ -75,13 +75,13 @@ public class RubiusComponent : ControlledHabilitie
 
 		yield return new WaitForSeconds ( 0.15f);
 
-		foreach (BlockInfo coi in attackBlocks)
+		foreach (BlockInfo block in attackBlocks)
 		{
-			if (coi.mBlock == null)
+			if (block.mBlock == null)
 				continue;
 
 			// Only the local player's power passes true for the first argument.
-			coi.mBlock.BreakBlock (PlayersManager.instance.player == player , BREAK_TYPE.CHARACTER, BREAK_SIZE.MEDIUM, BREAK_FORCE.ALL_OBSTACLES_AND_ALL_ENEMIES, 1.5f , true);
+			block.mBlock.BreakBlock (PlayersManager.instance.player == player , BREAK_TYPE.CHARACTER, BREAK_SIZE.MEDIUM, BREAK_FORCE.ALL_OBSTACLES_AND_ALL_ENEMIES, 1.5f , true);
 		}
 
 		GetComponent<Animation> ().Play ( "idle");
