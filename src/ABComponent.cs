@@ -32,11 +32,10 @@ public class ABComponent : ControlledHabilitie {
   }
 
   public void SetObjects(bool set, GameObject[] list) {
-    GameObject[] array = list;
-    foreach (GameObject obj in array) {
-      obj.SetActive(set);
-      if ((bool)obj.GetComponent<SkinnedMeshRenderer>()) {
-        obj.GetComponent<SkinnedMeshRenderer>().material = MarketController.instance.GetItemByID(player.skinID).diffuseMaterial;
+    foreach (GameObject part in list) {
+      part.SetActive(set);
+      if (part.GetComponent<SkinnedMeshRenderer>()) {
+        part.GetComponent<SkinnedMeshRenderer>().material = MarketController.instance.GetItemByID(player.skinID).diffuseMaterial;
       }
     }
   }
@@ -44,7 +43,7 @@ public class ABComponent : ControlledHabilitie {
   public override void ResetPower() {
     // The slingshot is detached during the launch; if the power is cut short it is put back here.
     if (slingshoot.transform.parent == null) {
-      slingshoot.transform.parent = base.transform;
+      slingshoot.transform.parent = transform;
       slingshoot.transform.localPosition = slingShootLocalPosition;
     }
 

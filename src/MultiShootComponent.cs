@@ -41,8 +41,8 @@ public class MultiShootComponent : ControlledHabilitie
             {
                 if(block.mBlock.hasObstacle || block.mBlock.enemie != null)
                 {
-                    // Both branches add the same block, so enemy-only blocks are included too.
-                    availableTargets.Add(block.mBlock.hasObstacle ? block : block);
+                    // Enemy-only blocks are included too.
+                    availableTargets.Add(block);
                 }
             }
         }
@@ -78,13 +78,13 @@ public class MultiShootComponent : ControlledHabilitie
     /// </summary>
     public BlockInfo GetRandomObstacle(ref List<BlockInfo> targets)
     {
-        BlockInfo temp = null;
-        if(temp == null)
+        BlockInfo target = null;
+        if(target == null)
         {
-            temp = targets[Random.Range(0, targets.Count)];
+            target = targets[Random.Range(0, targets.Count)];
         }
-        targets.Remove(temp);
-        return temp;
+        targets.Remove(target);
+        return target;
     }
 
     public override void ReceiveExecutePower(List<BlockInfo> blocks)

@@ -26,7 +26,7 @@ public class ProfessorComponent : ControlledHabilitie
 	public override void ResetPower()
 	{
 		player.GetComponent<Collider>().enabled = true;
-		base.StopAllCoroutines();
+		StopAllCoroutines();
 		// A flight cut short, before the landing has put them back, gives back the flag, base
 		// height and jump curve that take-off changed.
 		if (player.jumpCurve == flyCurve)
@@ -154,13 +154,13 @@ public class ProfessorComponent : ControlledHabilitie
 		StartCoroutine("OnFinishCommonRoutine", finishBlock);
 	}
 
-	public void EnableParticles(bool t)
+	public void EnableParticles(bool enable)
 	{
 		// Emission modules are structs that write through to the particle system, so setting
 		// enabled on the copies takes effect.
 		ParticleSystem.EmissionModule emission = particle1.emission;
 		ParticleSystem.EmissionModule emission2 = particle2.emission;
-		if (!t)
+		if (!enable)
 		{
 			emission.enabled = false;
 			emission2.enabled = false;
