@@ -26,11 +26,11 @@ public class PresentOption
 		get
 		{
 			// A chest can be taken once its finish time is at or before the last server time.
-			bool flag = ((timer <= 0) ? true : false);
+			bool canTakeNow = timer <= 0;
 			// The menu alert is only rechecked when the state flips, not on every read.
-			if (canTake != flag)
+			if (canTake != canTakeNow)
 			{
-				canTake = flag;
+				canTake = canTakeNow;
 				MenuManager.instance.CheckShouldAlertPresent();
 			}
 			return canTake;
