@@ -56,8 +56,8 @@ public class PresentsController : MonoBehaviour
 		presents.Find((PresentOption p) => p.needVideo == video).banner.UpdateBanner();
 		// Reading newPresent refreshes canTake and may raise the menu alert as a side effect; the
 		// values themselves are not used.
-		bool newPresent = presents.Find((PresentOption p) => p.needVideo == video).newPresent;
-		bool newPresent2 = presents.Find((PresentOption p) => p.needVideo == video).newPresent;
+		_ = presents.Find((PresentOption p) => p.needVideo == video).newPresent;
+		_ = presents.Find((PresentOption p) => p.needVideo == video).newPresent;
 		// Run after the finish time changes so the menu alert matches the new timer.
 		MenuManager.instance.CheckShouldAlertPresent();
 	}
@@ -103,8 +103,7 @@ public class PresentsController : MonoBehaviour
 		// Opens the chest that needs a video once the ad reports completion.
 		ChestController.instance.OnShowWindow(presents.Find(delegate(PresentOption p)
 		{
-			bool flag = true;
-			return p.needVideo == flag;
+			return p.needVideo;
 		}));
 	}
 
