@@ -256,8 +256,8 @@ public class SettingsController : WindowBase
 
 	public void RestoreAudioAndMusicState(){
 		// In config_sound 1 means muted, while in config_music 1 means music on (on while never set).
-		AudioManager.instance.mute = PlayerPrefs.GetInt ("config_sound") == 1 ? true : false;
-		MusicManager.instance.InitMusicState (PlayerPrefs.GetInt ("config_music", 1) == 1 ? true : false);
+		AudioManager.instance.mute = PlayerPrefs.GetInt ("config_sound") == 1;
+		MusicManager.instance.InitMusicState (PlayerPrefs.GetInt ("config_music", 1) == 1);
 	}
 
 	public void UpdateSoundButton ()
@@ -343,17 +343,17 @@ public class SettingsController : WindowBase
 	{
 		// Each setting is applied only when stored, so first launch keeps the scene defaults.
 		if (PlayerPrefs.HasKey ("config_shadows")) {
-			shadows = PlayerPrefs.GetInt ("config_shadows") == 1 ? true : false;
+			shadows = PlayerPrefs.GetInt ("config_shadows") == 1;
 			UpdateShadowsButton ();
 		}
 
 		if(PlayerPrefs.HasKey ("config_sound")){
-			AudioManager.instance.mute = PlayerPrefs.GetInt ("config_sound") == 1 ? true : false;
+			AudioManager.instance.mute = PlayerPrefs.GetInt ("config_sound") == 1;
 			UpdateSoundButton ();
 		}
 
 		if(PlayerPrefs.HasKey ("config_music")){
-			MusicManager.instance.InitMusicState (PlayerPrefs.GetInt ("config_music") == 1 ? true : false);
+			MusicManager.instance.InitMusicState (PlayerPrefs.GetInt ("config_music") == 1);
 			UpdateMusicButton ();
 		}
 	}
