@@ -19,7 +19,7 @@ public class HistoryLockedVideoBanner : BannerBase {
 
         bool hasVideo = AdsManager.instance.IsAdReady();
         // Reachability only reports a network route, not that the server answers.
-        bool hasInternet = Application.internetReachability != NetworkReachability.NotReachable ? true : false;
+        bool hasInternet = Application.internetReachability != NetworkReachability.NotReachable;
         
         if (hasVideo && hasInternet) {
             videoButton.GetComponent<ButtonSpriteFlick>().OnActive();
