@@ -29,9 +29,9 @@ public class TakeFreeDiamondsVideoBanner : BannerBase
         base.OnShow(vlg);
 
         //ADS//
-        bool ok = AdsManager.instance.IsAdReady() && Application.internetReachability != NetworkReachability.NotReachable ? true : false;
+        bool videoAvailable = AdsManager.instance.IsAdReady() && Application.internetReachability != NetworkReachability.NotReachable;
 
-        if (ok)
+        if (videoAvailable)
         {
             videoButton.GetComponent<ButtonSpriteFlick>().OnActive();
         }
@@ -40,7 +40,7 @@ public class TakeFreeDiamondsVideoBanner : BannerBase
             videoButton.GetComponent<ButtonSpriteFlick>().OnDeactive();
         }
 
-        videoButton.interactable = ok;
+        videoButton.interactable = videoAvailable;
     }
 
     /// <summary>
