@@ -20,6 +20,6 @@ public class PresentScript : MonoBehaviour
 			PoolItem poolItem = PoolManager.Spawn("miniExplosion");
 			poolItem.trans.position = curCube.playerPosition;
 		}
-		Object.Destroy(base.gameObject);
+		Object.Destroy(gameObject);
 	}
 }
