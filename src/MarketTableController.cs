@@ -134,14 +134,14 @@ public class MarketTableController : MonoBehaviour
             {
                 playEditableButton.SetActive(true);
                 editButton.SetActive(true);
-                var adx = AdsManager.instance.IsAdReady();
-                editButton.GetComponent<Button>().interactable = adx;
+                var adReady = AdsManager.instance.IsAdReady();
+                editButton.GetComponent<Button>().interactable = adReady;
             }
             else
             {
                 unlockEditableSkinButton.SetActive(true);
-                var adx = AdsManager.instance.IsAdReady();
-                unlockEditableSkinButton.GetComponent<Button>().interactable = adx;
+                var adReady = AdsManager.instance.IsAdReady();
+                unlockEditableSkinButton.GetComponent<Button>().interactable = adReady;
             }
         }
 
