@@ -202,7 +202,7 @@ public class HistoryManager : MonoBehaviour {
 
         count = N.Count;
         for (int i = 0; i < count; i++) {
-            int qid = int.Parse(N[i]["packid"]);
+            int pid = int.Parse(N[i]["packid"]);
             int oid = int.Parse(N[i]["orderid"]);
             int qType = int.Parse(N[i]["questType"]);
             int qVar = int.Parse(N[i]["questVar"]);
@@ -210,15 +210,15 @@ public class HistoryManager : MonoBehaviour {
             int extra = int.Parse(N[i]["extra"]);
 
             // Quests whose pack id matches no loaded pack are dropped silently.
-            HistoryPack HQ = historyPacks.Find((HistoryPack hp) => { return hp.packID == qid; });
+            HistoryPack pack = historyPacks.Find((HistoryPack hp) => { return hp.packID == pid; });
 
-            if (HQ != null) {
+            if (pack != null) {
                 // Type 7 goes to secret-skin quests; these never enter quests and so never show as
                 // a level button.
-                if(qType == 7) {
-                    HQ.secretSkinQuests.Add(new HistoryQuest(oid, qid, qType, qVar, qAmount, extra));
+                if(qType == (int)HistoryQuestType.SECRET_SKIN) {
+                    pack.secretSkinQuests.Add(new HistoryQuest(oid, pid, qType, qVar, qAmount, extra));
                 } else {
-                    HQ.quests.Add(new HistoryQuest(oid, qid, qType, qVar, qAmount, extra));
+                    pack.quests.Add(new HistoryQuest(oid, pid, qType, qVar, qAmount, extra));
                 }
             }
         }
@@ -285,16 +285,16 @@ public class HistoryManager : MonoBehaviour {
 		// No progress entries means tutorial mode.
 		if (count == 0) instance.tutorial = true;
 		for (int i = 0; i < count; i++) {
-			int qid = int.Parse (N [i] ["p"]);
+			int pid = int.Parse (N [i] ["p"]);
 			int qpos = int.Parse (N [i] ["q"]);
 			// The server value is parsed as int before widening to double, so it must fit in an
 			// int.
 			double timer = int.Parse (N [i] ["t"]);
 
 			// A progress entry for an unknown pack id makes Find return null and throws.
-			historyPacks.Find((HistoryPack hp) => { return hp.packID == qid; }).SetProgress (qpos, timer);
+			historyPacks.Find((HistoryPack hp) => { return hp.packID == pid; }).SetProgress (qpos, timer);
 
-			if (qid == 0 && qpos == 0)
+			if (pid == 0 && qpos == 0)
 				instance.tutorial = true;
 		}
 
