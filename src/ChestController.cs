@@ -46,7 +46,7 @@ public class ChestController : MonoBehaviour {
 		group.DOFade (1, .3f);
 		// Reward table indexed by lastRacha; a value outside 0 to 6 throws
 		// IndexOutOfRangeException.
-		int[] d = new int[7] {
+		int[] rewards = new int[7] {
 			0, //0
 			20, //1
 			60, //2
@@ -55,10 +55,10 @@ public class ChestController : MonoBehaviour {
 			420, //5
 			620, //6
 		};
-		amountLabel.text = d[OnlineManager.instance.yourPlayer.lastRacha].ToString();
+		amountLabel.text = rewards[OnlineManager.instance.yourPlayer.lastRacha].ToString();
 		// Same table lookup as the label, so the shown amount and the reported amount always
 		// match.
-		GAController.instance.OnTookOnlineLoot (d[OnlineManager.instance.yourPlayer.lastRacha]);
+		GAController.instance.OnTookOnlineLoot (rewards[OnlineManager.instance.yourPlayer.lastRacha]);
 		StartCoroutine ("ChestRoutine");
 	}
 
