@@ -45,11 +45,7 @@ public class CompletedHistoryQuestBanner : BannerBase {
 
 	public void PlayNextButton()
 	{
-		bool b = false;
-		// b is always false, so StartNext always runs.
-		if (!b) {
-			StartNext ();
-		}
+		StartNext ();
 	}
 
 	public void StartNext ()
