@@ -94,9 +94,9 @@ public class MachinePanel : MonoBehaviour
     {
         // Passes -1 when any skin of the current pack's world is already unlocked, otherwise that
         // world's number, so a world's first machine skin comes from the world being played.
-        var isFreeSkinForAcertijo = MarketController.instance.items.Exists(mii => mii.unlocked && mii.worldType == HistoryManager.instance.currentPack.world);
+        var hasSkinInWorld = MarketController.instance.items.Exists(mii => mii.unlocked && mii.worldType == HistoryManager.instance.currentPack.world);
         
-        if (isFreeSkinForAcertijo)
+        if (hasSkinInWorld)
         {
             return -1;
         }
@@ -123,7 +123,7 @@ public class MachinePanel : MonoBehaviour
         // The lever clip plays 0.1 s in, the machine clip 1.5 s before the clip's midpoint, and
         // the card clip 0.3 s after its end; with a 4 s "usarFixed" that is at 0.1, 0.6 and 4.4 s.
         // A clip shorter than about 3 s makes this wait negative, so no delay happens.
-        yield return new WaitForSeconds(machineAnim["usarFixed"].length / 2.0f - (1.5f));
+        yield return new WaitForSeconds(machineAnim["usarFixed"].length / 2.0f - 1.5f);
         AudioManager.instance.PlayClip("hud", "cardsMachine");
         yield return new WaitForSeconds(machineAnim["usarFixed"].length / 2.0f + 0.3f);
         AudioManager.instance.PlayClip("hud", "generatedCard");
