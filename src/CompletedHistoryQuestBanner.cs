@@ -40,7 +40,7 @@ public class CompletedHistoryQuestBanner : BannerBase {
 		// The quest HUD goes with the run, as on the finish window's way back to the menu.
 		PlayingHistoryWindow.instance.OnHideWindow ();
 		GameController.instance.InitScene ();
-		MenuManager.instance.ShowMenu (2);
+		MenuManager.instance.ShowMenu ((int)MenuType.PLAYING);
 	}
 
 	public void PlayNextButton()

@@ -23,6 +23,6 @@ public class CompletedSecretQuestBanner : BannerBase {
 		VariablesGenerales.gameType = GameType.Normal;
 		PlayingHistoryWindow.instance.OnHideWindow ();
 		GameController.instance.InitScene ();
-		MenuManager.instance.ShowMenu (2);
+		MenuManager.instance.ShowMenu ((int)MenuType.PLAYING);
 	}
 }

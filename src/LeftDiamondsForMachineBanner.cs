@@ -32,7 +32,7 @@ public class LeftDiamondsForMachineBanner : BannerBase
         FinishWindow.instance.OnHideWindow();
         TrainingManager.instance.OnFinishPlaying();
         GameController.instance.InitScene();
-        MenuManager.instance.ShowMenu(2);
+        MenuManager.instance.ShowMenu((int)MenuType.PLAYING);
         MachinePanel.instance.ShowMachine();
     }
 }

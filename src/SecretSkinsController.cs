@@ -99,7 +99,7 @@ public class SecretSkinsController : MonoBehaviour {
 		PlayersManager.instance.player.mTrans.DOLocalJump (PlayersManager.instance.player.mTrans.position, 0.4f,1,0.3f);
 		yield return StartOnlineWindow.instance.gameCam.DOOrthoSize(3.4f,0.5f).WaitForCompletion();
 		TerrainGenerator.instance.useGlobalTime = false;
-		MenuManager.instance.ShowMenu (2);
+		MenuManager.instance.ShowMenu ((int)MenuType.PLAYING);
 	}
 
 	public void OnVideoFinished() {
