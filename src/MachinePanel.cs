@@ -159,7 +159,7 @@ public class MachinePanel : MonoBehaviour
     {
         ResetMachinePanel();
         StartCoroutine(HideMachine());
-        MenuManager.instance.ChangeWindow(2, true);
+        MenuManager.instance.ChangeWindow(MenuWindow.Play, true);
     }
 
     public void OnClickSelect()
@@ -169,7 +169,7 @@ public class MachinePanel : MonoBehaviour
         MarketController.instance.ChangeSelection(MarketController.instance.GetItemByID(lastID).shopItem, true);
         ResetMachinePanel();
         StartCoroutine(HideMachine());
-        MenuManager.instance.ChangeWindow(2, true);
+        MenuManager.instance.ChangeWindow(MenuWindow.Play, true);
     }
 
     /// <summary>

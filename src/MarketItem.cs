@@ -176,7 +176,7 @@ public class MarketItem : MonoBehaviour
         if (gotoplay)
         {
             AudioManager.instance.PlayClip("Effects", "boton");
-            MenuManager.instance.ChangeWindow(2, true, false);
+            MenuManager.instance.ChangeWindow(MenuWindow.Play, true, false);
         }
     }
     /// <summary>
