@@ -40,16 +40,12 @@ public class CompletedHistoryQuestBanner : BannerBase {
 		// The quest HUD goes with the run, as on the finish window's way back to the menu.
 		PlayingHistoryWindow.instance.OnHideWindow ();
 		GameController.instance.InitScene ();
-		MenuManager.instance.ShowMenu (2);
+		MenuManager.instance.ShowMenu ((int)MenuType.PLAYING);
 	}
 
 	public void PlayNextButton()
 	{
-		bool b = false;
-		// b is always false, so StartNext always runs.
-		if (!b) {
-			StartNext ();
-		}
+		StartNext ();
 	}
 
 	public void StartNext ()
