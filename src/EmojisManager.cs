@@ -42,7 +42,7 @@ public class EmojisManager : MonoBehaviour
     {
         instance = this;
         // A missing key defaults to 1, so emojis start enabled on a fresh install.
-        emojisEnabled = (PlayerPrefs.GetInt("emojisEnabled", 1) == 1) ? true : false;
+        emojisEnabled = PlayerPrefs.GetInt("emojisEnabled", 1) == 1;
         emojisStateImage.sprite = (emojisEnabled) ? enabledEmojisSprite : disabledEmojisSprite;
     }
 
