@@ -54,9 +54,9 @@ public class PlayNextOnlineChallengeBanner : BannerBase
 				bool ready = AdsManager.instance.IsAdReady ();
 				// The video button is enabled only when an ad is loaded and the device has network
 				// access.
-				bool inte = Application.internetReachability == NetworkReachability.NotReachable ? false : true;
+				bool hasInternet = Application.internetReachability != NetworkReachability.NotReachable;
 
-				if (ready && inte)
+				if (ready && hasInternet)
 				{
 					videoButton.GetComponent<ButtonSpriteFlick> ().OnActive ();
 				}else
@@ -64,7 +64,7 @@ public class PlayNextOnlineChallengeBanner : BannerBase
 					videoButton.GetComponent<ButtonSpriteFlick> ().OnDeactive ();
 				}
 
-				videoButton.interactable = ready && inte;
+				videoButton.interactable = ready && hasInternet;
 			}else{
 				takePrize.text = OnlineManager.instance.yourPlayer.monto.ToString();
 				takeButton.gameObject.SetActive (true);
