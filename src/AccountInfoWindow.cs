@@ -70,15 +70,15 @@ public class AccountInfoWindow : WindowBase {
         totalMatchesLabel.text = total.ToString();
         // A zero total would divide by zero, so "-" is shown instead; e.g. 3 wins of 4 gives 75%.
         if (total > 0) {
-            victoryPercentLabel.text = Mathf.RoundToInt(((float)win / (float)total) * 100).ToString() + "%";
+            victoryPercentLabel.text = Mathf.RoundToInt(((float)win / total) * 100).ToString() + "%";
         }
         else {
             victoryPercentLabel.text = "-";
         }
         // The owned count is the number of ':'-separated entries; an empty string still splits
         // into one entry, giving "1/N".
-        string[] s = skins.Split(':');
-        skinsAmountLabel.text = s.Length.ToString() + "/" + MarketController.instance.items.Count.ToString();
+        string[] ownedSkins = skins.Split(':');
+        skinsAmountLabel.text = ownedSkins.Length.ToString() + "/" + MarketController.instance.items.Count.ToString();
         // Started by name, so StopCoroutine("LoadImage") cancels the download of a profile shown before.
         StopCoroutine("LoadImage");
         StartCoroutine("LoadImage", image);
