@@ -125,7 +125,7 @@ public class OnlinePlayer {
 		get{
 			// A negative first field marks an edited skin, for example "-3,1" gives true.
 			string[] fields = selectedSkin.Split(',');
-			int skinID = int.Parse (fields[0].ToString());
+			int skinID = int.Parse (fields[0]);
 			return skinID < 0;
 		}
 	}
