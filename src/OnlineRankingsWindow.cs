@@ -193,8 +193,7 @@ public class OnlineRankingsWindow : WindowBase {
 			else
 				troph = ((string)jNode[i]["legladder"]);
 			
-			string location = string.Empty;
-			location = ((string)jNode[i]["local"]);
+			string location = ((string)jNode[i]["local"]);
 			// Entries with zero or fewer points get no line, but their place still counts, so the
 			// numbering can skip, for example 1, 2, 4.
 			if (int.Parse (troph) <= 0)
