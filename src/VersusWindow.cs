@@ -262,7 +262,6 @@ public class VersusWindow : WindowBase {
 
 				MarketController.instance.SetMaterialToCharacter (PlayersManager.instance.opponent.gameObject, charaterMat, false);
 			}
-		} else {
 		}
 
 	}
@@ -317,8 +316,7 @@ public class VersusWindow : WindowBase {
 		// Reads at most 20 entries from r0 to r19 and stops at the first empty one.
 		for (int i = 0; i < 20; i++) {
 			string fechaStart = (string)jNode [0]["r" + i.ToString()];
-			if (!string.IsNullOrEmpty (fechaStart)) {
-			} else
+			if (string.IsNullOrEmpty (fechaStart))
 				break;
 		}
 	}
@@ -333,9 +331,7 @@ public class VersusWindow : WindowBase {
 	}
 
 	public IEnumerator LoadingOpponentPhoto(string url){
-		if (url == string.Empty) {
-		}
-		else {
+		if (url != string.Empty) {
 			WWW loadImage = new WWW (url);
 			yield return loadImage;
 		}
