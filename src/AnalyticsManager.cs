@@ -31,17 +31,17 @@ public class AnalyticsManager : MonoBehaviour
 
 	/// <summary>
 	/// lastEventsAmount &gt; 0 attaches recent history to a saved event. Example: 10 stored events,
-	/// amount 3 gives balance = clamp(9-3, 0, 9) = 6, so events 6 to 9 are added as "type_0" to
+	/// amount 3 gives firstEvent = clamp(9-3, 0, 9) = 6, so events 6 to 9 are added as "type_0" to
 	/// "type_3", which is four entries.
 	/// </summary>
 	public void SaveEventOfType(CustomEventType mEvent, int lastEventsAmount = 0){
 
 		if (mEvent.save){
 			if (lastEvents.Count>0 && lastEventsAmount>0){
-				int balance = Mathf.Clamp(lastEvents.Count-1 - lastEventsAmount, 0, lastEvents.Count-1);
+				int firstEvent = Mathf.Clamp(lastEvents.Count-1 - lastEventsAmount, 0, lastEvents.Count-1);
 				
 				int i = 0;
-				for (int j = balance; j< lastEvents.Count; j++){
+				for (int j = firstEvent; j< lastEvents.Count; j++){
 					mEvent.eventData.Add(lastEvents[j].mType.ToString() + "_" + i.ToString(), lastEvents[j].eventTime);
 					i++;
 				}
