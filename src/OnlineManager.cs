@@ -114,7 +114,7 @@ public class OnlineManager : MonoBehaviour {
 		return b;
 	}
 
-	static string F (float f) {
+	static string Invariant (float f) {
 		return f.ToString (CultureInfo.InvariantCulture);
 	}
 	#endregion
@@ -282,7 +282,7 @@ public class OnlineManager : MonoBehaviour {
 	}
 
 	public void EndOffline () {
-		Post ("offline/end", Body ("run", yourPlayer.lastOfflineID, "duration", F (GameController.instance.lastDurationOffline),
+		Post ("offline/end", Body ("run", yourPlayer.lastOfflineID, "duration", Invariant (GameController.instance.lastDurationOffline),
 			"distance", PlayersManager.instance.player.maxForwardDistance.ToString ()), (JSONNode n) => {
 			yourPlayer.lastOfflineID = "0";
 			Debug.Log ("[Online] run saved, best distance " + (string)n ["best"]);
@@ -545,7 +545,7 @@ public class OnlineManager : MonoBehaviour {
 			m ["x"] = at.x.ToString ();
 			m ["z"] = at.z.ToString ();
 		}
-		m ["o"] = F (challengeElapsedTime);
+		m ["o"] = Invariant (challengeElapsedTime);
 		SendBySocket (m);
 	}
 
