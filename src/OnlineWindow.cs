@@ -39,7 +39,7 @@ public class OnlineWindow : WindowBase {
 		// Checked first so no match search starts and no terrain is reused while offline.
 		if (Application.internetReachability == NetworkReachability.NotReachable) {
 
-			MNAndroidNative.showMessage (LocalizationManager.GetTranslation ("without_connection"), LocalizationManager.GetTranslation ("check_and_retry_connection"), "Ok" , MNAndroidDialogTheme.HOLO_LIGHT);
+			MNAndroidNative.showMessage (LocalizationManager.GetTranslation ("without_connection"), LocalizationManager.GetTranslation ("check_and_retry_connection"), "Ok" , MNAndroidDialogTheme.ThemeHoloLight);
 			return;
 		}
 

@@ -229,7 +229,7 @@ public class StartOnlineWindow : WindowBase
         {
             MNAndroidNative.showMessage(I2.Loc.LocalizationManager.GetTranslation("without_connection"),
                                           I2.Loc.LocalizationManager.GetTranslation("check_and_retry_connection"),
-                                          "Ok", MNAndroidDialogTheme.HOLO_LIGHT);
+                                          "Ok", MNAndroidDialogTheme.ThemeHoloLight);
             return;
         }
 

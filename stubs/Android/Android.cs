@@ -4,11 +4,11 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-public enum MNAndroidDialogTheme { HOLO_LIGHT }
+public enum MNAndroidDialogTheme { ThemeHoloLight }
 
 public static class MNAndroidNative
 {
-    public static void showMessage(string title, string message, string ok) => showMessage(title, message, ok, MNAndroidDialogTheme.HOLO_LIGHT);
+    public static void showMessage(string title, string message, string ok) => showMessage(title, message, ok, MNAndroidDialogTheme.ThemeHoloLight);
 
     public static void showMessage(string title, string message, string ok, MNAndroidDialogTheme theme)
     {
