@@ -115,7 +115,7 @@ public class Block : MonoBehaviour
 	/// </summary>
 	public void Initialize(BlockInfo info, int _x, int _z, bool _hidden)
 	{
-		base.name = "Block_[" + _x + "," + _z + "]";
+		name = "Block_[" + _x + "," + _z + "]";
 		mInfo = info;
 		hidden = _hidden;
 		canWalk = true;
@@ -123,10 +123,9 @@ public class Block : MonoBehaviour
 		catapult = null;
 		x = _x;
 		z = _z;
-		base.transform.DOKill();
+		transform.DOKill();
 		// x runs 0..8; columns 0 and 8 are edges and get LEFT/RIGHT floor pieces, everything
 		// between is CENTER.
-		bool flag = x > 0 && x < 8;
 		FloorBlockPosition floorBlockPosition = FloorBlockPosition.CENTER;
 		if (x == 0)
 		{
@@ -141,47 +140,47 @@ public class Block : MonoBehaviour
 		// BOTTOM border piece, never TOP.
 		if (z > 0 && row.type != TerrainRowType.WATER && row.type != TerrainRowType.BRIDGE)
 		{
-			BasicRow basicRow = TerrainGenerator.instance.RowInZ(z - 1);
-			BasicRow basicRow2 = TerrainGenerator.instance.RowInZ(z + 1);
+			BasicRow rowBelow = TerrainGenerator.instance.RowInZ(z - 1);
+			BasicRow rowAbove = TerrainGenerator.instance.RowInZ(z + 1);
 			// A bridge row counts as water here except in the column that holds the bridge itself.
-			if (basicRow.type == TerrainRowType.WATER || basicRow.type == TerrainRowType.ROAD || (basicRow.type == TerrainRowType.BRIDGE && basicRow.BlockInfoInX(mInfo.x).type != TerrainBlockType.BRIDGE))
+			if (rowBelow.type == TerrainRowType.WATER || rowBelow.type == TerrainRowType.ROAD || (rowBelow.type == TerrainRowType.BRIDGE && rowBelow.BlockInfoInX(mInfo.x).type != TerrainBlockType.BRIDGE))
 			{
-				FloorBlockPosition floorBlockPosition2 = FloorBlockPosition.BOTTOM;
+				FloorBlockPosition bottomPosition = FloorBlockPosition.BOTTOM;
 				if (x == 0)
 				{
-					floorBlockPosition2 = FloorBlockPosition.BOTTOM_LEFT;
+					bottomPosition = FloorBlockPosition.BOTTOM_LEFT;
 				}
 				else if (x == 8)
 				{
-					floorBlockPosition2 = FloorBlockPosition.BOTTOM_RIGHT;
+					bottomPosition = FloorBlockPosition.BOTTOM_RIGHT;
 				}
-				worldFloorData = TerrainGenerator.instance.currentWorld.FloorOfType(row.type, floorBlockPosition2);
+				worldFloorData = TerrainGenerator.instance.currentWorld.FloorOfType(row.type, bottomPosition);
 			}
-			else if (basicRow2.type == TerrainRowType.WATER || basicRow2.type == TerrainRowType.ROAD || (basicRow2.type == TerrainRowType.BRIDGE && basicRow2.BlockInfoInX(mInfo.x).type != TerrainBlockType.BRIDGE))
+			else if (rowAbove.type == TerrainRowType.WATER || rowAbove.type == TerrainRowType.ROAD || (rowAbove.type == TerrainRowType.BRIDGE && rowAbove.BlockInfoInX(mInfo.x).type != TerrainBlockType.BRIDGE))
 			{
-				FloorBlockPosition floorBlockPosition3 = FloorBlockPosition.TOP;
+				FloorBlockPosition topPosition = FloorBlockPosition.TOP;
 				if (x == 0)
 				{
-					floorBlockPosition3 = FloorBlockPosition.TOP_LEFT;
+					topPosition = FloorBlockPosition.TOP_LEFT;
 				}
 				else if (x == 8)
 				{
-					floorBlockPosition3 = FloorBlockPosition.TOP_RIGHT;
+					topPosition = FloorBlockPosition.TOP_RIGHT;
 				}
-				worldFloorData = TerrainGenerator.instance.currentWorld.FloorOfType(row.type, floorBlockPosition3);
+				worldFloorData = TerrainGenerator.instance.currentWorld.FloorOfType(row.type, topPosition);
 			}
 			else
 			{
-				FloorBlockPosition floorBlockPosition4 = FloorBlockPosition.CENTER;
+				FloorBlockPosition centerPosition = FloorBlockPosition.CENTER;
 				if (x == 0)
 				{
-					floorBlockPosition4 = FloorBlockPosition.LEFT;
+					centerPosition = FloorBlockPosition.LEFT;
 				}
 				else if (x == 8)
 				{
-					floorBlockPosition4 = FloorBlockPosition.RIGHT;
+					centerPosition = FloorBlockPosition.RIGHT;
 				}
-				worldFloorData = TerrainGenerator.instance.currentWorld.FloorOfType(row.type, floorBlockPosition4);
+				worldFloorData = TerrainGenerator.instance.currentWorld.FloorOfType(row.type, centerPosition);
 			}
 		}
 		else if (row.type == TerrainRowType.BRIDGE)
@@ -228,9 +227,9 @@ public class Block : MonoBehaviour
 				if (TerrainGenerator.instance.currentWorld.createCreeper)
 				{
 					// Creepers are held back in pack 0 until quest id 3.
-					bool num = HistoryManager.instance.currentPack.packID == 0 && !(HistoryManager.instance.currentQuest.hQuest.id > 2);
+					bool creepersHeldBack = HistoryManager.instance.currentPack.packID == 0 && HistoryManager.instance.currentQuest.hQuest.id <= 2;
 					// Keeps at least 4 rows between creepers.
-					if (!num && mInfo.z - CreeperManager.instance.lastCreeperZ > 3)
+					if (!creepersHeldBack && mInfo.z - CreeperManager.instance.lastCreeperZ > 3)
 					{
 						CreeperManager.instance.CreateCreeper(mInfo);
 					}
@@ -256,7 +255,7 @@ public class Block : MonoBehaviour
 				else
 				{
 					// About 5% of spawns are health, the rest diamonds.
-					PickUpsManager.instance.CreatePickUp(mInfo, (!(UnityEngine.Random.value > 0.05f)) ? PickUpType.HEALTH : PickUpType.DIAMOND);
+					PickUpsManager.instance.CreatePickUp(mInfo, (UnityEngine.Random.value <= 0.05f) ? PickUpType.HEALTH : PickUpType.DIAMOND);
 				}
 			}
 			else if (TerrainGenerator.instance.currentWorld.createCreeper && mInfo.z - CreeperManager.instance.lastCreeperZ > 3)
@@ -266,10 +265,7 @@ public class Block : MonoBehaviour
 		}
 		if (row.type == TerrainRowType.TERRAIN && mInfo.type == TerrainBlockType.CATAPULT)
 		{
-			BasicRow basicRow3 = TerrainGenerator.instance.RowInZ(z - 1);
-			BlockInfo mInfo2 = basicRow3.BlockInfoInX(mInfo.x);
-			CatapultController component = PoolManager.Spawn("Catapult", mInfo.pos).GetComponent<CatapultController>();
-			catapult = component;
+			catapult = PoolManager.Spawn("Catapult", mInfo.pos).GetComponent<CatapultController>();
 			catapult.InitializeCatapult(mInfo);
 		}
 	}
@@ -278,10 +274,9 @@ public class Block : MonoBehaviour
 	{
 		// Toggles child renderers too, so obstacles and details vanish with the floor; the
 		// collider goes off so shots and players pass through.
-		MeshRenderer[] componentsInChildren = GetComponentsInChildren<MeshRenderer>();
-		foreach (MeshRenderer meshRenderer in componentsInChildren)
+		foreach (MeshRenderer childRenderer in GetComponentsInChildren<MeshRenderer>())
 		{
-			meshRenderer.enabled = t;
+			childRenderer.enabled = t;
 		}
 		GetComponent<Collider>().enabled = t;
 	}
@@ -317,7 +312,7 @@ public class Block : MonoBehaviour
 			yield return new WaitForSeconds(UnityEngine.Random.Range(0.7f, 0.8f));
 		}
 		ShowBlock(t: true);
-		AudioManager.instance.PlayClipAtPoint("Effects", "CrecerTerreno", base.transform.position, 0.75f, 1f, 4f);
+		AudioManager.instance.PlayClipAtPoint("Effects", "CrecerTerreno", transform.position, 0.75f, 1f, 4f);
 		GetComponent<Animation>().Play("GrowCube");
 		PickUpsManager.instance.OnNewCubeGrown(mInfo);
 		yield return new WaitForSeconds(0.1f);
@@ -328,11 +323,11 @@ public class Block : MonoBehaviour
 	{
 		WorldObstacleData worldObstacleData = TerrainGenerator.instance.currentWorld.obstacles.Find((WorldObstacleData o) => o.obstacleID == mInfo.id);
 		// Lifted by the data's height so models with different pivots sit on the floor.
-		GameObject gameObject = FenberioPool.instance.Spawn(worldObstacleData.poolType, mInfo.pos + UnityEngine.Vector3.up * worldObstacleData.height, Quaternion.identity).gameObject;
-		Vector3 eulerAngles = gameObject.transform.eulerAngles;
+		GameObject obstacleObject = FenberioPool.instance.Spawn(worldObstacleData.poolType, mInfo.pos + Vector3.up * worldObstacleData.height, Quaternion.identity).gameObject;
+		Vector3 eulerAngles = obstacleObject.transform.eulerAngles;
 		eulerAngles.y = worldObstacleData.randomAngleValue;
-		gameObject.transform.eulerAngles = eulerAngles;
-		obstacle = gameObject.GetComponent<WorldObstacle>();
+		obstacleObject.transform.eulerAngles = eulerAngles;
+		obstacle = obstacleObject.GetComponent<WorldObstacle>();
 		// Default obstacles share one prefab and take their mesh from data; others keep their own
 		// mesh and use the data's fixed rotation instead of the random angle.
 		if (worldObstacleData.isDefault)
@@ -341,7 +336,7 @@ public class Block : MonoBehaviour
 		}
 		else
 		{
-			gameObject.transform.eulerAngles = worldObstacleData.euler;
+			obstacleObject.transform.eulerAngles = worldObstacleData.euler;
 		}
 		if (worldObstacleData.hasParticles)
 		{
@@ -360,28 +355,28 @@ public class Block : MonoBehaviour
 				obstacleEffect.transform.localEulerAngles = new Vector3(-90f, -90f, 0f);
 			}
 		}
-		gameObject.transform.SetParent(base.transform);
+		obstacleObject.transform.SetParent(transform);
 	}
 
 	public void SetObstacle(GameObject o, int obstacleID)
 	{
 		WorldObstacleData worldObstacleData = TerrainGenerator.instance.currentWorld.obstacles[obstacleID];
 		obstacle = o.GetComponent<WorldObstacle>();
-		o.transform.SetParent(base.transform);
+		o.transform.SetParent(transform);
 	}
 
 	public void SetDetail()
 	{
 		WorldDetailData worldDetailData = TerrainGenerator.instance.currentWorld.details.Find((WorldDetailData d) => d.detailID == mInfo.id);
-		GameObject gameObject = FenberioPool.instance.Spawn(PoolItemType.DETAIL_DEFAULT, mInfo.pos + UnityEngine.Vector3.up * worldDetailData.height, Quaternion.identity).gameObject;
-		Vector3 eulerAngles = gameObject.transform.eulerAngles;
+		GameObject detailObject = FenberioPool.instance.Spawn(PoolItemType.DETAIL_DEFAULT, mInfo.pos + Vector3.up * worldDetailData.height, Quaternion.identity).gameObject;
+		Vector3 eulerAngles = detailObject.transform.eulerAngles;
 		eulerAngles.y = worldDetailData.randomAngleValue;
-		gameObject.transform.eulerAngles = eulerAngles;
-		detail = gameObject.GetComponent<WorldDetail>();
+		detailObject.transform.eulerAngles = eulerAngles;
+		detail = detailObject.GetComponent<WorldDetail>();
 		detail.meshRenderer.receiveShadows = worldDetailData.useDiffuse;
 		detail.SetMesh(worldDetailData.mesh);
 		detail.SetMaterial((!worldDetailData.useDiffuse) ? TerrainGenerator.instance.currentWorld.diffuse_trans_material : TerrainGenerator.instance.currentWorld.diffuse_material);
-		gameObject.transform.SetParent(base.transform);
+		detailObject.transform.SetParent(transform);
 	}
 
 	/// <summary>
@@ -390,14 +385,14 @@ public class Block : MonoBehaviour
 	public void RemoveCatapult(bool doEffect)
 	{
 		mInfo.type = TerrainBlockType.TERRAIN;
-		if (!(catapult == null) && !(catapult.currentPlayer != null))
+		if (catapult != null && catapult.currentPlayer == null)
 		{
 			catapult.Recycle();
 			if (doEffect)
 			{
 				AudioManager.instance.PlayClip("Characters", "destroyObstacle");
 				PoolItem poolItem = PoolManager.Spawn("miniExplosion");
-				poolItem.trans.position = base.transform.position + UnityEngine.Vector3.up * 1f;
+				poolItem.trans.position = transform.position + Vector3.up * 1f;
 			}
 		}
 	}
@@ -410,9 +405,9 @@ public class Block : MonoBehaviour
 	{
 		isHole = false;
 		canWalk = true;
-		if (base.transform.childCount > 0)
+		if (transform.childCount > 0)
 		{
-			base.transform.GetChild(0).localScale = Vector3.one;
+			transform.GetChild(0).localScale = Vector3.one;
 		}
 		if (hasObstacle)
 		{
@@ -441,7 +436,7 @@ public class Block : MonoBehaviour
 			catapult.Recycle();
 		}
 		OnRemovePickUp();
-		FenberioPool.instance.Recycle(base.gameObject.GetComponent<PoolData>());
+		FenberioPool.instance.Recycle(GetComponent<PoolData>());
 	}
 
 	public void OnRemovePickUp()
@@ -468,7 +463,7 @@ public class Block : MonoBehaviour
 			{
 				AudioManager.instance.PlayClip("Characters", "destroyObstacle");
 				PoolItem poolItem = PoolManager.Spawn("miniExplosion");
-				poolItem.trans.position = base.transform.position + UnityEngine.Vector3.up * 1f;
+				poolItem.trans.position = transform.position + Vector3.up * 1f;
 			}
 			obstacle.OnRemove();
 			obstacle = null;
@@ -485,7 +480,7 @@ public class Block : MonoBehaviour
 			mInfo.type = TerrainBlockType.TERRAIN;
 			AudioManager.instance.PlayClip("Characters", "destroyObstacle");
 			PoolItem poolItem = PoolManager.Spawn("miniExplosion");
-			poolItem.trans.position = base.transform.position + UnityEngine.Vector3.up * 1f;
+			poolItem.trans.position = transform.position + Vector3.up * 1f;
 		}
 	}
 
@@ -505,7 +500,7 @@ public class Block : MonoBehaviour
 			PoolItem poolItem = null;
 			if (doEffect)
 			{
-				poolItem = ((size != BREAK_SIZE.BIG) ? PoolManager.Spawn("creeperExplosion", base.transform.position + UnityEngine.Vector3.up * 0.5f) : PoolManager.Spawn("hugeExplosion", base.transform.position + UnityEngine.Vector3.up * 0.5f));
+				poolItem = ((size != BREAK_SIZE.BIG) ? PoolManager.Spawn("creeperExplosion", transform.position + Vector3.up * 0.5f) : PoolManager.Spawn("hugeExplosion", transform.position + Vector3.up * 0.5f));
 				poolItem.trans.GetChild(0).GetComponent<ParticleSystemRenderer>().sharedMaterial = TerrainGenerator.instance.currentWorld.diffuse_material;
 			}
 			UpdateBlocksAround(this, size, ref list);
@@ -522,7 +517,7 @@ public class Block : MonoBehaviour
 			PoolItem poolItem2 = null;
 			if (doEffect)
 			{
-				poolItem2 = ((size != BREAK_SIZE.BIG) ? PoolManager.Spawn("creeperExplosion", base.transform.position + UnityEngine.Vector3.up * 0.5f) : PoolManager.Spawn("hugeExplosion", base.transform.position + UnityEngine.Vector3.up * 0.5f));
+				poolItem2 = ((size != BREAK_SIZE.BIG) ? PoolManager.Spawn("creeperExplosion", transform.position + Vector3.up * 0.5f) : PoolManager.Spawn("hugeExplosion", transform.position + Vector3.up * 0.5f));
 				poolItem2.trans.GetChild(0).GetComponent<ParticleSystemRenderer>().sharedMaterial = TerrainGenerator.instance.currentWorld.diffuse_material;
 			}
 			UpdateBlocksAround(this, size, ref list);
@@ -535,7 +530,7 @@ public class Block : MonoBehaviour
 		}
 		if ((force & BREAK_FORCE.CREEPERS) == BREAK_FORCE.CREEPERS || (force & BREAK_FORCE.TRUNKS) == BREAK_FORCE.TRUNKS || (force & BREAK_FORCE.VEHICLES) == BREAK_FORCE.VEHICLES)
 		{
-			CrossyUtilities.BreakOtherObstacles(base.transform.position, range, type, force, sendNetworkEvent: false);
+			CrossyUtilities.BreakOtherObstacles(transform.position, range, type, force, sendNetworkEvent: false);
 		}
 	}
 
@@ -545,33 +540,33 @@ public class Block : MonoBehaviour
 	/// </summary>
 	public void UpdateBlocksAround(Block block, BREAK_SIZE size, ref List<Block> blocks)
 	{
-		int num = 0;
+		int radius = 0;
 		switch (size)
 		{
 		case BREAK_SIZE.BIG:
-			num = 2;
+			radius = 2;
 			break;
 		case BREAK_SIZE.MEDIUM:
-			num = 1;
+			radius = 1;
 			break;
 		case BREAK_SIZE.LITTLE:
-			num = 1;
+			radius = 1;
 			break;
 		case BREAK_SIZE.BLOCK:
-			num = 0;
+			radius = 0;
 			break;
 		}
-		for (int i = -num; i <= num; i++)
+		for (int i = -radius; i <= radius; i++)
 		{
-			for (int j = -num; j <= num; j++)
+			for (int j = -radius; j <= radius; j++)
 			{
 				if (size != BREAK_SIZE.LITTLE || Mathf.Abs(i) != 1 || Mathf.Abs(j) != 1)
 				{
-					int num2 = x + i;
-					int num3 = z + j;
-					if (CrossyUtilities.InsideLimits(num2, num3))
+					int cellX = x + i;
+					int cellZ = z + j;
+					if (CrossyUtilities.InsideLimits(cellX, cellZ))
 					{
-						BlockInfo blockInfo = CrossyUtilities.GetBlock(num2, num3);
+						BlockInfo blockInfo = CrossyUtilities.GetBlock(cellX, cellZ);
 						blocks.Add(blockInfo.mBlock);
 					}
 				}
@@ -613,11 +608,11 @@ public class Block : MonoBehaviour
 				StartCoroutine(PlayersManager.instance.player.GetInShock());
 			}
 		}
-		bool flag = false;
+		bool isVulnerable = false;
 		if (currentBlockInfo.mBlock == this)
 		{
-			flag = !crossyController.inShock && !crossyController.onCatapult && !crossyController.scaring && !crossyController.isPlacaje && !SpecialHabilitiesManager.instance.GetPower(crossyController).attacking && !crossyController.isDead;
-			if (flag)
+			isVulnerable = !crossyController.inShock && !crossyController.onCatapult && !crossyController.scaring && !crossyController.isPlacaje && !SpecialHabilitiesManager.instance.GetPower(crossyController).attacking && !crossyController.isDead;
+			if (isVulnerable)
 			{
 				// A creeper the character attacked leaves that character's own cell intact.
 				if (type == BREAK_TYPE.CREEPER && CreeperManager.instance.lastExplodedCreeperReason == CREEPER_EXPLODE_REASON.CHARACTER_ATTACK)
@@ -663,11 +658,11 @@ public class Block : MonoBehaviour
 		else if (col.tag == "shoot")
 		{
 			// The shot's PoolItem may be on the collider or on its parent.
-			if ((bool)col.GetComponent<PoolItem>())
+			if (col.GetComponent<PoolItem>())
 			{
 				col.GetComponent<PoolItem>().Recycle();
 			}
-			else if (col.transform.parent != null && (bool)col.transform.parent.GetComponent<PoolItem>())
+			else if (col.transform.parent != null && col.transform.parent.GetComponent<PoolItem>())
 			{
 				col.transform.parent.GetComponent<PoolItem>().Recycle();
 			}
@@ -681,7 +676,7 @@ public class Block : MonoBehaviour
 		}
 		else if (col.tag == "EnemieShoot")
 		{
-			if ((bool)col.GetComponent<PoolItem>())
+			if (col.GetComponent<PoolItem>())
 			{
 				col.GetComponent<PoolItem>().Recycle();
 			}
