@@ -32,7 +32,7 @@ public class RandomMeshComponent : MonoBehaviour
 		}
 		// The collider mesh is only updated when the grandparent object is active; the renderer is
 		// enabled before this check either way.
-		if (!(base.transform.parent != null) || !(base.transform.parent.parent != null) || !(base.transform.parent.parent.gameObject.activeSelf == true))
+		if (transform.parent == null || transform.parent.parent == null || !transform.parent.parent.gameObject.activeSelf)
 		{
 			return;
 		}
@@ -45,8 +45,7 @@ public class RandomMeshComponent : MonoBehaviour
 	public void SetMesh(string name)
 	{
 		// Only the futuristic set is searched; the other world arrays are not used here.
-		Mesh[] array = futuristicMeshes;
-		foreach (Mesh mesh in array)
+		foreach (Mesh mesh in futuristicMeshes)
 		{
 			// If names repeat, the last match in the array wins.
 			if (mesh.name == name)
