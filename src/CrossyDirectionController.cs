@@ -52,7 +52,7 @@ public class CrossyDirectionController : EventTrigger {
         swipeState = SwipeState.none;
         // The threshold scales with screen DPI and is never below 5 pixels. For example, dpi 326
         // with factor 13 gives 125. On devices where dpi reads 0 it falls back to 5.
-        minSwipeDistance = Mathf.Max(5, (int)((float)5f * Screen.dpi / factorToMinSwipeDistance));
+        minSwipeDistance = Mathf.Max(5, (int)(5f * Screen.dpi / factorToMinSwipeDistance));
     }
 
     public bool canswipe = true;
