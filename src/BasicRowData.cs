@@ -125,16 +125,16 @@ public class BasicRowData : ScriptableObject {
             return null;
         }
 
-        WorldMountainPriority prority = MathUtilities.GetMountainPriority();
+        WorldMountainPriority priority = MathUtilities.GetMountainPriority();
 
         List<WorldMountainData> result = mountains.FindAll(wd => wd.arquitecture == arquitecture && (wd.rows == null || wd.rows.Count == 0));
         // The priority filter applies only when there is more than one candidate and at least one
         // of them matches the drawn priority.
         if (result.Count > 1) {
-            int num = result.Count(m => m.priority == prority);
+            int matchCount = result.Count(m => m.priority == priority);
 
-            if (num > 0) {
-                result = result.FindAll(m => m.priority == prority);
+            if (matchCount > 0) {
+                result = result.FindAll(m => m.priority == priority);
             }
         }
 
