@@ -492,7 +492,7 @@ public class Block : MonoBehaviour
 	{
 		CrossyController crossyController = PlayersManager.instance.player;
 		BlockInfo currentBlockInfo = crossyController.currentBlockInfo;
-		List<Block> list = new List<Block>();
+		List<Block> blocksInRange = new List<Block>();
 		switch (type)
 		{
 		case BREAK_TYPE.CREEPER:
@@ -503,28 +503,28 @@ public class Block : MonoBehaviour
 				poolItem = ((size != BREAK_SIZE.BIG) ? PoolManager.Spawn("creeperExplosion", transform.position + Vector3.up * 0.5f) : PoolManager.Spawn("hugeExplosion", transform.position + Vector3.up * 0.5f));
 				poolItem.trans.GetChild(0).GetComponent<ParticleSystemRenderer>().sharedMaterial = TerrainGenerator.instance.currentWorld.diffuse_material;
 			}
-			UpdateBlocksAround(this, size, ref list);
+			UpdateBlocksAround(this, size, ref blocksInRange);
 			break;
 		}
 		case BREAK_TYPE.ENEMIE_SHOOT:
-			UpdateBlocksAround(this, size, ref list);
+			UpdateBlocksAround(this, size, ref blocksInRange);
 			break;
 		case BREAK_TYPE.CHARACTER:
-			UpdateBlocksAround(this, size, ref list);
+			UpdateBlocksAround(this, size, ref blocksInRange);
 			break;
 		case BREAK_TYPE.METHEORITE:
 		{
-			PoolItem poolItem2 = null;
+			PoolItem poolItem = null;
 			if (doEffect)
 			{
-				poolItem2 = ((size != BREAK_SIZE.BIG) ? PoolManager.Spawn("creeperExplosion", transform.position + Vector3.up * 0.5f) : PoolManager.Spawn("hugeExplosion", transform.position + Vector3.up * 0.5f));
-				poolItem2.trans.GetChild(0).GetComponent<ParticleSystemRenderer>().sharedMaterial = TerrainGenerator.instance.currentWorld.diffuse_material;
+				poolItem = ((size != BREAK_SIZE.BIG) ? PoolManager.Spawn("creeperExplosion", transform.position + Vector3.up * 0.5f) : PoolManager.Spawn("hugeExplosion", transform.position + Vector3.up * 0.5f));
+				poolItem.trans.GetChild(0).GetComponent<ParticleSystemRenderer>().sharedMaterial = TerrainGenerator.instance.currentWorld.diffuse_material;
 			}
-			UpdateBlocksAround(this, size, ref list);
+			UpdateBlocksAround(this, size, ref blocksInRange);
 			break;
 		}
 		}
-		foreach (Block item in list)
+		foreach (Block item in blocksInRange)
 		{
 			item.OnBreakBlock(type, force, isPlayer);
 		}
