@@ -4,7 +4,7 @@ public class CarBehaviour : VehicleBehaviour
 {
 	public void SetEuler(Vector3 v)
 	{
-		base.transform.eulerAngles = v;
+		transform.eulerAngles = v;
 	}
 
 	/// <summary>
@@ -15,15 +15,15 @@ public class CarBehaviour : VehicleBehaviour
 		if (col.tag == "shoot" || col.tag == "espada" || col.tag == "other_shoot")
 		{
 			PoolItem poolItem = PoolManager.Spawn("miniExplosion");
-			poolItem.trans.position = base.transform.position + Vector3.up * 1f;
+			poolItem.trans.position = transform.position + Vector3.up * 1f;
 			GetComponent<PoolItem>().Recycle();
 			if (col.tag == "shoot" || col.tag == "other_shoot")
 			{
-				if ((bool)col.GetComponent<PoolItem>())
+				if (col.GetComponent<PoolItem>())
 				{
 					col.GetComponent<PoolItem>().Recycle();
 				}
-				else if (col.transform.parent != null && (bool)col.transform.parent.GetComponent<PoolItem>())
+				else if (col.transform.parent != null && col.transform.parent.GetComponent<PoolItem>())
 				{
 					col.transform.parent.GetComponent<PoolItem>().Recycle();
 				}

@@ -15,7 +15,7 @@ public class DynamicObstacleBehaviour : WorldElement
 	/// </summary>
 	public virtual void Init(int z, int i = 0)
 	{
-		base.transform.position = Vector3.zero;
+		transform.position = Vector3.zero;
 		id = i;
 	}
 

@@ -30,17 +30,17 @@ public class RiverComponent : WorldElement
 	{
 		// Exact float compare on the angle; any rotation other than exactly 180 takes the else
 		// branch.
-		if (base.transform.eulerAngles.y == 180f)
+		if (transform.eulerAngles.y == 180f)
 		{
 			// The two effects sit at x -0.5 and 8.5, one on each bank, swapped when the river
 			// faces the other way.
-			effect1.transform.position = new Vector3(-0.5f, 0.25f, base.transform.position.z);
-			effect2.transform.position = new Vector3(8.5f, 0.25f, base.transform.position.z);
+			effect1.transform.position = new Vector3(-0.5f, 0.25f, transform.position.z);
+			effect2.transform.position = new Vector3(8.5f, 0.25f, transform.position.z);
 		}
 		else
 		{
-			effect1.transform.position = new Vector3(8.5f, 0.25f, base.transform.position.z);
-			effect2.transform.position = new Vector3(-0.5f, 0.25f, base.transform.position.z);
+			effect1.transform.position = new Vector3(8.5f, 0.25f, transform.position.z);
+			effect2.transform.position = new Vector3(-0.5f, 0.25f, transform.position.z);
 		}
 		// MainModule is a struct that writes through, so the same variable is reused for each
 		// system.

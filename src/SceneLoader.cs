@@ -19,7 +19,7 @@ public class SceneLoader : MonoBehaviour
 		Screen.sleepTimeout = -1;
 		Application.targetFrameRate = 60;
 		// Persists across scene loads so progress can keep updating.
-		Object.DontDestroyOnLoad(base.gameObject);
+		DontDestroyOnLoad(gameObject);
 	}
 
 	private void Start()
