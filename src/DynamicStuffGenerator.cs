@@ -58,7 +58,6 @@ public class DynamicStuffGenerator
 
 	public virtual DynamicObstacleBehaviour NearestVehicle(float x)
 	{
-		DynamicObstacleBehaviour result = null;
-		return result;
+		return null;
 	}
 }

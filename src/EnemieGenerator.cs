@@ -57,7 +57,6 @@ public class EnemieGenerator
 
 	public virtual EnemieBehaviour NearestEnemie(float x)
 	{
-		EnemieBehaviour result = null;
-		return result;
+		return null;
 	}
 }
