@@ -22,10 +22,10 @@ public class ScoreManager : MonoBehaviour
 	{
 		instance = this;
 		// Moves a single old record into world 0's key and deletes the old key so this runs once.
-		if (PlayerPrefs.HasKey("topRecord"))
+		if (PlayerPrefs.HasKey(recordKey))
 		{
-			PlayerPrefs.SetInt("topRecord_" + 0.ToString(), PlayerPrefs.GetInt("topRecord"));
-			PlayerPrefs.DeleteKey("topRecord");
+			PlayerPrefs.SetInt("topRecord_" + 0.ToString(), PlayerPrefs.GetInt(recordKey));
+			PlayerPrefs.DeleteKey(recordKey);
 		}
 	}
 
