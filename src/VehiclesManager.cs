@@ -156,9 +156,9 @@ public class VehiclesManager : MonoBehaviour {
             controller.SetStampedes(vehicles);
         }
 
-        StampedeRow railRow = new StampedeRow(row, controller, rowMaxStack);
+        StampedeRow stampedeRow = new StampedeRow(row, controller, rowMaxStack);
 
-        return railRow;
+        return stampedeRow;
     }
 
     /// <summary>
