@@ -189,7 +189,7 @@ public class PlatformGenerator : DynamicStuffGenerator {
 		minDistance = 1f;
 
 		PlatformBlockBehaviour result = null;
-		PlatformBehaviour resultau = null;
+		PlatformBehaviour resultLog = null;
 
 		if (player.beforeTrunk != null ) {
 			float previousIndexTime = (1f / player.moveVelocity) + 0.025f;
@@ -209,13 +209,13 @@ public class PlatformGenerator : DynamicStuffGenerator {
 				if (block.distance <= minDistance) {
 					minDistance = block.distance;
 					result = block;
-					resultau = log;
+					resultLog = log;
 				}
 			}
 		}
 
-		// Throws when no block is within range, since resultau stays null.
-		return resultau.id;
+		// Throws when no block is within range, since resultLog stays null.
+		return resultLog.id;
 	}
 
 	public PlatformBehaviour GetTrunkByID(int id)
