@@ -42,8 +42,8 @@ public class PickUpsManager : MonoBehaviour {
 			foreach (BlockInfo b in row.blocks)
 				if (b.mBlock != null && currentPickUps.Contains (b.mBlock.pickup))
 					b.mBlock.pickup = null;
-		foreach (GameObject c2 in currentPickUps) {
-			c2.GetComponent<PoolItem> ().Recycle ();
+		foreach (GameObject pickUp in currentPickUps) {
+			pickUp.GetComponent<PoolItem> ().Recycle ();
 		}
 		currentPickUps.Clear ();
 	}
