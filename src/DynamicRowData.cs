@@ -18,7 +18,7 @@ public class DynamicRowData : BasicRowData
 	/// Curve value at the generator's z plus a random 1 to extra-1; extraDistanceBetweenObstacles
 	/// must be at least 2, or Next throws.
 	/// </summary>
-	public float distanceBetweenObstaclesValue => distanceBetweenObstacles.Evaluate(TerrainGenerator.instance.zPosition) + (float)random.Next(1, (int)extraDistanceBetweenObstacles);
+	public float distanceBetweenObstaclesValue => distanceBetweenObstacles.Evaluate(TerrainGenerator.instance.zPosition) + random.Next(1, (int)extraDistanceBetweenObstacles);
 
 	/// <summary>
 	/// Next(-100,100) can give 0, which gives a sign of 1, so right-hand motion is slightly more
