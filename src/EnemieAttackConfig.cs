@@ -26,7 +26,6 @@ public class EnemieAttackConfig : OnlineBehaviourDataBase
 
 	public override JSONNode GetJSON()
 	{
-		JSONNode result = new JSONClass();
-		return result;
+		return new JSONClass();
 	}
 }

@@ -41,11 +41,11 @@ public class KrakenAttackConfig : EnemieAttackConfig
 
 	public override JSONNode GetJSON()
 	{
-		JSONNode jSONNode = new JSONClass();
+		JSONNode json = new JSONClass();
 		// "F" writes two decimals, so spawn times round to 0.01 s when sent.
-		jSONNode["t"] = new JSONData(spawnTime.ToString("F"));
-		jSONNode["e"] = new JSONData(eID.ToString());
-		jSONNode["s"] = new JSONData(side.ToString());
-		return jSONNode;
+		json["t"] = new JSONData(spawnTime.ToString("F"));
+		json["e"] = new JSONData(eID.ToString());
+		json["s"] = new JSONData(side.ToString());
+		return json;
 	}
 }
