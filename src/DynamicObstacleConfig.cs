@@ -44,7 +44,7 @@ public class DynamicObstacleConfig : OnlineBehaviourDataBase {
 	/// </summary>
 	public float startPosition { get {
 			if (Mathf.Sign (speed) == 1f) {
-				return 0f - outOfLevelOffset;
+				return -outOfLevelOffset;
 			} else {
 				return 9f + outOfLevelOffset;
 			}
@@ -52,7 +52,7 @@ public class DynamicObstacleConfig : OnlineBehaviourDataBase {
 
 	public float finishPosition { get {
 			if (Mathf.Sign (speed) == -1f) {
-				return 0f - outOfLevelOffset;
+				return -outOfLevelOffset;
 			} else {
 				return 9f + outOfLevelOffset;
 			}
@@ -85,11 +85,11 @@ public class DynamicObstacleConfig : OnlineBehaviourDataBase {
 	public float finishTime { get { return spawnTime + duration; } }
 
     public override JSONNode GetJSON() {
-        JSONNode v = new JSONClass();
+        JSONNode json = new JSONClass();
         // Spawn time is written with two decimals, so a reload may differ slightly from the live
         // value.
-        v["t"] = new JSONData(spawnTime.ToString("F"));
-        v["s"] = new JSONData(size.ToString());
-        return v;
+        json["t"] = new JSONData(spawnTime.ToString("F"));
+        json["s"] = new JSONData(size.ToString());
+        return json;
     }
 }
