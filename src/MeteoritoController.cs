@@ -17,7 +17,7 @@ public class MeteoritoController : MonoBehaviour {
         // Meteors fall only while playing, after row 50, by day and in the inferno world.
         if (GameController.instance.gState == GameController.GameState.Playing)
         {
-            if (PlayersManager.instance.player.currentBlockInfo.z > 50 && (int)WeatherController.instance.weatherType == 0)
+            if (PlayersManager.instance.player.currentBlockInfo.z > 50 && WeatherController.instance.weatherType == WeatherController.weatherTypes.day)
             {
                 if (TerrainGenerator.instance.currentWorld.world == WorldType.INFERNO)
                 {
