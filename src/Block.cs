@@ -375,7 +375,7 @@ public class Block : MonoBehaviour
 		detail = detailObject.GetComponent<WorldDetail>();
 		detail.meshRenderer.receiveShadows = worldDetailData.useDiffuse;
 		detail.SetMesh(worldDetailData.mesh);
-		detail.SetMaterial((!worldDetailData.useDiffuse) ? TerrainGenerator.instance.currentWorld.diffuse_trans_material : TerrainGenerator.instance.currentWorld.diffuse_material);
+		detail.SetMaterial(worldDetailData.useDiffuse ? TerrainGenerator.instance.currentWorld.diffuse_material : TerrainGenerator.instance.currentWorld.diffuse_trans_material);
 		detailObject.transform.SetParent(transform);
 	}
 
@@ -592,9 +592,8 @@ public class Block : MonoBehaviour
 			}
 			return;
 		}
-		CrossyController crossyController = null;
 		// isPlayer chooses which character's cell is checked for standing on the blast.
-		crossyController = ((!isPlayer) ? PlayersManager.instance.opponent : PlayersManager.instance.player);
+		CrossyController crossyController = isPlayer ? PlayersManager.instance.player : PlayersManager.instance.opponent;
 		BlockInfo currentBlockInfo = crossyController.currentBlockInfo;
 		OnRemoveDetail();
 		OnRemoveObstacle(doEffect: true);
