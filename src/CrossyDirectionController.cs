@@ -76,7 +76,7 @@ public class CrossyDirectionController : EventTrigger {
     {
         // The state is cleared before any early return, so an ignored release can never leave the
         // controller stuck mid-swipe.
-        SwipeState lastSwipe = swipeState;
+        SwipeState previousState = swipeState;
         swipeState = SwipeState.none;
 
         if (PlayersManager.instance.player.canswipe == false)
@@ -85,7 +85,7 @@ public class CrossyDirectionController : EventTrigger {
         if (OnlineManager.instance.mustFinishMatch)
             return;
 
-        if (lastSwipe != SwipeState.pressed && lastSwipe != SwipeState.moved)
+        if (previousState != SwipeState.pressed && previousState != SwipeState.moved)
             return;
 
         SwipeDirection direction = GetSwipeDirection(eventData.position);
