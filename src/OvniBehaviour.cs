@@ -70,7 +70,7 @@ public class OvniBehaviour : EnemieBehaviour
         }
         else if (t > startAttackDuration && t <= startAttackDuration + waitTime)
         {
-            float x = (startAttackDuration + waitTime) - t;
+            float timeLeft = (startAttackDuration + waitTime) - t;
             if (!abduciendo)
             {
                 laser.localScale = new Vector3(1, 0.1f, 1);
@@ -79,7 +79,7 @@ public class OvniBehaviour : EnemieBehaviour
                 d.a = 0.5f;
                 laserMaterial.color = d;
             }
-            animState.normalizedTime = 1- (x / waitTime);
+            animState.normalizedTime = 1- (timeLeft / waitTime);
             attacking = true;
             if (!abduciendo)
             {
