@@ -357,7 +357,7 @@ public class CreeperBehaviour : CrossyBehaviour {
 	}
 
 	public IEnumerator<float> MoveRoutine(){	
-		Transform target = null;
+		Transform trunkTarget = null;
 		int trunkID = 0;
 		if (currentBlockInfo.row.type == TerrainRowType.WATER) {
 			float xPos = transform.position.x;
@@ -366,11 +366,11 @@ public class CreeperBehaviour : CrossyBehaviour {
 				PlatformBlockBehaviour referenceTrunk = ((TrunksRow)(currentBlockInfo.row)).controller.GetTrunkByPosition (xPos, blockX, this);
 				trunkID = ((TrunksRow)(currentBlockInfo.row)).controller.GetTrunkIDByPosition (xPos, blockX, this);
 				currentTrunk = referenceTrunk;
-				target = currentTrunk.transform;
+				trunkTarget = currentTrunk.transform;
 			} 
 		}
 		transform.GetChild (0).GetComponent<Animation> ().Play ("Andar");
-		moveToRoutine = Timing.RunCoroutine (MoveTo (mTrans.position, currentBlockInfo.pos, target));
+		moveToRoutine = Timing.RunCoroutine (MoveTo (mTrans.position, currentBlockInfo.pos, trunkTarget));
 		yield return Timing.WaitUntilDone (moveToRoutine);
 		transform.GetChild (0).GetComponent<Animation> ().Play ("Idle");
 	}
