@@ -265,6 +265,8 @@ public class Block : MonoBehaviour
 		}
 		if (row.type == TerrainRowType.TERRAIN && mInfo.type == TerrainBlockType.CATAPULT)
 		{
+			BasicRow basicRow3 = TerrainGenerator.instance.RowInZ(z - 1);
+			BlockInfo mInfo2 = basicRow3.BlockInfoInX(mInfo.x);
 			catapult = PoolManager.Spawn("Catapult", mInfo.pos).GetComponent<CatapultController>();
 			catapult.InitializeCatapult(mInfo);
 		}
