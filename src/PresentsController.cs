@@ -55,8 +55,7 @@ public class PresentsController : MonoBehaviour
 		presents.Find((PresentOption p) => p.needVideo == video).finishTime = finishT;
 		presents.Find((PresentOption p) => p.needVideo == video).banner.UpdateBanner();
 		// Reading newPresent refreshes canTake and may raise the menu alert as a side effect; the
-		// values themselves are not used.
-		_ = presents.Find((PresentOption p) => p.needVideo == video).newPresent;
+		// value itself is not used.
 		_ = presents.Find((PresentOption p) => p.needVideo == video).newPresent;
 		// Run after the finish time changes so the menu alert matches the new timer.
 		MenuManager.instance.CheckShouldAlertPresent();
